@@ -1,0 +1,26 @@
+using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.Core.MailControl;
+using EVDEFEN.Commons.Core.MailControl.Business;
+
+namespace EVDEFEN.Commons.Core.MailControl.Business
+{
+    public class Mail_Toner_Cyan : Mail_Base
+    {
+        #region Constructors
+
+        public Mail_Toner_Cyan()
+        {
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        public override string GenerateHTML()
+        {
+            return "";
+        }
+
+        #endregion
+    }
+}

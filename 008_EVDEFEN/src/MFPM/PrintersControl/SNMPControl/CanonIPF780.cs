@@ -1,0 +1,236 @@
+using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.Core.TraceControl;
+using PuppeteerSharp;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
+{
+    /// <summary>
+    /// The CanonIPF780 class is used to represent a specific model of plotter that is manufactured by Canon.
+    /// </summary>
+    /// <seealso cref="EVDEFEN.MFPM.PrintersControl.SNMPControl.IDeviceModel" />
+    public partial class CanonIPF780 : IDeviceModel
+    {
+        //
+        // Attributes
+        //
+
+        /// <summary>
+        /// The current IP address of the printer.
+        /// </summary>
+        private string IpAddress = "";
+
+        /// <summary>
+        /// The website url with counters information.
+        /// </summary>
+        private string UrlCounters = "";
+
+        /// <summary>Helper class to output informations.</summary>
+        private Trace Trace = null;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CanonIPF780" /> class.
+        /// </summary>
+        /// <param name="ip">The IP of machine.</param>
+        /// <param name="community">The community SNMP.</param>
+        /// <param name="trace">The trace.</param>
+        public CanonIPF780(string ip, string community, Trace trace)
+        {
+            Trace = trace;
+            IpAddress = ip;
+            trace.Write("teste CANONIPF780");
+            Trace.Write("teste 2 CANONIPF780");
+        }
+
+        /// <summary>
+        /// Get counters from website.
+        /// </summary>
+        /// <returns>How much copies the plotter printed.</returns>
+        private async Task<List<Counter>> GetWebCounters()
+        {
+            Trace.Write("teste foi?");
+            Trace.Write("teste foi? 2");
+            List<Counter> listCounter = new List<Counter>();
+
+            // The path is appended to the address exactly as written, space included; the counter
+            // page is read from that URL.
+            string url = "http://" + IpAddress + "/ pages/_equpusr.htm";
+            Trace.Write("url: " + url);
+
+            var general = new Counter(CounterType.General);
+
+            // Fetches the Chromium revision that PuppeteerSharp launches below; the first call on
+            // a machine needs network access to download it.
+            await new BrowserFetcher().DownloadAsync(706915);
+            Trace.Write("passou o BrowserFetcher");
+
+            // Headless launch with certificate errors ignored and sandboxing off, so the devices'
+            // HTTPS pages and self-signed certificates do not stop navigation.
+            var browserCreateOptions = new LaunchOptions
+            {
+                Headless = true,
+                IgnoreHTTPSErrors = true,
+                Devtools = false,
+                Args = new string[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" }
+            };
+
+            using (var browser = await Puppeteer.LaunchAsync(browserCreateOptions))
+            {
+                using (var page = await browser.NewPageAsync())
+                {
+                    Trace.Write("page: " + page?.ToString());
+
+                    // Waits five seconds before navigating, which gives the new page time to
+                    // settle.
+                    await page.WaitForTimeoutAsync(5000);
+
+                    await page.GoToAsync(url);
+                    var pageList = await page.Browser.PagesAsync();
+                    Page nextPage = null;
+
+                    // nextPage is assigned only when the opened page has moved off about:blank;
+                    // otherwise it stays null.
+                    foreach (var pageItem in pageList)
+                    {
+                        if (page.Url != "about:blank")
+                        {
+                            nextPage = page;
+                            break;
+                        }
+                    }
+
+
+                    Trace.Write("passou o foreach");
+                    // Waits another five seconds so the counter table has time to render before it
+                    // is queried.
+                    await page.WaitForTimeoutAsync(5000);
+
+
+                    Trace.Write("vai entrar no totalMonoLine");
+                    // The selector is tied to the page layout: the bold element in the third cell
+                    // of the fifth row of the second table. It returns the innerHTML of every
+                    // match, in document order.
+                    string[] totalMonoLine = await nextPage.QuerySelectorAllHandleAsync(@"#contents > table.corner_tl > tbody > tr > td > table:nth-child(2) > tbody > tr:nth-child(5) > td:nth-child(3) > b")
+                    .EvaluateFunctionAsync<string[]>("elements => elements.map(el => el.innerHTML)");
+                    Trace.Write("totalMonoLine[0] = " + totalMonoLine[0]);
+                    Trace.Write("totalMonoLine.Length = " + totalMonoLine.Length);
+                    Trace.Write("general.Total = " + general.Total);
+
+                    // Keeps only the digits, so "12,345" becomes "12345"; a cell with no digits
+                    // yields an empty string.
+                    String number = GetNumbers(totalMonoLine[0]);
+                    Trace.Write("number = " + number);
+                    if (number != null)
+                    {
+                        general.Mono = (Convert.ToInt32(number));
+                    }
+
+                    // Total always takes the same value as Mono, because this page exposes a
+                    // single counter.
+                    general.Total = Convert.ToInt32(number);
+                    listCounter.Add(general);
+
+                    await nextPage.DisposeAsync();
+                    await nextPage.CloseAsync();
+
+                    await page.DisposeAsync();
+                    await page.CloseAsync();
+
+                    foreach (var pageItem in pageList)
+                    {
+                        await pageItem.DisposeAsync();
+                        await pageItem.CloseAsync();
+                    }
+
+                    await browser.DisposeAsync();
+                    await browser.CloseAsync();
+                }
+
+                await browser.DisposeAsync();
+                await browser.CloseAsync();
+            }
+
+            Trace.Write("listCounter1: " + listCounter?.ToString());
+            Trace.Write("listCounter2: " + listCounter?.ToString());
+            return listCounter;
+        }
+
+        public List<Counter> GetCountersList()
+        {
+            Trace.Write("linha 118");
+            
+            // .Result blocks the caller until the browser scrape finishes. Failures surface here
+            // wrapped in an AggregateException.
+            var listCounter = GetWebCounters().Result;
+            Trace.Write("listCounter: " + listCounter?.ToString());
+
+            // Guarantees callers a list, never null.
+            if (listCounter == null) listCounter = new List<Counter>();
+            Trace.Write("linha 123");
+            Trace.Write("linha 124");
+            return listCounter;
+
+
+        }
+
+        public string GetFirmware()
+        {
+            Trace.Write("chegou? linha 130");
+
+            var firmware = "";
+
+            return firmware;
+
+
+        }
+
+        public string GetSerialNumber()
+        {
+            Trace.Write("chegou? linha 153");
+            var serial = string.Empty;
+            try
+            {
+                // Reads the serial from a Canon enterprise OID with the community "public",
+                // whatever community was passed to the constructor.
+                serial = Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.4.1.1602.1.2.1.8.1.3.1.1");
+
+                return serial;
+            }
+            catch
+            {
+                // Any SNMP failure returns an empty string instead of throwing.
+                return serial;
+            }
+        }
+
+        /// <summary>
+        /// Gets device status.
+        /// </summary>
+        /// <param name="nivel">Level from alert.</param>
+        /// <param name="status">Status from device.</param>
+        /// <returns>
+        /// True, if get device status.
+        /// False, if have any error.
+        /// </returns>
+        public bool GetStatusDevice(ref Enum_AlertsLevels nivel, ref string status)
+        {
+            Trace.Write("chegou? linha 161 - true");
+            // Always reports success and leaves nivel and status unchanged.
+            bool retorno = true;
+            return retorno;
+        }
+
+
+
+        /// <summary>
+        /// Filters the input down to its digit characters. A null input throws.
+        /// </summary>
+        static string GetNumbers(string input)
+        {
+            return new string(input.Where(c => char.IsDigit(c)).ToArray());
+        }
+    }
+}

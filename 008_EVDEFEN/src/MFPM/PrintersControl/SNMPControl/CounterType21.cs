@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
+{
+    /// <summary>
+    /// Counter reading scheme with General, Print and Copy derived by subtraction, plus a Scan
+    /// counter built from separate colour and mono reads.
+    /// </summary>
+    public class CounterType21 : IRicohCounterBehavior
+    {
+        string _ipAddress;
+        bool _isColor;
+        string _community;
+        public CounterType21(string ip, bool isColor, string snmpCommunity)
+        {
+            _ipAddress = ip;
+            _isColor = isColor;
+            _community = snmpCommunity;
+        }
+
+        public List<Counter> GetCountersList()
+        {
+            List<Counter> countList = new List<Counter>();
+            int value = 0;
+            bool valRead = false;
+            /*Equipo*/
+            Counter item = new Counter(CounterType.General);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out value);
+            if (valRead) item.Total = value;
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.22"), out value); //Scaner
+            // Colour is only derived when the mono read succeeds; for example Total 8000 and Mono
+            // 6500 gives Colour 1500.
+            if (valRead) { item.Mono = value; item.Color = item.Total - item.Mono; }
+            if (item.Total > 0) countList.Add(item);
+
+            item = new Counter(CounterType.Print);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.8"), out value); //Impresiones monocromaticas
+            if (valRead) item.Total = value;
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.9"), out value); //Impresiones monocromaticas
+            if (valRead) { item.Mono = value; item.Color = item.Total - item.Mono; }
+            if (item.Total > 0) countList.Add(item);
+
+            item = new Counter(CounterType.Copy);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.4.0"), out value); //Copiado
+            if (valRead) item.Total = value;
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.3"), out value); //Copiado
+            if (valRead) { item.Mono = value; item.Color = item.Total - item.Mono; }
+            if (item.Total > 0) countList.Add(item);
+
+            item = new Counter(CounterType.Scan);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.76"), out value); //Color
+            if (valRead) item.Color = value;
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.77"), out value); //Blanco / Negro
+            if (valRead) item.Mono = value;
+            // Scan total is the sum of its parts, so it is positive whenever either part read
+            // succeeded; for example 40 colour and 260 mono give 300.
+            item.Total = item.Color + item.Mono;
+            if (item.Total > 0) countList.Add(item);
+            return countList;
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
+{
+    /// <summary>
+    /// Counter reading scheme for mono devices, where every counter sets Mono equal to Total and
+    /// leaves Colour at its default.
+    /// </summary>
+    public class CounterType3: IRicohCounterBehavior
+    {
+        string _ipAddress;
+        bool _isColor;
+        string _community;
+        public CounterType3(string ip, bool isColor, string snmpCommunity)
+        {
+            _ipAddress = ip;
+            _isColor = isColor;
+            _community = snmpCommunity;
+        }
+
+        public List<Counter> GetCountersList()
+        {
+            List<Counter> countList = new List<Counter>();
+            int value = 0;
+            bool valRead = false;
+            /*Equipo*/
+            Counter item = new Counter(CounterType.General);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out value);
+            if (valRead) item.Total = value;
+            // Mono mirrors Total even when the read fails, so both keep the same default.
+            item.Mono = item.Total;
+            if (item.Total > 0) countList.Add(item);
+
+            /*Impresora*/
+            item = new Counter(CounterType.Print);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.2.0"), out value); //Total de impresiones
+            if (valRead) item.Total = value;
+            item.Mono = item.Total;
+            if (item.Total > 0) countList.Add(item);
+
+            /*Copiado*/
+            item = new Counter(CounterType.Copy);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.4.0"), out value); //Total de impresiones
+            if (valRead) item.Total = value;
+            item.Mono = item.Total;
+            if (item.Total > 0) countList.Add(item);
+
+            /*Scaneado*/
+            item = new Counter(CounterType.Scan);
+            valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.12"), out value); //Scaneado
+            if (valRead) item.Total = value;
+            item.Mono = item.Total;
+            if (item.Total > 0) countList.Add(item);
+
+            return countList;
+        }
+    }
+
+}

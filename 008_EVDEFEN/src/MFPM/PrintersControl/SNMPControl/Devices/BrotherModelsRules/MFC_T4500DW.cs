@@ -1,0 +1,56 @@
+using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.Core.TraceControl;
+using System.Collections.Generic;
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
+{
+    public class MFC_T4500DW : IDeviceModel
+    {
+        private string _IpAddress = "";
+        private string _Community = "";
+        private Trace _trace = null;
+
+        public MFC_T4500DW(string ipAddress, string community, Trace trace)
+        {
+            _IpAddress = ipAddress;
+            _Community = community;
+            _trace = trace;
+        }
+
+        public List<Counter> GetCountersList()
+        {
+            List<Counter> lstCounters = new List<Counter>();
+
+            bool valReadingOK = false;
+
+            int val;
+
+            Counter counter = new Counter(CounterType.General);
+            valReadingOK = int.TryParse(Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5.52.1.1.3.3"), out val);
+            if (valReadingOK)
+            {
+                counter.Mono = val;
+            }
+            valReadingOK = int.TryParse(Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out val);
+            if (valReadingOK)
+            {
+                counter.Total = val;
+            }
+            if (counter.Mono > 0 && counter.Total > 0)
+            {
+                counter.Color = counter.Total - counter.Mono;
+            }
+            else if (counter.Mono > 0)
+            {
+                counter.Color = 0;
+            }
+            else
+            {
+                counter.Color = counter.Total;
+            }
+            lstCounters.Add(counter);
+
+            return lstCounters;
+        }
+    }
+}
