@@ -54,7 +54,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         #region Meteodos
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.File_KCF;
+            FileType = Enum_FilesTypes.KCF;
             Extension = "kcf";
         }
 
@@ -199,7 +199,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
                         TotalPagesScanColor = block.Element("TotalPagesScanColor") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesScanColor").Value);
                         // A missing ReadTime falls back to the time of loading rather than the
                         // time of reading.
-                        ReadTime = block.Element("ReadTime") == null ? DateTime.Now : Core.Core.Instance.Time.GetTimeFromString(block.Element("ReadTime").Value);
+                        ReadTime = block.Element("ReadTime") == null ? DateTime.Now : EVDEFEN.Commons.Core.Core.Instance.Time.GetTimeFromString(block.Element("ReadTime").Value);
                         TotalPagesMono_A4 = block.Element("TotalPagesMono_A4") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesMono_A4").Value);
                         TotalPagesColor_A4 = block.Element("TotalPagesColor_A4") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesColor_A4").Value);
                         TotalPagesMono_A3 = block.Element("TotalPagesMono_A3") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesMono_A3").Value);

@@ -36,7 +36,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         #region Metodos
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.File_KEF;
+            FileType = Enum_FilesTypes.KEF;
             Extension = "kef";
         }
 
@@ -126,7 +126,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
                         Description = block.Element("Status") == null ? string.Empty : block.Element("Status").Value;
                         TotalPagesMono = block.Element("TotalPagesMono") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesMono").Value);
                         TotalPagesColor = block.Element("TotalPagesColor") == null ? 0 : Convert.ToInt32(block.Element("TotalPagesColor").Value);
-                        ReadTime = block.Element("ReadTime") == null ? DateTime.Now : Core.Core.Instance.Time.GetTimeFromString(block.Element("ReadTime").Value);
+                        ReadTime = block.Element("ReadTime") == null ? DateTime.Now : EVDEFEN.Commons.Core.Core.Instance.Time.GetTimeFromString(block.Element("ReadTime").Value);
                     }
                     catch
                     {

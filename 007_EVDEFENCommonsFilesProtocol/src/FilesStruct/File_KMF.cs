@@ -89,7 +89,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         #region Metodos
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.File_KMF;
+            FileType = Enum_FilesTypes.KMF;
             Extension = "kmf";
         }
 

@@ -87,7 +87,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         /// </summary>
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.KioskRemoteFile;
+            FileType = Enum_FilesTypes.KRF;
             Extension = "krf";
         }
 

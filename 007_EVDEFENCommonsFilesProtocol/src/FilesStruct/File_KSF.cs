@@ -152,7 +152,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         /// </summary>
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.KTSFile;
+            FileType = Enum_FilesTypes.KSF;
             Extension = "ksf";
         }
 

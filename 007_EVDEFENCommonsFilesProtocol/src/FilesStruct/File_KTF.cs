@@ -32,7 +32,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         /// </summary>
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.KTFFile;
+            FileType = Enum_FilesTypes.KTF;
             Extension = "ktf";
         }
 

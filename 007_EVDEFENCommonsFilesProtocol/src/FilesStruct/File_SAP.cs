@@ -29,7 +29,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         /// </summary>
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.SAPFile;
+            FileType = Enum_FilesTypes.SAP;
             Extension = "sap";
         }
 

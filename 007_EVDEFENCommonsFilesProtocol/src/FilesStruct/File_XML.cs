@@ -24,7 +24,7 @@ namespace EVDEFEN.Commons.FilesProtocol.FilesStruct
         /// </summary>
         public void SetFileType()
         {
-            FileType = Enum_FilesTypes.XMLFile;
+            FileType = Enum_FilesTypes.XML;
             Extension = "xml";
         }
 

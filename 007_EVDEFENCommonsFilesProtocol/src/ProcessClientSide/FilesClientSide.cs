@@ -4,21 +4,17 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.ListControl;
-using EVDEFEN.Commons.Core.ObjectsControl;
 using EVDEFEN.Commons.Core.ProcessControl.Processes;
-using EVDEFEN.Commons.Core.Tools;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
 using EVDEFEN.Commons.FilesProtocol.RemoteActions;
 using EVDEFEN.Commons.NetworkProtocol.Packets;
 using EVDEFEN.Commons.SettingsMFPM;
-using EVDEFEN.Commons.Core.ScalableServer;
 using Ionic.Zip;
 using System.Diagnostics;
-using EVDEFEN.Commons.Core.ExtensionMethods;
 using System.Threading;
 using System.Collections.Concurrent;
+using Trace = EVDEFEN.Commons.Core.TraceControl.Trace;
 
 namespace EVDEFEN.Commons.FilesProtocol.ProcessClientSide
 {

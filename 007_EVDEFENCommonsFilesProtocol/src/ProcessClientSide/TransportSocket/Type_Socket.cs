@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.ListControl;
-using EVDEFEN.Commons.Core.ObjectsControl;
 using EVDEFEN.Commons.Core.ProcessControl.Processes;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
