@@ -3,15 +3,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
 using System.Text;
+using System.Xml.Serialization;
+using EVDEFEN.Commons.FilesProtocol.RemoteActions;
 using EVDEFEN.Commons.NetworkProtocol.Packets;
 
 namespace EVDEFEN.Commons.NetworkProtocol
 {
     /// <summary>
     /// Client end of the socket channel to the central server. Each request is one text line
-    /// ("FILE name length", "VERSION current", "ADDRESSES", "BYE"), a file's bytes following its
-    /// line; each answer is one line ("OK", "ERROR message", "NONE", "UPDATE length" followed by
-    /// the bytes, "ADDRESSES socketServer socketPort httpServer httpPort").
+    /// ("FILE name length", "VERSION current", "ADDRESSES", "ACTIONS collectorId", "BYE"), a
+    /// file's bytes following its line; each answer is one line ("OK", "ERROR message", "NONE",
+    /// "UPDATE length" followed by the bytes, "ADDRESSES socketServer socketPort httpServer
+    /// httpPort", "ACTIONS length" followed by the XML list of RemoteAction).
     /// </summary>
     public class ClientSide
     {
@@ -114,6 +117,26 @@ namespace EVDEFEN.Commons.NetworkProtocol
                     HTTPServer = parts[3],
                     HTTPPort = Convert.ToInt32(parts[4])
                 };
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Asks the server for the remote actions of a collector; null when it gives none.
+        /// </summary>
+        public List<RemoteAction> GetRemoteActions(string collectorIdentification)
+        {
+            try
+            {
+                WriteLine("ACTIONS " + collectorIdentification);
+                string answer = ReadLine();
+                if (!answer.StartsWith("ACTIONS "))
+                    return null;
+                using (MemoryStream xml = new MemoryStream(ReadBytes(Convert.ToInt32(answer.Substring(8)))))
+                    return (List<RemoteAction>)new XmlSerializer(typeof(List<RemoteAction>)).Deserialize(xml);
             }
             catch
             {

@@ -18,6 +18,6 @@ namespace EVDEFEN.Commons.FilesProtocol.RemoteActions
         /// <summary>
         /// Remover impressora
         /// </summary>
-        RemovePrinter = AddPrinter,
+        RemovePrinter = 2,
     }
 }

@@ -11,6 +11,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 
 namespace EVDEFEN.Commons.FilesProtocol.ProcessClientSide.TransportHTTP
 {
@@ -472,6 +473,32 @@ namespace EVDEFEN.Commons.FilesProtocol.ProcessClientSide.TransportHTTP
         public override List<RemoteAction> GetRemoteActions(string collectorIdentification, Trace trace)
         {
             List<RemoteAction> p = new List<RemoteAction>();
+            Settings_MFPM s = Settings_MFPM.Instance;
+            string actions = "http://" + s.RemoteHTTPServer + ":" + s.RemoteHTTPPort.ToString() + "/RemoteActions";
+
+            UpdateDownloadManager downloader = new UpdateDownloadManager();
+            downloader.Download(actions, collectorIdentification + ".xml", s.ConfigFolder);
+
+            while (downloader.InProgress)
+            {
+                if (!_running)
+                {
+                    downloader.Abort();
+                    break;
+                }
+
+                Thread.Sleep(1);
+            }
+
+            if (downloader.Status == UpdateDownloadManager.DownloadStatus.Success)
+            {
+                using (StreamReader reader = new StreamReader(Path.Combine(s.ConfigFolder, collectorIdentification + ".xml")))
+                    p = (List<RemoteAction>)new XmlSerializer(typeof(List<RemoteAction>)).Deserialize(reader);
+            }
+            else
+            {
+                trace.Write("Nada feito, DownloadStatus: " + downloader.Status.ToString());
+            }
 
             return p;
         }

@@ -153,6 +153,14 @@ namespace EVDEFEN.Commons.FilesProtocol.ProcessClientSide.TransportSocket
         public override List<RemoteAction> GetRemoteActions(String collectorIdentification, Trace trace)
         {
             List<RemoteAction> remoteActions = new List<RemoteAction>();
+            ClientSide client = ClientSide.Instance;
+            String message = String.Empty;
+            if (!client.OpenConnection(Settings_MFPM.Instance.RemoteSocketServer, Settings_MFPM.Instance.RemoteSocketPort, ref message))
+            {
+                return remoteActions;
+            }
+            remoteActions = client.GetRemoteActions(collectorIdentification) ?? remoteActions;
+            client.CloseConnection();
             return remoteActions;
         }
 
@@ -171,6 +179,10 @@ namespace EVDEFEN.Commons.FilesProtocol.ProcessClientSide.TransportSocket
                 ServerAddresses_Response response = client.GetServerAddresses();
                 if (response != null)
                 {
+                    settingsMFPM.RemoteSocketServer = response.SocketServer;
+                    settingsMFPM.RemoteSocketPort = response.SocketPort;
+                    settingsMFPM.RemoteHTTPServer = response.HTTPServer;
+                    settingsMFPM.RemoteHTTPPort = response.HTTPPort;
                 }
             }
             catch { }
