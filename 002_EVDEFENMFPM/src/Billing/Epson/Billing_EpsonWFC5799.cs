@@ -54,31 +54,28 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
             try
             {
-                var browserFetcher = new BrowserFetcher();
-                await browserFetcher.DownloadAsync(706915);
-
-                using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions { Headless = true, IgnoreHTTPSErrors = true }))
+                using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions { Headless = true, AcceptInsecureCerts = true, Args = BrowserArgs }))
                 using (var page = await browser.NewPageAsync())
                 {
                     await page.GoToAsync(url);
                     await page.WaitForSelectorAsync("#INPUTT_USERNAME");
                     await page.ClickAsync("#INPUTT_USERNAME");
-                    await page.WaitForTimeoutAsync(3000);
+                    await Task.Delay(3000);
                     await page.TypeAsync("#INPUTT_USERNAME", epsonConfig.Login.ToString());
 
                     await page.WaitForSelectorAsync("#INPUTT_PASSWORD");
                     await page.ClickAsync("#INPUTT_PASSWORD");
-                    await page.WaitForTimeoutAsync(3000);
+                    await Task.Delay(3000);
                     await page.TypeAsync("#INPUTT_PASSWORD", epsonConfig.Password.ToString());
 
                     await page.WaitForSelectorAsync(".button");
                     await page.ClickAsync(".button");
 
-                    await page.WaitForTimeoutAsync(4000);
+                    await Task.Delay(4000);
 
                     await page.GoToAsync(url);
 
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
 
                     _html = await page.GetContentAsync();
 
@@ -220,8 +217,8 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
             try
             {
-                string localchrome = @"C:\Program Files\chrome-win\chrome.exe";
-                var launchOptions = new LaunchOptions { Headless = true, ExecutablePath = localchrome, IgnoreHTTPSErrors = true };
+                string localchrome = FindBrowser(@"C:\Program Files\chrome-win\chrome.exe");
+                var launchOptions = new LaunchOptions { Headless = true, ExecutablePath = localchrome, AcceptInsecureCerts = true, Args = BrowserArgs };
 
 
                 if (File.Exists(localchrome))
@@ -237,22 +234,22 @@ namespace EVDEFEN.MFPM.Billing.Epson
                             await page.GoToAsync(url);
                             await page.WaitForSelectorAsync("#INPUTT_USERNAME");
                             await page.ClickAsync("#INPUTT_USERNAME");
-                            await page.WaitForTimeoutAsync(3000);
+                            await Task.Delay(3000);
                             await page.TypeAsync("#INPUTT_USERNAME", epsonConfig.Login.ToString());
 
                             await page.WaitForSelectorAsync("#INPUTT_PASSWORD");
                             await page.ClickAsync("#INPUTT_PASSWORD");
-                            await page.WaitForTimeoutAsync(3000);
+                            await Task.Delay(3000);
                             await page.TypeAsync("#INPUTT_PASSWORD", epsonConfig.Password.ToString());
 
                             await page.WaitForSelectorAsync(".button");
                             await page.ClickAsync(".button");
 
-                            await page.WaitForTimeoutAsync(4000);
+                            await Task.Delay(4000);
 
                             await page.GoToAsync(url);
 
-                            await page.WaitForTimeoutAsync(2000);
+                            await Task.Delay(2000);
 
                             _html = await page.GetContentAsync();
 
@@ -376,7 +373,7 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
                 else
                 {
-                    _trace.Write("Não há o Chromium no caminho especificado, por isso, entrando no método que baixa o Chromium da internet!");
+                    _trace.Write("Não há o Chromium no caminho especificado, por isso, entrando no método que usa o Chromium já baixado para o PuppeteerSharp!");
                     StartCollectAsyncPuppeteerAutomaticDownload();
                 }
             }
@@ -389,6 +386,26 @@ namespace EVDEFEN.MFPM.Billing.Epson
                 _trace.Write("Exception EPSON Inner: " + e.InnerException?.ToString());
             }
 
+        }
+
+        /// <summary>
+        /// Chromium run as root needs no sandbox, and on a closed network must not reach out for
+        /// its own services.
+        /// </summary>
+        private static readonly string[] BrowserArgs = { "--no-sandbox", "--disable-background-networking", "--disable-component-update", "--disable-sync", "--no-first-run" };
+
+        /// <summary>
+        /// The installed browser: the given path, else chromium or chrome on the machine's PATH.
+        /// </summary>
+        private static string FindBrowser(string installed)
+        {
+            if (File.Exists(installed))
+                return installed;
+            foreach (string folder in (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator))
+                foreach (string name in new[] { "chromium", "chrome" })
+                    if (File.Exists(Path.Combine(folder, name)))
+                        return Path.Combine(folder, name);
+            return installed;
         }
 
         private Enum_JobTypes GetJobTypes(string value)

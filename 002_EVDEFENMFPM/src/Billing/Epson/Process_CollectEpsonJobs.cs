@@ -4,7 +4,6 @@ using EVDEFEN.Commons.FilesProtocol;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
 using EVDEFEN.Commons.PrintJob;
 using EVDEFEN.Commons.SettingsMFPM;
-using EVDEFEN.MFPM.PrintersControl.Globals;
 using EVDEFEN.MFPM.PrintersControl.Printers;
 using System;
 using System.Collections.Generic;

@@ -10,6 +10,7 @@ namespace EVDEFEN.MFPM.Billing.Ricoh
 	using EVDEFEN.MFPM.Billing.Ricoh.Parser;
 	using EVDEFEN.MFPM.Billing.Ricoh.Session;
 	using EVDEFEN.MFPM.PrintersControl.Printers;
+	using EVDEFEN.MFPM.Service.Business.Toshiba;
 	using System;
 	using System.Collections.Generic;
 	using System.Text;

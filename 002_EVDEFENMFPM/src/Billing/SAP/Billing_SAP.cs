@@ -1,3 +1,4 @@
+using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.CommonsControl;
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
@@ -579,7 +580,7 @@ namespace EVDEFEN.MFPM.Billing.SAP
         public List<Job_SAP> GetSAPJobs(string fileToParser, Trace trace)
         {
             List<Job_SAP> jobsList = new List<Job_SAP>();
-            Commons commons = Core.Instance.Commons;
+            var commons = Core.Instance.Commons;
 
             trace.Write("Verificando as linhas do arquivo");
             List<string> lines = GetLines(fileToParser, trace);

@@ -72,7 +72,7 @@ namespace EVDEFEN.MFPM.Billing.Samsung
         /// is recorded as seen before it is parsed, so a line that later fails to parse is never
         /// retried.
         /// </summary>
-        private bool IsDuplicated(string line)
+        internal bool IsDuplicated(string line)
         {
             if (ExistJobInList(_printer.Identification, line))
                 return true;

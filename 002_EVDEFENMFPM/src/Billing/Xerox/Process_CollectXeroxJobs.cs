@@ -1,5 +1,4 @@
 using EVDEFEN.MFPM.Billing.Xerox.WorkCentre5335;
-using EVDEFEN.Commons.Core.BillingDatabase;
 using System.Collections.Generic;
 using System;
 using System.Threading;

@@ -1,6 +1,4 @@
 using System;
-using EVDEFEN.Commons.Core.Logger;
-using EVDEFEN.Commons.Core.Logger.LogTypes;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.FilesProtocol;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
@@ -12,11 +10,7 @@ using EVDEFEN.MFPM.Billing;
 using EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba;
 using System.Diagnostics;
 using EVDEFEN.MFPM.Service.Business.Toshiba;
-using EVDEFEN.MFPM.Commons.Models;
-using EVDEFEN.MFPM.Database.EntityFramework.DAL;
-using EVDEFEN.Commons.Core.DatabaseOperations;
-using EVDEFEN.MFPM.Database.EntityFramework.Entidades;
-using EVDEFEN.MFPM.Database.EntityFramework.DAL.IT;
+using Trace = EVDEFEN.Commons.Core.TraceControl.Trace;
 
 namespace EVDEFEN.MFPM.Service.Business
 {

@@ -451,7 +451,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
             String contentResponse;
             try
             {
-                EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication comm = new EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication();
+                Communication comm = new Communication();
                 // The raw request is sent to port 8080, the same port named in the Host and
                 // Referer headers.
                 comm.SendPacket(data.ToArray(), _ipAddress, 8080, out response, out contentResponse);
@@ -534,7 +534,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
             String contentResponse;
             try
             {
-                EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication comm = new EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication();
+                Communication comm = new Communication();
                 comm.SendPacket(data.ToArray(), _ipAddress, 8080, out response, out contentResponse);
 
                 // The same status check as in the print clear. A response without this phrase is
@@ -612,7 +612,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
             String contentResponse;
             try
             {
-                EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication comm = new EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication();
+                Communication comm = new Communication();
                 comm.SendPacket(data.ToArray(), _ipAddress, 8080, out response, out contentResponse);
 
                 // The same status check as in the print clear. A response without this phrase is
@@ -692,7 +692,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
             String contentResponse;
             try
             {
-                EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication comm = new EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs.Communication();
+                Communication comm = new Communication();
                 comm.SendPacket(data.ToArray(), _ipAddress, 8080, out response, out contentResponse);
 
                 // The clear counts as successful only when the response text contains this status
