@@ -191,7 +191,7 @@ namespace EVDEFEN.MFPM.Billing.Kyocera
 
                         try
                         {
-                            date = "2019/" + utils.GetValueDoubleQuotes(currentLine) + ":00";
+                            date = DateTime.Now.Year + "/" + utils.GetValueDoubleQuotes(currentLine) + ":00";
                             currentDateJobBilling = DateTime.Parse(date, provider);
                             job.Time = currentDateJobBilling;
                         }

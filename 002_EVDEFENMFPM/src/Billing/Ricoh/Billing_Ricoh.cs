@@ -616,6 +616,7 @@ namespace EVDEFEN.MFPM.Billing.Ricoh
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetNewestFaxReceivedJobs com: " + jobsList.Count + " jobs(s)");
 						break;
 					case ParserType.FaxSent:
+						jobsList = this.GetJobsFromHtmlFaxParser(printer, page);
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetJobsFromHtmlFaxParser com: " + jobsList.Count + " jobs(s)");
 						jobsList = this.GetNewestFaxSentJobs(printer, jobsList);
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetNewestFaxSentJobs com: " + jobsList.Count + " jobs(s)");

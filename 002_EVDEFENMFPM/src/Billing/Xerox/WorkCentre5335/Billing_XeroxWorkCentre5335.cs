@@ -75,7 +75,7 @@ namespace EVDEFEN.MFPM.Billing.Xerox.WorkCentre5335
                             // JavaScriptSerializer. A semicolon inside a title or user name is
                             // removed along with it.
                             lines = lines.Replace("var jHst=", "").Replace(";","");
-                            jbHst = new JavaScriptSerializer().Deserialize<List<Object>>(lines);
+                            jbHst = new List<Object>(new JavaScriptSerializer().Deserialize<List<Object[]>>(lines));
                             break;
                         }
                     }

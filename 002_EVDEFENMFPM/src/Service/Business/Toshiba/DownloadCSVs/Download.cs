@@ -96,12 +96,12 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs
             }
 
             StringBuilder filePath = new StringBuilder(path);
-            filePath.Append(@"\");
+            filePath.Append(Path.DirectorySeparatorChar);
             filePath.Append(DateTime.Now.Ticks.ToString() + "-");
             filePath.Append(_session.IPAddress + "-" + Session.SerialNumber);
             filePath.Append(prefix);
             filePath.Append(DateTime.Now.ToString("yyyyMMdd_HHmmss"));
-            filePath.Append(".CSV");
+            filePath.Append(".csv");
 
             string fileDestinyPath = filePath.ToString();
 
