@@ -150,6 +150,19 @@ class Handler(BaseHTTPRequestHandler):
             for j in jobs:
                 if j["key"] == key:
                     return self.reply('<html><head><script>\nJobDetail[6] = "%d";\nJobDetail[7] = "%d";\n</script></head></html>\n' % (j["pages"], j["sets"]))
+        # The older KM-2810 pages: job keys ten a page (none past the end), details as rows.
+        if path == "/start/LogPrintJob.htm":
+            page = int(self.query.get("arg3", ["1"])[0])
+            keys = "".join('Index = %d;\nJobKey[Index] = "%d";\n' % (i, j["key"]) for i, j in enumerate(jobs[(page - 1) * 10:page * 10]))
+            return self.reply("<html><head><script>\n%s</script></head></html>\n" % keys)
+        if path == "/start/LogPrintDetail.htm":
+            key = int(self.query.get("arg3", ["0"])[0])
+            for j in jobs:
+                if j["key"] == key:
+                    rows = ['RO2ColRow(Job[1],sJobType["%d"]);' % (2 if j["status"] == 2 else 1), 'RO2ColRow(Job[5],"%s");' % j["name"],
+                            'RO2ColRow(Job[23],"%s");' % j["date"], 'RO2ColRow(Job[24],"%s");' % j["user"],
+                            'RO2ColRow(Job[57],"%d");' % j["pages"], 'RO2ColRow(Dist[16],"%d/%d");' % (j["sets"], j["sets"])]
+                    return self.reply("<html><head><script>\n%s\n</script></head></html>\n" % "\n".join(rows))
         self.reply("", 404)
 
     # Brother: the print log settings page (Basic auth) and the log itself as CSV, dates day first.

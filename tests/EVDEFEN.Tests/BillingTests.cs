@@ -28,7 +28,7 @@ namespace EVDEFEN.Tests
     /// stubs/printer_web/jobs.json): each pass leaves in WorkFolder a KBF holding the jobs the
     /// stand-in served, and a pass that finds no new job writes none.
     /// </summary>
-    public class BillingTests
+    public partial class BillingTests
     {
         private static Trace NewTrace()
         {

@@ -1,0 +1,33 @@
+using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.SettingsMFPM;
+using EVDEFEN.MFPM.PrintersControl.Printers;
+using EVDEFEN.MFPM.Service.Business;
+using Xunit;
+
+namespace EVDEFEN.Tests
+{
+    /// <summary>
+    /// Toshiba billing reads its counters over SNMP (Device, 008), so this test comes into the
+    /// build with Device; it also needs the Toshiba stand-in printer of snmpsim on 127.0.0.20.
+    /// The printer web stand-in clears its log on CLEAR=Print, so run it once per stubs/start.
+    /// </summary>
+    public partial class BillingTests
+    {
+        [Fact]
+        public void Toshiba_PrintLogCsvIsDownloadedBilledAndClearedOnThePrinter()
+        {
+            Sandbox.Use();
+            Settings_MFPM.Instance.Printer_Toshiba.CollectCSVLogin = "admin";
+            Settings_MFPM.Instance.Printer_Toshiba.CollectCSVPassword = "123456";
+            Printer printer = Registered(Enum_Manufacturers.Toshiba, "127.0.0.20", "TSB5005AC01", "e-STUDIO5005AC");
+            new Process_CollectToshibaJobs(NewTrace(), printer).Process();
+            Assert.Equal(new[] {
+                Job("gabriel", Enum_JobTypes.Print, 3, 0, "2026-12-09T10:05:00"),
+                Job("helena", Enum_JobTypes.Copy, 2, 0, "2026-12-09T09:30:00"),
+                Job("gabriel", Enum_JobTypes.Print, 5, 0, "2026-12-09T08:20:00") }, Jobs(printer.SerialNumber));
+
+            new Process_CollectToshibaJobs(NewTrace(), printer).Process();
+            Assert.Single(KbfFiles());
+        }
+    }
+}
