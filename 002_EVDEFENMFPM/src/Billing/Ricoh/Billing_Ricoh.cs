@@ -10,6 +10,7 @@ namespace EVDEFEN.MFPM.Billing.Ricoh
 	using EVDEFEN.MFPM.Billing.Ricoh.Parser;
 	using EVDEFEN.MFPM.Billing.Ricoh.Session;
 	using EVDEFEN.MFPM.PrintersControl.Printers;
+	using EVDEFEN.MFPM.Service.Business.Toshiba;
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
@@ -615,6 +616,7 @@ namespace EVDEFEN.MFPM.Billing.Ricoh
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetNewestFaxReceivedJobs com: " + jobsList.Count + " jobs(s)");
 						break;
 					case ParserType.FaxSent:
+						jobsList = this.GetJobsFromHtmlFaxParser(printer, page);
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetJobsFromHtmlFaxParser com: " + jobsList.Count + " jobs(s)");
 						jobsList = this.GetNewestFaxSentJobs(printer, jobsList);
 						this._trace.Write("ProviderManager::ProcessJobsPage: Retorno do GetNewestFaxSentJobs com: " + jobsList.Count + " jobs(s)");
