@@ -1,10 +1,8 @@
 #region Imports
 
-using Commons.Printers.Canon;
 using System;
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.GetHTML.Printers.Canon;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules;
 using System.Threading;

@@ -64,7 +64,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // Fetches the Chromium revision that PuppeteerSharp launches below; the first call on
             // a machine needs network access to download it.
-            await new BrowserFetcher().DownloadAsync(706915);
+            await new BrowserFetcher().DownloadAsync();
             Trace.Write("passou o BrowserFetcher");
 
             // Headless launch with certificate errors ignored and sandboxing off, so the devices'
@@ -72,7 +72,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             var browserCreateOptions = new LaunchOptions
             {
                 Headless = true,
-                IgnoreHTTPSErrors = true,
+                AcceptInsecureCerts = true,
                 Devtools = false,
                 Args = new string[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" }
             };
@@ -85,11 +85,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
                     // Waits five seconds before navigating, which gives the new page time to
                     // settle.
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
 
                     await page.GoToAsync(url);
                     var pageList = await page.Browser.PagesAsync();
-                    Page nextPage = null;
+                    IPage nextPage = null;
 
                     // nextPage is assigned only when the opened page has moved off about:blank;
                     // otherwise it stays null.
@@ -106,7 +106,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     Trace.Write("passou o foreach");
                     // Waits another five seconds so the counter table has time to render before it
                     // is queried.
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
 
 
                     Trace.Write("vai entrar no totalMonoLine");
@@ -224,6 +224,77 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         }
 
 
+
+        /// <summary>
+        /// Any answer on colorant entries 2 to 4 marks the plotter as color. Like the serial, it is
+        /// read with the community "public".
+        /// </summary>
+        public bool GetIsColor()
+        {
+            for (int i = 2; i <= 4; i++)
+            {
+                if (Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.2.1.43.12.1.1.4.1." + i) != "")
+                    return true;
+            }
+            return false;
+        }
+
+        public bool GetIsScan()
+        {
+            return false;
+        }
+
+        public string GetMacAdress()
+        {
+            try
+            {
+                return Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.4.1.1602.1.3.1.13.0");
+            }
+            catch
+            {
+                return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// The ink tanks of the Printer MIB supplies table, rows 1, 2, … up to the first empty
+        /// description; the color is taken from the description.
+        /// </summary>
+        public List<Supply> GetSuppliesList()
+        {
+            List<Supply> supplies = new List<Supply>();
+            for (int i = 1; i <= 16; i++)
+            {
+                string description = Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.2.1.43.11.1.1.6.1." + i);
+                if (string.IsNullOrEmpty(description)) break;
+                int max, level;
+                Supply supply = new Supply();
+                supply.Description = description;
+                supply.MaxCapacity = int.TryParse(Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.2.1.43.11.1.1.8.1." + i), out max) ? max : -2;
+                supply.Level = int.TryParse(Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.2.1.43.11.1.1.9.1." + i), out level) ? level : -2;
+                string color = description.ToLower();
+                if (color.Contains("black")) supply.ColorantValue = Enum_TonerTypes.Black;
+                else if (color.Contains("cyan")) supply.ColorantValue = Enum_TonerTypes.Cyan;
+                else if (color.Contains("magenta")) supply.ColorantValue = Enum_TonerTypes.Magenta;
+                else if (color.Contains("yellow")) supply.ColorantValue = Enum_TonerTypes.Yellow;
+                if (supply.MaxCapacity != 0) supply.CalcStatusSupply();
+                supply.DateTimeRead = DateTime.Now;
+                supplies.Add(supply);
+            }
+            return supplies;
+        }
+
+        public string LoadModel()
+        {
+            try
+            {
+                return Snmp.ReadOID(IpAddress, "public", ".1.3.6.1.2.1.43.5.1.1.16.1");
+            }
+            catch
+            {
+                return string.Empty;
+            }
+        }
 
         /// <summary>
         /// Filters the input down to its digit characters. A null input throws.

@@ -1,6 +1,5 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.Canon;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -83,10 +82,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 var browserFetcher = new PuppeteerSharp.BrowserFetcher();
                 // Downloads the fixed browser revision before each launch; the first call needs
                 // network access and disk space for the download.
-                await browserFetcher.DownloadAsync(706915);
+                await browserFetcher.DownloadAsync();
                 PuppeteerSharp.LaunchOptions options = new PuppeteerSharp.LaunchOptions();
                 options.Headless = true;
-                options.IgnoreHTTPSErrors = true;
+                options.AcceptInsecureCerts = true;
                 using (var browserr = await PuppeteerSharp.Puppeteer.LaunchAsync(options))
                 {
                     using (var pagee = await browserr.NewPageAsync())
@@ -103,11 +102,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                         await pagee.ClickAsync("#USERNAME");
                         // The one-second pauses after each click give the field time to take focus
                         // before typing.
-                        await pagee.WaitForTimeoutAsync(1000);
+                        await Task.Delay(1000);
                         await pagee.TypeAsync("#USERNAME", canonConfig.Login.ToString());
 
                         await pagee.ClickAsync("#PASSWORD_T");
-                        await pagee.WaitForTimeoutAsync(1000);
+                        await Task.Delay(1000);
                         await pagee.TypeAsync("#PASSWORD_T", canonConfig.Password.ToString());
 
                         await pagee.ClickAsync(".ButtonEnable");
@@ -252,6 +251,46 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 }
 
                 return listCounter;
+            }
+
+            public string GetFirmware()
+            {
+                string value = "";
+                try
+                {
+                    value = Snmp.ReadOID(this.IpAdress, this.Community, ".1.3.6.1.4.1.2699.1.2.1.2.1.1.3.1");
+                    if (value.Trim() != "")
+                        value = value.Split(new char[] { ';' })[6].Replace("VER:", "");
+                }
+                catch { return string.Empty; }
+                return value;
+            }
+
+            public bool GetIsScan()
+            {
+                return false;
+            }
+
+            public string GetMacAdress()
+            {
+                string value = "";
+                try
+                {
+                    value = Snmp.ReadOID(this.IpAdress, this.Community, ".1.3.6.1.4.1.1602.1.3.1.13.0");
+                }
+                catch { return string.Empty; }
+                return value;
+            }
+
+            public string LoadModel()
+            {
+                string value = "";
+                try
+                {
+                    value = Snmp.ReadOID(this.IpAdress, this.Community, ".1.3.6.1.2.1.43.5.1.1.16.1");
+                }
+                catch { return string.Empty; }
+                return value;
             }
 
             /// <summary>

@@ -7,10 +7,8 @@ using System.Xml;
 using System.IO;
 
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.Exceptions;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
-using EVDEFEN.Commons.SettingsMFPM.Language;
 using HtmlAgilityPack;
 
 #endregion

@@ -259,6 +259,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             return false;
         }
 
+        public string GetMacAdress()
+        {
+            try
+            {
+                return Snmp.ReadOID(_ip, community, ".1.3.6.1.4.1.1602.1.3.1.13.0");
+            }
+            catch
+            {
+                return string.Empty;
+            }
+        }
+
         public List<Supply> GetSuppliesList()
         {
             List<Supply> listSupply = new List<Supply>();

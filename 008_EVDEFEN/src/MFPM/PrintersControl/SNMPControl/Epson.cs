@@ -5,12 +5,10 @@ using System.Net;
 using System.Threading;
 
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.Exceptions;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
 
 
-using EVDEFEN.Commons.SettingsMFPM.Language;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.EpsonModelsRules;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl

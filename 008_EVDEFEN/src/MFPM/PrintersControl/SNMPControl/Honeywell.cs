@@ -1,8 +1,5 @@
 using HtmlAgilityPack;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.MFPM.PrintersControl.Device.Honeywell;
-using EVDEFEN.MFPM.PrintersControl.Device.Scanners.Honeywell;
-using EVDEFEN.MFPM.PrintersControl.Device.Toners.Honeywell;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,6 @@ using System.Text;
 using System.Net;
 using System.Net.Sockets;
 using EVDEFEN.MFPM.PrintersControl;
-using Core;
 
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Net;
 using System.Net.Sockets;
-using MFPMWS;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 {

@@ -1,5 +1,4 @@
 using HtmlAgilityPack;
-using EVDEFEN.MFPM.SettingsControl;
 using System;
 using System.Collections.Generic;
 

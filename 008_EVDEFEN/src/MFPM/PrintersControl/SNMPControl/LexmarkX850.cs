@@ -1,4 +1,3 @@
-using EVDEFEN.MFPM.Core.Interfaces.SnmpControl;
 using System;
 using System.Collections.Generic;
 

@@ -3,10 +3,12 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.Net.Protocols.PingEVDEFEN;
 using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
+using AsnObjectIdentifier = EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows.AsnObjectIdentifier;
+using SnmpVarBind = EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows.SnmpVarBind;
+using SnmpVarBindList = EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows.SnmpVarBindList;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 {

@@ -20,6 +20,23 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
 		#endregion
 
+		/// <summary>prtMarkerSuppliesType values (RFC 3805) that the rules assign to Type.</summary>
+		public static class SupplyType
+		{
+			public const int sckDeveloper = 10;
+			public const int sckFuser = 15;
+			public const int sckTonerCartridge = 21;
+			/// <summary>The drum (photoconductor) unit: opc.</summary>
+			public const int sckPrintCartridge = 9;
+		}
+
+		/// <summary>prtMarkerSuppliesSupplyUnit values that the rules assign to Unit.</summary>
+		public static class SupplyUnit
+		{
+			/// <summary>No unit given (the level is already a percent).</summary>
+			public const int sckNone = 0;
+		}
+
 		public string PartNumber
 		{
 			get { return _partNumber; }

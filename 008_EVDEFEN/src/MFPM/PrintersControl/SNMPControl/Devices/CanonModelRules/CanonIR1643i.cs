@@ -152,8 +152,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
         {
             _trace.Write("Iniciando no método...");
             string urlLogin = "http://" + IpAdress;
-            await new BrowserFetcher().DownloadAsync(706915);
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, IgnoreHTTPSErrors = true }))
+            await new BrowserFetcher().DownloadAsync();
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true }))
             {
                 using (var page = await browser.NewPageAsync())
                 {
@@ -163,13 +163,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                     await page.WaitForSelectorAsync("#i0014");
                     await page.WaitForSelectorAsync("#i0016");
                     await page.ClickAsync("#i0012A");
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#i0014");
                     await page.TypeAsync("#i0014", canonConfig.Login.ToString());
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#i0016");
                     await page.TypeAsync("#i0016", canonConfig.Password.ToString());
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#submitButton");
                     string xpath = "";
                     xpath = "//*[@id=\"deviceStatusModule\"]/table/tbody/tr[1]/td/span[1]/img/@src";
@@ -219,8 +219,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
         {
             _trace.Write("Iniciando no método gwsl...");           
             string urlLogin = "http://" + IpAdress;
-            await new BrowserFetcher().DownloadAsync(706915);
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, IgnoreHTTPSErrors = true }))
+            await new BrowserFetcher().DownloadAsync();
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true }))
             {
                 using (var page = await browser.NewPageAsync())
                 {
@@ -230,13 +230,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                     await page.WaitForSelectorAsync("#i0014");
                     await page.WaitForSelectorAsync("#i0016");
                     await page.ClickAsync("#i0012A");
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#i0014");
                     await page.TypeAsync("#i0014", canonConfig.Login.ToString());
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#i0016");
                     await page.TypeAsync("#i0016", canonConfig.Password.ToString());
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.ClickAsync("#submitButton");
                     List<Supply> suppliesList = new List<Supply>();
                     Supply supplyBlack = new Supply();

@@ -38,15 +38,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             List<Counter> listCounter = new List<Counter>();
             string url = "https://" + IpAdress;
             Counter general = new Counter(CounterType.General);
-            await new BrowserFetcher().DownloadAsync(706915);
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, IgnoreHTTPSErrors = true, Devtools = false, Args = new[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" } }))
+            await new BrowserFetcher().DownloadAsync();
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true, Devtools = false, Args = new[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" } }))
             {
                 using (var page = await browser.NewPageAsync())
                 {
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     await page.GoToAsync(url);
                     var pageList = await page.Browser.PagesAsync();
-                    Page nextPage = null;
+                    IPage nextPage = null;
                     foreach (var pageItem in pageList)
                     {
                         if(page.Url!="about:blank")
@@ -55,19 +55,19 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                             break;
                         }
                     }
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     await nextPage.WaitForSelectorAsync("#logonBtnScreen_1020");
                     await nextPage.ClickAsync("#logonBtnScreen_1020");
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     await nextPage.WaitForSelectorAsync("#Top06Screen_1000");
                     await nextPage.ClickAsync("#Top06Screen_1000");
                     
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     await nextPage.WaitForSelectorAsync("#List00Screen_8200");
                     await nextPage.ClickAsync("#List00Screen_8200");
                    
 
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     var totalMonoLine = await nextPage.QuerySelectorAllHandleAsync("#DCnt01Screen_8210").EvaluateFunctionAsync<string[]>("elements => elements.map(el => el.innerHTML)");
                     var totalColorLine = await nextPage.QuerySelectorAllHandleAsync("#DCnt02Screen_8210").EvaluateFunctionAsync<string[]>("elements => elements.map(el => el.innerHTML)");
                     var totalDoisladosLine = await nextPage.QuerySelectorAllHandleAsync("#DCnt06Screen_8210").EvaluateFunctionAsync<string[]>("elements => elements.map(el => el.innerHTML)");
@@ -88,10 +88,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                     general.Mono = general.Mono + general.Doislados;
                     general.Total = general.Mono + general.Color; 
                     listCounter.Add(general);
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
                     await nextPage.WaitForSelectorAsync("#logOut");
                     await nextPage.ClickAsync("#logOut");
-                    await page.WaitForTimeoutAsync(3000);                  
+                    await Task.Delay(3000);                  
                     await nextPage.DisposeAsync();
                     await nextPage.CloseAsync();
                     await page.DisposeAsync();                    

@@ -197,6 +197,25 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
 
         }
 
+        public bool GetIsScan()
+        {
+            return false;
+        }
+
+        public string GetMacAdress()
+        {
+            string macAdress = "";
+            try
+            {
+                macAdress = Snmp.ReadOID(IpAdress, Community, ".1.3.6.1.4.1.1602.1.3.1.13.0");
+            }
+            catch
+            {
+                return string.Empty;
+            }
+            return macAdress;
+        }
+
         #region Funções antigas
 
         private bool AcceptAllCertifications(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certification, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)

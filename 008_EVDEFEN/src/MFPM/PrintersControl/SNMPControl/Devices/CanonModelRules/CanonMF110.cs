@@ -227,6 +227,25 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             return firmware;
         }
 
+        public bool GetIsScan()
+        {
+            return false;
+        }
+
+        public string GetMacAdress()
+        {
+            string macAdress = "";
+            try
+            {
+                macAdress = Snmp.ReadOID(IpAdress, Community, ".1.3.6.1.4.1.1602.1.3.1.13.0");
+            }
+            catch
+            {
+                return String.Empty;
+            }
+            return macAdress;
+        }
+
         private bool AcceptAllCertifications(object sender, X509Certificate certification, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             return true;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.MFPM.EFG.Entitys;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.SNMP;
-using EVDEFEN.Commons.Core.FileLog;
 using System.Xml;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules

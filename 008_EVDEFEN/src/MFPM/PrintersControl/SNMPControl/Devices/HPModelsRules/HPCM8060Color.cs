@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.SNMP;
-using EVDEFEN.Commons.Core.FileLog;
 using System.Net;
 using System.Net.Sockets;
 

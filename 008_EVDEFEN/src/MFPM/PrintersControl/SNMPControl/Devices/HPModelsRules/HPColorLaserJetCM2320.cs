@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.SNMP;
-using EVDEFEN.Commons.Core.FileLog;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Models;
-using SimpleSnmp;
 using EVDEFEN.Commons.Core.EnumsControl;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules

@@ -1,4 +1,3 @@
-using Core;
 using System.Collections.Generic;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules

@@ -1,4 +1,3 @@
-using SettingsMFPM;
 using System;
 using System.Collections.Generic;
 using System.Net;

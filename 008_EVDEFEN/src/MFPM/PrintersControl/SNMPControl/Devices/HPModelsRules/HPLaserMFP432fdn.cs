@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using EVDEFEN.Commons.Core.Data.Devices.MSManagementData.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EVDEFEN.MFPM.EFG.Entitys;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Utility;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 {

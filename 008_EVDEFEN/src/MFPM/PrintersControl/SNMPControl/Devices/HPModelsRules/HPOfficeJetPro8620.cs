@@ -1,6 +1,4 @@
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OIDs;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Interfaces;
 using System.Collections.Generic;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using EVDEFEN.MFPM.PrintersControl.DataLogic;
-using EVDEFEN.MFPM.PrintersControl.GeneralControls;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.ModelRules;
-using static EVDEFEN.MFPM.PrintersControl.SNMPControl.Globals;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.MessageProtocol;
 using System.Security.Cryptography.X509Certificates;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.EpsonModelsRules;
 using System.Data.SqlClient;

@@ -1,15 +1,7 @@
 using System;
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.Server;
-using UI_Model.Core.ImplementationClasses;
-using UI_Model.Core.Interfaces;
-using UI_Model.SNMPControl.States;
-using EVDEFEN.Commons.Interfaces;
 using System.Windows.Forms;
-using EVDEFEN.PHM.Commons.Core;
-using static EVDEFEN.PHM.Commons.Core.DefaultValues;
-using static EVDEFEN.MFPM.Core.DefaultValues;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.LogCore;
 using EVDEFEN.MFPM.PrintersControl;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules

@@ -1,5 +1,4 @@
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.LogCore;
 using EVDEFEN.MFPM.PrintersControl;
 using System;
 using System.Collections.Generic;

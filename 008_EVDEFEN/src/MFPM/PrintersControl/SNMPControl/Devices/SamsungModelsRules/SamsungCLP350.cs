@@ -1,7 +1,5 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.HelperExtensions.Core;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Interfaces;
 using System;
 using System.Collections.Generic;
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.LogCore;
 using EVDEFEN.MFPM.PrintersControl;
 using HtmlAgilityPack;
-using EVDEFEN.Commons.Core.ValueNexuoCore;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
 {

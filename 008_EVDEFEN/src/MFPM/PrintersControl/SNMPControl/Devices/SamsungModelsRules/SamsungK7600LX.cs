@@ -1,5 +1,4 @@
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Interfaces;
 using System;
 using System.Collections.Generic;
 

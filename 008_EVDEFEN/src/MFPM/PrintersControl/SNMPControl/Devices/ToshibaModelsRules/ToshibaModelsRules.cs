@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EVDEFEN.Commons.Core.FunctionsControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 

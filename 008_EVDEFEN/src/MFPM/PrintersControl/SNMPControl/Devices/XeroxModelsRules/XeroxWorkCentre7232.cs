@@ -1,7 +1,6 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using System;
 using System.Collections.Generic;
-using Snmp = EVDEFEN.MFPM.PrintersControl.SNMPControl.Utils;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
 {

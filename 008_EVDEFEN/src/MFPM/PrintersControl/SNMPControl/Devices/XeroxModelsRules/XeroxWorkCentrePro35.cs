@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Snmp = EVDEFEN.MFPM.PrintersControl.SNMPControl.Utils;
 
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
