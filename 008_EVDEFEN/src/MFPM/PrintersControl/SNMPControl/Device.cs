@@ -286,12 +286,19 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 Step("IsColor", () => IsColor = GetIsColor());
                 Step("Status", () =>
                 {
+                    // A class that keeps its own level and text in _nivel/_status (as the generic
+                    // reading does) is left as it set them; otherwise they are what it returned.
                     Enum_AlertsLevels nivel = Enum_AlertsLevels.Unknown;
                     string status = "";
+                    _status = null;
                     GetStatus(ref nivel, ref status);
-                    Nivel = nivel;
-                    Status = status ?? "";
+                    if (_status == null)
+                    {
+                        _nivel = nivel;
+                        _status = status ?? "";
+                    }
                 });
+                if (_status == null) _status = "";
             }
             if (rules.CollectDeviceToKSF)
             {
