@@ -17,7 +17,6 @@ namespace EVDEFEN.Tests
             return Device.GetDevice(ip, "public", rules);
         }
 
-#if HP_BUILT
         [Fact]
         public void HpIsReadThroughItsMfpCountersRule()
         {
@@ -35,7 +34,6 @@ namespace EVDEFEN.Tests
             Assert.Equal(60, device.Toner.LevelTonerBlack);
             Assert.Equal(50, device.MPLife);
         }
-#endif
 
         [Fact]
         public void XeroxTonerComesFromItsModelOidAndTheAlertSetsTheStatus()

@@ -219,7 +219,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         {
             switch (maker)
             {
-                //HP
+                case Enum_Manufacturers.HP: return new HP();
                 case Enum_Manufacturers.Xerox: return new Xerox();
                 case Enum_Manufacturers.Kyocera: return new Kyocera();
                 case Enum_Manufacturers.Canon: return new Canon(ip);

@@ -94,7 +94,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
             Level.Add("unexpectedTypeInTray", Enum_AlertsLevels.NotEvaluated);
             Level.Add("65781", Enum_AlertsLevels.OtherError);
             Level.Add("65780", Enum_AlertsLevels.NotEvaluated);
-            Level.Add("65778 ", Enum_AlertsLevels.OtherError);
+            Level.Add("65778", Enum_AlertsLevels.OtherError);
             Level.Add("65777", Enum_AlertsLevels.OtherError);
             Level.Add("65737", Enum_AlertsLevels.OtherError);
             Level.Add("65738", Enum_AlertsLevels.OtherError);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules;
 using System.Security.Cryptography.X509Certificates;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.EpsonModelsRules;
 using System.Data.SqlClient;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
