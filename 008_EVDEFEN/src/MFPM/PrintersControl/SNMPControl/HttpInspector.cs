@@ -119,12 +119,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 			
 			int amt = 0;
 			string response = "";
+			// The decoder keeps a multi-byte character split between two chunks whole.
+			Decoder decoder = Encoding.UTF8.GetDecoder();
+			char[] chars = new char[Encoding.UTF8.GetMaxCharCount(256)];
 
 			do {
 
 				// A Read of 0 bytes marks the end of the stream and ends the loop.
 				amt = stream.Read(chunk, 0, 256);
-				response += Encoding.UTF8.GetString(chunk, 0, amt);
+				response += new string(chars, 0, decoder.GetChars(chunk, 0, amt, chars, 0, amt == 0));
 
 			} while (amt > 0);
 
