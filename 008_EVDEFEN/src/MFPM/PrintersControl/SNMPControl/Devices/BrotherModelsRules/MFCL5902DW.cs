@@ -8,6 +8,7 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Windows.Forms;
+using Trace = EVDEFEN.Commons.Core.TraceControl.Trace;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
 {
