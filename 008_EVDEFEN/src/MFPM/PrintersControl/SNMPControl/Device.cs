@@ -273,7 +273,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         private void Collect(DeviceCollectRules rules)
         {
             bool any = rules.CollectDeviceToKBF || rules.CollectDeviceToKCF || rules.CollectDeviceToKMF || rules.CollectDeviceToKSF;
-            Step("Model", () => Model = GetModel() ?? "");
+            // A printer found by its web pages already has its model.
+            if (string.IsNullOrEmpty(Model)) Step("Model", () => Model = GetModel() ?? "");
             if (any) Step("SerialNumber", () => SerialNumber = GetSerialNumber() ?? "");
             if (rules.CollectDeviceToKMF)
             {
