@@ -9,6 +9,7 @@ using EVDEFEN.MFPM.Billing.Generic;
 using EVDEFEN.MFPM.PrintersControl.Printers;
 using PuppeteerSharp;
 using System;
+using EVDEFEN.MFPM.Class;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -54,7 +55,7 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
             try
             {
-                using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions { Headless = true, AcceptInsecureCerts = true, Args = BrowserArgs }))
+                using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions { Headless = true, ExecutablePath = Utils.FindBrowser(string.Empty), AcceptInsecureCerts = true, Args = Utils.BrowserArgs }))
                 using (var page = await browser.NewPageAsync())
                 {
                     await page.GoToAsync(url);
@@ -217,8 +218,8 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
             try
             {
-                string localchrome = FindBrowser(@"C:\Program Files\chrome-win\chrome.exe");
-                var launchOptions = new LaunchOptions { Headless = true, ExecutablePath = localchrome, AcceptInsecureCerts = true, Args = BrowserArgs };
+                string localchrome = Utils.FindBrowser(@"C:\Program Files\chrome-win\chrome.exe");
+                var launchOptions = new LaunchOptions { Headless = true, ExecutablePath = localchrome, AcceptInsecureCerts = true, Args = Utils.BrowserArgs };
 
 
                 if (File.Exists(localchrome))
@@ -386,26 +387,6 @@ namespace EVDEFEN.MFPM.Billing.Epson
                 _trace.Write("Exception EPSON Inner: " + e.InnerException?.ToString());
             }
 
-        }
-
-        /// <summary>
-        /// Chromium run as root needs no sandbox, and on a closed network must not reach out for
-        /// its own services.
-        /// </summary>
-        private static readonly string[] BrowserArgs = { "--no-sandbox", "--disable-background-networking", "--disable-component-update", "--disable-sync", "--no-first-run" };
-
-        /// <summary>
-        /// The installed browser: the given path, else chromium or chrome on the machine's PATH.
-        /// </summary>
-        private static string FindBrowser(string installed)
-        {
-            if (File.Exists(installed))
-                return installed;
-            foreach (string folder in (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator))
-                foreach (string name in new[] { "chromium", "chrome" })
-                    if (File.Exists(Path.Combine(folder, name)))
-                        return Path.Combine(folder, name);
-            return installed;
         }
 
         private Enum_JobTypes GetJobTypes(string value)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -72,6 +73,27 @@ namespace EVDEFEN.MFPM.Class
         public int GetValueDoubleOnlyNumber(string line)
         {
             return Convert.ToInt32(new string(line.Where(char.IsDigit).ToArray()));
+        }
+    
+        /// <summary>
+        /// Arguments of the headless browser: Chromium run as root needs no sandbox, and on a
+        /// closed network must not reach out for its own services.
+        /// </summary>
+        public static readonly string[] BrowserArgs = { "--no-sandbox", "--disable-background-networking", "--disable-component-update", "--disable-sync", "--no-first-run" };
+
+        /// <summary>
+        /// The installed browser the rules drive: the given path, else chromium or chrome on the
+        /// machine's PATH. Nothing downloads a browser.
+        /// </summary>
+        public static string FindBrowser(string installed)
+        {
+            if (!string.IsNullOrEmpty(installed) && File.Exists(installed))
+                return installed;
+            foreach (string folder in (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator))
+                foreach (string name in new[] { "chromium", "chrome" })
+                    if (File.Exists(Path.Combine(folder, name)))
+                        return Path.Combine(folder, name);
+            return installed;
         }
     }
 }
