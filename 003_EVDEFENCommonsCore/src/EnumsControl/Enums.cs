@@ -262,4 +262,28 @@ namespace EVDEFEN.Commons.Core.EnumsControl
         NotSent = 0,
         Sent = 1
     }
+
+    /// <summary>
+    /// Kinds of supply the Pantum rules give Supply.Type (an int): prtMarkerSuppliesType values
+    /// of RFC 3805.
+    /// </summary>
+    public static class Enum_SupplyTypes
+    {
+        public const int Toner = 3;
+        /// <summary>The drum (photoconductor) unit: opc.</summary>
+        public const int DrumUnit = 9;
+    }
+
+    /// <summary>Kinds of toner the Honeywell rule gives Supply.Type (prtMarkerSuppliesType).</summary>
+    public static class Enum_TonersType
+    {
+        public const int Cartridge = 21;
+    }
+
+    /// <summary>Values of Supply.Percent that are not a level.</summary>
+    public static class Enum_TonersPercentControl
+    {
+        /// <summary>The printer gives no level to work the percent out from (RFC 3805 "unknown").</summary>
+        public const int WithoutTimeToCalculate = -2;
+    }
 }

@@ -122,3 +122,16 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.ToshibaModelsRules
         List<Counter> GetCountersList();
     }
 }
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.PantumModelsRules
+{
+    public interface IPantumCounterBehavior
+    {
+        List<Counter> GetCountersList();
+    }
+
+    public interface IPantumSupplyBehavior
+    {
+        List<Supply> GetSuppliesList();
+    }
+}

@@ -1,5 +1,6 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
+using EVDEFEN.MFPM.Class;
 using PuppeteerSharp;
 using System;
 using System.Collections.Generic;
@@ -62,19 +63,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             var general = new Counter(CounterType.General);
 
-            // Fetches the Chromium revision that PuppeteerSharp launches below; the first call on
-            // a machine needs network access to download it.
-            await new BrowserFetcher().DownloadAsync();
-            Trace.Write("passou o BrowserFetcher");
-
-            // Headless launch with certificate errors ignored and sandboxing off, so the devices'
-            // HTTPS pages and self-signed certificates do not stop navigation.
+            // Headless launch of the installed browser with certificate errors ignored, so the
+            // devices' HTTPS pages and self-signed certificates do not stop navigation.
             var browserCreateOptions = new LaunchOptions
             {
                 Headless = true,
                 AcceptInsecureCerts = true,
                 Devtools = false,
-                Args = new string[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" }
+                ExecutablePath = Utils.FindBrowser(string.Empty),
+                Args = Utils.BrowserArgs
             };
 
             using (var browser = await Puppeteer.LaunchAsync(browserCreateOptions))

@@ -1,5 +1,6 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
+using EVDEFEN.MFPM.Class;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -79,13 +80,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 string urlLogin = "http://" + IpAdress;
                 _trace.Write("urlLogin: " + urlLogin);
 
-                var browserFetcher = new PuppeteerSharp.BrowserFetcher();
-                // Downloads the fixed browser revision before each launch; the first call needs
-                // network access and disk space for the download.
-                await browserFetcher.DownloadAsync();
                 PuppeteerSharp.LaunchOptions options = new PuppeteerSharp.LaunchOptions();
                 options.Headless = true;
                 options.AcceptInsecureCerts = true;
+                options.ExecutablePath = Utils.FindBrowser(string.Empty);
+                options.Args = Utils.BrowserArgs;
                 using (var browserr = await PuppeteerSharp.Puppeteer.LaunchAsync(options))
                 {
                     using (var pagee = await browserr.NewPageAsync())

@@ -226,6 +226,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 case Enum_Manufacturers.Okidata: return new Okidata();
                 case Enum_Manufacturers.Panasonic: return new Panasonic();
                 case Enum_Manufacturers.Infoprint: return new Infoprint();
+                case Enum_Manufacturers.Honeywell: return new Honeywell(ip);
+                case Enum_Manufacturers.Pantum: return new Pantum();
                 default: return new Generic();
             }
         }

@@ -12,6 +12,7 @@ using PuppeteerSharp;
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
+using EVDEFEN.MFPM.Class;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 {
@@ -182,37 +183,31 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             trace.Write($"url: {url}");
             Counter general = new Counter(CounterType.General);
 
-            // Downloads the pinned Chromium revision if it is not already present; this must
-            // finish before LaunchAsync can start the browser.
-            await new BrowserFetcher().DownloadAsync(706915);
-            trace.Write("passou o BrowserFetcher");
-
+            // The installed browser; nothing is downloaded.
             LaunchOptions options = new LaunchOptions();
             options.Headless = true;
-            options.IgnoreHTTPSErrors = false;
+            options.AcceptInsecureCerts = false;
             options.Devtools = false;
-            options.Args = new string[]
-                {
-                "--disable-infobars"
-                };
+            options.ExecutablePath = Utils.FindBrowser(string.Empty);
+            options.Args = Utils.BrowserArgs;
 
 
-            using (Browser browser = await Puppeteer.LaunchAsync(options))
+            using (IBrowser browser = await Puppeteer.LaunchAsync(options))
             {
-                using (Page page = await browser.NewPageAsync())
+                using (IPage page = await browser.NewPageAsync())
                 {
                     trace.Write($"page: {page}");
 
                     // The fixed waits give the device's page time to respond and its scripts time
                     // to fill the statistics table before it is queried.
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
 
                     // Passing null for waitUntil leaves the navigation wait condition at the
                     // library default.
                     await page.GoToAsync(url, waitUntil: null);
 
                     var pageList = await page.Browser.PagesAsync();
-                    Page nextPage = null;
+                    IPage nextPage = null;
                     foreach (var pageItem in pageList)
                     {
                         // nextPage is set only when the page has left about:blank; if it is still
@@ -226,7 +221,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     }
 
                     trace.Write($"passou o foreach");
-                    await page.WaitForTimeoutAsync(5000);
+                    await Task.Delay(5000);
 
 
 

@@ -2,6 +2,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 {
     using EVDEFEN.Commons.Core.EnumsControl;
     using EVDEFEN.Commons.Core.TraceControl;
+    using EVDEFEN.MFPM.Class;
     using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.PantumModelsRules;
     using System;
     using System.Collections.Generic;
@@ -197,10 +198,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             Trace.Write("A url da web dessa impressora é: " + url);
 
 
-            // Downloads that browser revision before every launch. This adds time to each status
-            // read.
-            await new BrowserFetcher().DownloadAsync(706915);
-            LaunchOptions opcoes = new LaunchOptions { Headless = true };
+            // The installed browser; nothing is downloaded.
+            LaunchOptions opcoes = new LaunchOptions { Headless = true, ExecutablePath = Utils.FindBrowser(string.Empty), Args = Utils.BrowserArgs };
 
             using (var browser = await Puppeteer.LaunchAsync(opcoes))
             {

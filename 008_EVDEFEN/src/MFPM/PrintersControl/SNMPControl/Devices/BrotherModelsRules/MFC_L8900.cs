@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PuppeteerSharp;
 using System.Threading.Tasks;
+using EVDEFEN.MFPM.Class;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
 {
@@ -36,9 +37,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
 
             string urlLogin = "http://" + _IpAddress;
         
-            var browserFetcher = new BrowserFetcher();
-            await browserFetcher.DownloadAsync(706915);
-            var launchOptions = new LaunchOptions { Headless = true, IgnoreHTTPSErrors = true };
+            var launchOptions = new LaunchOptions { Headless = true, AcceptInsecureCerts = true, ExecutablePath = Utils.FindBrowser(string.Empty), Args = Utils.BrowserArgs };
 
             // Inicia o navegador.
             using (var browser = await Puppeteer.LaunchAsync(launchOptions))
@@ -50,16 +49,16 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
 
                     await page.WaitForSelectorAsync("#LogBox");
                     await page.ClickAsync("#LogBox");
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
                     await page.TypeAsync("#LogBox", brotherConfig.PrinterPassword.ToString());
 
                     await page.WaitForSelectorAsync("#login");
                     await page.ClickAsync("#login");
-                    await page.WaitForTimeoutAsync(2000);
+                    await Task.Delay(2000);
 
                     string urlMaintInfo = "http://" + _IpAddress + "/general/information.html?kind=item";
                     await page.GoToAsync(urlMaintInfo);
-                    await page.WaitForTimeoutAsync(1000);
+                    await Task.Delay(1000);
                     
 
                     List<Counter> listCounter = new List<Counter>();
@@ -121,6 +120,49 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
                 }
             }
 
+        }
+
+        /// <summary>prtGeneralPrinterName.</summary>
+        public string LoadModel()
+        {
+            return Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.2.1.43.5.1.1.16.1");
+        }
+
+        /// <summary>prtGeneralSerialNumber.</summary>
+        public string GetSerialNumber()
+        {
+            return Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.2.1.43.5.1.1.17.1");
+        }
+
+        public string GetFirmware()
+        {
+            return "";
+        }
+
+        public string GetMacAdress()
+        {
+            return "";
+        }
+
+        public bool GetIsColor()
+        {
+            return true;
+        }
+
+        public bool GetIsScan()
+        {
+            return true;
+        }
+
+        /// <summary>The rule reads no status of its own: false leaves it to the generic reading.</summary>
+        public bool GetStatusDevice(ref Commons.Core.EnumsControl.Enum_AlertsLevels nivel, ref string status)
+        {
+            return false;
+        }
+
+        public List<Supply> GetSuppliesList()
+        {
+            return new List<Supply>();
         }
 
     }

@@ -2,6 +2,7 @@ using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
 using EVDEFEN.Commons.SettingsMFPM.Behavior;
+using EVDEFEN.MFPM.Class;
 using PuppeteerSharp;
 using PuppeteerSharp.Input;
 using System;
@@ -152,8 +153,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
         {
             _trace.Write("Iniciando no método...");
             string urlLogin = "http://" + IpAdress;
-            await new BrowserFetcher().DownloadAsync();
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true }))
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true, ExecutablePath = Utils.FindBrowser(string.Empty), Args = Utils.BrowserArgs }))
             {
                 using (var page = await browser.NewPageAsync())
                 {
@@ -219,8 +219,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
         {
             _trace.Write("Iniciando no método gwsl...");           
             string urlLogin = "http://" + IpAdress;
-            await new BrowserFetcher().DownloadAsync();
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true }))
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true, ExecutablePath = Utils.FindBrowser(string.Empty), Args = Utils.BrowserArgs }))
             {
                 using (var page = await browser.NewPageAsync())
                 {

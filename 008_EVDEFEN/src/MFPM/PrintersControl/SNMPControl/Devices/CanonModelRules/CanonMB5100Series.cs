@@ -1,6 +1,7 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.SettingsMFPM;
+using EVDEFEN.MFPM.Class;
 using PuppeteerSharp;
 using PuppeteerSharp.Input;
 using System;
@@ -38,8 +39,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             List<Counter> listCounter = new List<Counter>();
             string url = "https://" + IpAdress;
             Counter general = new Counter(CounterType.General);
-            await new BrowserFetcher().DownloadAsync();
-            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true, Devtools = false, Args = new[] { "--disable-web-security", "--no-sandbox", "--disable-infobars", "--disable-setuid-sandbox", "--ignore-ICertificatePolicy-errors" } }))
+            using (var browser = await Puppeteer.LaunchAsync(new LaunchOptions() { Headless = true, AcceptInsecureCerts = true, Devtools = false, ExecutablePath = Utils.FindBrowser(string.Empty), Args = Utils.BrowserArgs }))
             {
                 using (var page = await browser.NewPageAsync())
                 {
