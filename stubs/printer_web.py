@@ -3,7 +3,8 @@
 (002): the job logs of a Toshiba (admin pages on :8080), Brother, HP, Kyocera, Xerox, Samsung,
 Ricoh, Konica and an Epson (HTTPS on :443), each on the loopback address of the stand-in printer
 of that make. The jobs are made up, in printer_web/jobs.json. Replies are HTTP/1.0 and close the
-connection, never gzipped; Basic auth and logins where the collectors send them.
+connection, never gzipped; Basic auth and logins where the collectors send them. Also the pages
+that the browser-read model rules of 008 open (their own block below).
 Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with openssl if missing)
 """
 import base64
@@ -288,6 +289,25 @@ class Handler(BaseHTTPRequestHandler):
                        % (i, j["result"], i, j["type"], i, j["user"], i, j["name"], i, j["time"].replace(" ", "&nbsp;"), i, j["pages"])
                        for i, j in enumerate(self.data["jobs"], 1))
         self.reply('<html><body><table><tbody id="DoneJobListTableBody">\n%s</tbody></table></body></html>' % rows)
+
+
+# --- Printers read in a headless browser (the PuppeteerSharp rules of 008) ---------------------
+# Their pages are files under printer_web/<make>/, served by their path: a Canon iPF780 plotter
+# (.30, the counter page) and a Honeywell PM43 (.25, system information and print statistics).
+PRINTERS.update({"canon2": ("127.0.0.30", 80, False), "honeywell": ("127.0.0.25", 80, False)})
+
+
+def page_file(self, method, path):
+    folder = os.path.join(HERE, "printer_web", self.server.make)
+    name = os.path.normpath(os.path.join(folder, path.lstrip("/")))
+    if not name.startswith(folder + os.sep) or not os.path.isfile(name):
+        return self.reply("", 404)
+    with open(name, encoding="utf-8") as f:
+        self.reply(f.read())
+
+
+Handler.canon2 = Handler.honeywell = page_file
+# --- end of the browser-read printers ----------------------------------------------------------
 
 
 def certificate(folder):

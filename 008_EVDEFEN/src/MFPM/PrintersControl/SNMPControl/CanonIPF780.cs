@@ -56,9 +56,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             Trace.Write("teste foi? 2");
             List<Counter> listCounter = new List<Counter>();
 
-            // The path is appended to the address exactly as written, space included; the counter
-            // page is read from that URL.
-            string url = "http://" + IpAddress + "/ pages/_equpusr.htm";
+            string url = "http://" + IpAddress + "/pages/_equpusr.htm";
             Trace.Write("url: " + url);
 
             var general = new Counter(CounterType.General);
