@@ -226,6 +226,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 case Enum_Manufacturers.Okidata: return new Okidata();
                 case Enum_Manufacturers.Panasonic: return new Panasonic();
                 case Enum_Manufacturers.Infoprint: return new Infoprint();
+                case Enum_Manufacturers.Ricoh: return new Ricoh();
+                case Enum_Manufacturers.Lexmark: return new Lexmark();
+                case Enum_Manufacturers.Sharp: return new Sharp();
+                case Enum_Manufacturers.Toshiba: return new Toshiba();
                 default: return new Generic();
             }
         }

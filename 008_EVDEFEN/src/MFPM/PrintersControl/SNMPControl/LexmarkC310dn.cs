@@ -6,7 +6,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
     /// Counter rule for this model. The print counter sums mono and colour, while the general
     /// counter prefers the device's own total.
     /// </summary>
-    public class LexmarkC310dn : IRicohCounterBehavior
+    public class LexmarkC310dn : IRicohCounterBehavior, ILexmarkCounterBehavior
     {
         private string _ipAddress;
         private bool _isColor;
