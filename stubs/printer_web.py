@@ -2,7 +2,8 @@
 """Stand-in for the embedded web servers of the printers whose jobs the billing collectors read
 (002): the job logs of a Toshiba (admin pages on :8080), Brother, HP, Kyocera, Xerox, Samsung,
 Ricoh, Konica and an Epson (HTTPS on :443), each on the loopback address of the stand-in printer
-of that make. The jobs are made up, in printer_web/jobs.json. Replies are HTTP/1.0 and close the
+of that make. The jobs are made up, in printer_web/jobs.json. Also the counter pages that some
+model rules of 008 read (Toshiba, Lexmark; see COUNTER_PAGES). Replies are HTTP/1.0 and close the
 connection, never gzipped; Basic auth and logins where the collectors send them.
 Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with openssl if missing)
 """
@@ -75,7 +76,10 @@ class Handler(BaseHTTPRequestHandler):
         self.query = urllib.parse.parse_qs(url.query)
         self.body = self.read_body()
         self.data = self.server.data
-        getattr(self, self.server.make)(method, url.path)
+        page = COUNTER_PAGES.get((self.server.make, url.path))
+        if page:
+            return self.reply(page(COUNTERS[self.server.make]))
+        getattr(self, self.server.make, lambda method, path: self.reply("", 404))(method, url.path)
 
     def read_body(self):
         length = int(self.headers.get("Content-Length") or 0)
@@ -288,6 +292,36 @@ class Handler(BaseHTTPRequestHandler):
                        % (i, j["result"], i, j["type"], i, j["user"], i, j["name"], i, j["time"].replace(" ", "&nbsp;"), i, j["pages"])
                        for i, j in enumerate(self.data["jobs"], 1))
         self.reply('<html><body><table><tbody id="DoneJobListTableBody">\n%s</tbody></table></body></html>' % rows)
+
+
+# Counter pages read by the model rules of the SNMP stand-in printers (008): the Toshiba TopAccess
+# counters (e-STUDIO rules, :8080) and the Lexmark device statistics (X790 series rule, .16:80).
+# The counts are made up, in printer_web/counters.json.
+with open(os.path.join(HERE, "printer_web", "counters.json"), encoding="utf-8") as f:
+    COUNTERS = json.load(f)
+PRINTERS["lexmark"] = ("127.0.0.16", 80, False)
+
+
+def toshiba_counters(data):
+    # Two script arrays of cells, rows of [colour mode, copy, fax, printer, list] and [colour mode,
+    # copy, fax, network, total]; "-" stands for an empty cell.
+    table = lambda rows: "szTableData = new String(%s);" % ",".join('"%s"' % cell for row in rows for cell in row)
+    return ("<HTML><HEAD><TITLE>TopAccess</TITLE></HEAD><BODY>\n<H2>Total Counter</H2>\n<SCRIPT>\n%s\n</SCRIPT>\n"
+            "<H2>Scan Counter</H2>\n<SCRIPT>\n%s\n</SCRIPT>\n</BODY></HTML>\n" % (table(data["total"]), table(data["scan"])))
+
+
+def lexmark_statistics(data):
+    # Four heading tables, then the statistics: mono pages on row 31 and colour pages on row 32.
+    headings = "".join("<table><tbody><tr><td><p>%s</p></td></tr></tbody></table>\n" % h for h in data["headings"])
+    rows = [("Statistic %d" % n, 0) for n in range(1, 31)] + [("Total Mono Pages", data["mono"]), ("Total Color Pages", data["color"])]
+    cells = "".join("<tr><td><p>%s</p></td><td><p>%s</p></td></tr>\n" % row for row in rows)
+    return "<html><body>\n%s<table><tbody>\n%s</tbody></table>\n</body></html>\n" % (headings, cells)
+
+
+COUNTER_PAGES = {
+    ("toshiba", "/TopAccess/Counter/TotalCount/List.htm"): toshiba_counters,
+    ("lexmark", "/cgi-bin/dynamic/printer/config/reports/devicestatistics.html"): lexmark_statistics,
+}
 
 
 def certificate(folder):
