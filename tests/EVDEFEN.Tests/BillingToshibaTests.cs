@@ -7,8 +7,8 @@ using Xunit;
 namespace EVDEFEN.Tests
 {
     /// <summary>
-    /// Toshiba billing reads its counters over SNMP (Device, 008), so this test comes into the
-    /// build with Device; it also needs the Toshiba stand-in printer of snmpsim on 127.0.0.20.
+    /// Toshiba billing reads the printer's counters through Device.GetDevice (008), from the
+    /// Toshiba stand-in printer on 127.0.0.20.
     /// The printer web stand-in clears its log on CLEAR=Print, so run it once per stubs/start.
     /// </summary>
     public partial class BillingTests
