@@ -84,6 +84,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         public override List<Counter> GetCountersList()
         {
             if (_objModel == null) LoadModel();
+            if (_objModel == null)
+                return base.GetCountersList();
             List<Counter> counters = null;
             try
             {
