@@ -79,12 +79,32 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
     {
         List<Supply> GetSuppliesList(bool onlyToner);
     }
+
+    /// <summary>The counter rule of a Zebra model (Zebra names it from this namespace).</summary>
+    public interface IZebraCounterBehavior
+    {
+        List<Counter> GetCountersList();
+    }
 }
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
 {
     public interface IKyoceraCounterBehavior
     {
+        List<Counter> GetCountersList();
+    }
+}
+
+namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KonicaModelsRules
+{
+    /// <summary>The readings Konica takes from its rules (KonicaDefault, KonicaDefault2, bizhub C454e).</summary>
+    public interface IKonica
+    {
+        string GetModel();
+        string GetSerialNumber();
+        string GetFirmwareVersion();
+        bool GetIsColor();
+        TonerLevels GetTonerLevel();
         List<Counter> GetCountersList();
     }
 }

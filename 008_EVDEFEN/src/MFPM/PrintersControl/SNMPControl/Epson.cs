@@ -87,7 +87,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
                     default:
 
-                        SerialNumber = base.Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.2.2.1.1.1.5.1");
+                        SerialNumber = Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.2.2.1.1.1.5.1");
                        
                         FeedBack = FeedBack + "\r\nThread ID = " + Thread.CurrentThread.ManagedThreadId + ". Serial desta impressora: " + SerialNumber;
 
@@ -99,10 +99,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                         // holds.
                         if (SerialNumber == "" || SerialNumber.Contains("EPSON"))
                         {
-                            SerialNumber = base.Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.2.2.2.1.1.2.1.2");
+                            SerialNumber = Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.2.2.2.1.1.2.1.2");
                             if (SerialNumber == "" || SerialNumber.Contains("EPSON"))
                             {
-                                SerialNumber = base.Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.1.3.1.1.33.0");
+                                SerialNumber = Snmp.ReadOID(this.IPAddress, this.Community, ".1.3.6.1.4.1.1248.1.1.3.1.1.33.0");
                             }
                         }
 

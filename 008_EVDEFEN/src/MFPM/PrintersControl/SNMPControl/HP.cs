@@ -137,7 +137,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     break;
 
                 case "OFFICEJET PRO X451DW":
-                    ((HPOfficeJetPro8620)_objModel).GetStatus(ref statusSupplyEnum, ref feedbackSupply);
+                    ((HPOfficeJetProX476)_objModel).GetStatus(ref statusSupplyEnum, ref feedbackSupply);
                     nivel = statusSupplyEnum;
                     break;
                 case "OFFICEJET PRO 8600":

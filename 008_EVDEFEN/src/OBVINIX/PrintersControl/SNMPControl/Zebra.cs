@@ -1,6 +1,7 @@
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN;
-using EVDEFEN.OBVINIX.PrintersControl.SNMPControl.Devices.XeroxModelsRules;
+using EVDEFEN.MFPM.PrintersControl.SNMPControl;
+using EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules;
 using HtmlAgilityPack;
 using System;
 using System.Collections.Generic;

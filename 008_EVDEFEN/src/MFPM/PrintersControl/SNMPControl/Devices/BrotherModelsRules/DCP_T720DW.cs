@@ -158,5 +158,49 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
         {
             return text.Replace("height", "").Replace('"', ' ').Replace("=", "").Replace("></td><td><img", "").Replace(">", "").Replace("</td>", "").Replace("</td", "").Replace("<td>", "").Replace("<img", "").Replace("</td>", "").Replace("</tr>", "").Replace("</tr", "").Replace("<tr>", "").Replace("<th>", "").Replace("<th", "").Replace("<tr", "").Replace("<!--", "").Trim();
         }
+
+        /// <summary>prtGeneralPrinterName.</summary>
+        public string LoadModel()
+        {
+            return Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.2.1.43.5.1.1.16.1");
+        }
+
+        /// <summary>prtGeneralSerialNumber.</summary>
+        public string GetSerialNumber()
+        {
+            return Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.2.1.43.5.1.1.17.1");
+        }
+
+        public string GetFirmware()
+        {
+            return "";
+        }
+
+        public string GetMacAdress()
+        {
+            return "";
+        }
+
+        public bool GetIsColor()
+        {
+            return true;
+        }
+
+        public bool GetIsScan()
+        {
+            return true;
+        }
+
+        /// <summary>The rule reads no status of its own: false leaves it to the generic reading.</summary>
+        public bool GetStatusDevice(ref Commons.Core.EnumsControl.Enum_AlertsLevels nivel, ref string status)
+        {
+            return false;
+        }
+
+        /// <summary>The rule reads no supplies of its own: the empty list leaves them to the generic reading.</summary>
+        public List<Supply> GetSuppliesList()
+        {
+            return new List<Supply>();
+        }
     }
 }

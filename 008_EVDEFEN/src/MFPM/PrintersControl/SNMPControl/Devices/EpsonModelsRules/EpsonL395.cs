@@ -2,6 +2,7 @@ using HtmlAgilityPack;
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 
@@ -53,6 +54,49 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.EpsonModelsRules
             }
 
             return "";
+        }
+
+        /// <summary>The rule reads the serial alone (from the printer's page); Epson reads the rest.</summary>
+        public string LoadModel()
+        {
+            return "";
+        }
+
+        public List<Counter> GetCountersList()
+        {
+            return new List<Counter>();
+        }
+
+        public string GetFirmware()
+        {
+            return "";
+        }
+
+        public string GetMacAdress()
+        {
+            return "";
+        }
+
+        public bool GetIsColor()
+        {
+            return true;
+        }
+
+        public bool GetIsScan()
+        {
+            return true;
+        }
+
+        /// <summary>The rule reads no status of its own: false leaves it to the generic reading.</summary>
+        public bool GetStatusDevice(ref Enum_AlertsLevels nivel, ref string status)
+        {
+            return false;
+        }
+
+        /// <summary>The rule reads no supplies of its own: Epson reads them from the Printer-MIB.</summary>
+        public List<Supply> GetSuppliesList()
+        {
+            return new List<Supply>();
         }
     }
 }

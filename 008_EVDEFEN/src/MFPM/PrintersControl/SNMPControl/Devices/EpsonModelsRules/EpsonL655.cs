@@ -92,5 +92,49 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.EpsonModelsRules
 
             return counters;
         }
+
+        /// <summary>prtGeneralPrinterName.</summary>
+        public string LoadModel()
+        {
+            return Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.5.1.1.16.1");
+        }
+
+        /// <summary>The serial of the Epson table (the first OID Epson reads for it).</summary>
+        public string GetSerialNumber()
+        {
+            return Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1248.1.2.2.1.1.1.5.1");
+        }
+
+        public string GetFirmware()
+        {
+            return "";
+        }
+
+        public string GetMacAdress()
+        {
+            return "";
+        }
+
+        public bool GetIsColor()
+        {
+            return true;
+        }
+
+        public bool GetIsScan()
+        {
+            return true;
+        }
+
+        /// <summary>The rule reads no status of its own: false leaves it to the generic reading.</summary>
+        public bool GetStatusDevice(ref Enum_AlertsLevels nivel, ref string status)
+        {
+            return false;
+        }
+
+        /// <summary>The rule reads no supplies of its own: Epson reads them from the Printer-MIB.</summary>
+        public List<Supply> GetSuppliesList()
+        {
+            return new List<Supply>();
+        }
     }
 }
