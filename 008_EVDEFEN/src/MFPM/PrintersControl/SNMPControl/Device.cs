@@ -226,6 +226,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 case Enum_Manufacturers.Okidata: return new Okidata();
                 case Enum_Manufacturers.Panasonic: return new Panasonic();
                 case Enum_Manufacturers.Infoprint: return new Infoprint();
+                case Enum_Manufacturers.Brother: return new Brother();
+                case Enum_Manufacturers.Samsung: return new Samsung();
+                case Enum_Manufacturers.Konica: return new Konica();
+                case Enum_Manufacturers.Epson: return new Epson();
+                case Enum_Manufacturers.Zebra: return new OBVINIX.PrintersControl.SNMPControl.Zebra(ip);
                 default: return new Generic();
             }
         }
