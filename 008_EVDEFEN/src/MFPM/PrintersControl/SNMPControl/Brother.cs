@@ -21,12 +21,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             Manufacturer = Enum_Manufacturers.Brother;
         }
 
-        /// <summary>The model of the generic reading (e.g. "MFC-L8850CDW"), then its rule.</summary>
-        public override string GetModel()
+        /// <summary>The rule of the model, chosen on first use.</summary>
+        private IDeviceModel Rule
         {
-            base.GetModel();
-            LoadModel();
-            return Model;
+            get
+            {
+                if (_objModel == null) LoadModel();
+                return _objModel;
+            }
         }
 
         /// <summary>
@@ -83,7 +85,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             List<Counter> counters = null;
             try
             {
-                if (_objModel != null) counters = _objModel.GetCountersList();
+                if (Rule != null) counters = Rule.GetCountersList();
             }
             catch (Exception e)
             {
@@ -116,8 +118,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             string model = Model.ToLower();
             try
             {
-                if (_objModel is DCP_T720DW) levels = ((DCP_T720DW)_objModel).GetTonerLevels();
-                else if (_objModel is MFC_L8610CDW) levels = ((MFC_L8610CDW)_objModel).GetTonerLevels();
+                if (Rule is DCP_T720DW) levels = ((DCP_T720DW)Rule).GetTonerLevels();
+                else if (Rule is MFC_L8610CDW) levels = ((MFC_L8610CDW)Rule).GetTonerLevels();
                 else if (model.StartsWith("dcp-l2540dw"))
                     using (DCPL2540DW rule = new DCPL2540DW(IPAddress, Community, Trace)) levels = rule.GetTonerLevels();
                 else if (model.StartsWith("dcp-l5512dn"))
@@ -140,7 +142,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         /// <summary>Colour when the printer reports more than one colorant or its rule knows the model prints in colour.</summary>
         public override bool GetIsColor()
         {
-            _isColor = base.GetIsColor() || (_objModel != null && _objModel.GetIsColor());
+            _isColor = base.GetIsColor() || (Rule != null && Rule.GetIsColor());
             return _isColor;
         }
     }
