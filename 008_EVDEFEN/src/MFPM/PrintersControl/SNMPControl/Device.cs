@@ -232,6 +232,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 case Enum_Manufacturers.Lexmark: return new Lexmark();
                 case Enum_Manufacturers.Sharp: return new Sharp();
                 case Enum_Manufacturers.Toshiba: return new Toshiba();
+                case Enum_Manufacturers.Brother: return new Brother();
+                case Enum_Manufacturers.Samsung: return new Samsung();
+                case Enum_Manufacturers.Konica: return new Konica();
+                case Enum_Manufacturers.Epson: return new Epson();
+                case Enum_Manufacturers.Zebra: return new OBVINIX.PrintersControl.SNMPControl.Zebra(ip);
                 default: return new Generic();
             }
         }
