@@ -100,6 +100,23 @@ namespace EVDEFEN.Tests
             Assert.False(File.Exists(setup));
         }
 
+        [Fact]
+        public void SocketUpdateCheck_SavesTheNewerInstaller_WhoseRunFailsOffWindows()
+        {
+            FilesClientSide client = Channel(Enum_ServerChannelTypes.Socket);
+            bool stopped = false;
+            Assert.False(client.CheckUpdates(() => stopped = true));
+            Assert.False(stopped);
+            string update = Path.Combine(Settings_MFPM.Instance.WorkFolder, "Update.exe");
+            string served = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/central/www/Downloads/MFPManager/Setups/Normal/1.1.0/MFPManager 1.1.0.exe");
+            Assert.Equal(File.ReadAllBytes(served), File.ReadAllBytes(update));
+
+            File.Delete(update);
+            Settings_MFPM.Instance.Version = "1.1.0";
+            Assert.False(client.CheckUpdates(() => stopped = true));
+            Assert.False(File.Exists(update));
+        }
+
         [Theory]
         [InlineData(Enum_ServerChannelTypes.HTTP)]
         [InlineData(Enum_ServerChannelTypes.Socket)]
