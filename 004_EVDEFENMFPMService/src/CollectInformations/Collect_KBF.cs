@@ -1,7 +1,6 @@
 using EVDEFEN.Commons;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.FilesProtocol;
-using EVDEFEN.Commons.FilesProtocol.FilesPattenProtocol;
 using EVDEFEN.Commons.PoolControl;
 using EVDEFEN.Commons.SettingsMFPM;
 using EVDEFEN.MFPM.Billing.Brother;
@@ -14,8 +13,6 @@ using EVDEFEN.MFPM.Billing.Xerox;
 using EVDEFEN.MFPM.PrintersControl.Printers;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using EVDEFEN.MFPM.Service.Business;
-using EVDEFEN.MFPM.Service.Protocols;
-using EVDEFEN.MFPM.Toshiba.Billing;
 using Microsoft.Win32;
 using System;
 using System.ServiceProcess;

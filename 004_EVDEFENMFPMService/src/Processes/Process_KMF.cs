@@ -8,7 +8,8 @@ namespace EVDEFEN.MFPM.Service.Processes
     using EVDEFEN.MFPM.Service.Business;
     using EVDEFEN.MFPM.PrintersControl;
     using EVDEFEN.MFPM.PrintersControl.Printers;
-    using EVDEFEN.MFPM.PrintersControl.SNMPControl.Device;
+    using static EVDEFEN.MFPM.PrintersControl.SNMPControl.Device;
+    using Device = EVDEFEN.MFPM.PrintersControl.SNMPControl.Device;
     using System;
     using System.Threading;
     using Core = EVDEFEN.Commons.Core.Core;
