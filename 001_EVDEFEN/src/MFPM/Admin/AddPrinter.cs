@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using EVDEFEN.MFPM.PrintersControl.Printers;
-using EVDEFEN.Commons.Core.LogError;
-using EVDEFEN.MFPM.PrintersControl.SNMPControl.SiteControl;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
 using EVDEFEN.Commons.FilesProtocol;
 using EVDEFEN.Commons.SettingsMFPM;

@@ -1,5 +1,4 @@
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.Commons.Models.Machines;
 using EVDEFEN.Commons.SettingsMFPM;
 using EVDEFEN.MFPM.Admin.DataBaseManager.Data;
 using EVDEFEN.MFPM.Admin.DataBaseTables;

@@ -1,5 +1,4 @@
 using EVDEFEN.Commons.Core.CriptographyControl;
-using EVDEFEN.Commons.Core.Format;
 using EVDEFEN.MFPM.Admin.Models;
 
 namespace EVDEFEN.MFPM.Admin.DataBaseTables

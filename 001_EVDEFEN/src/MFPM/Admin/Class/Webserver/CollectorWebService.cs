@@ -1,7 +1,4 @@
-using EVDEFEN.Commons.Core.Format;
-using EVDEFEN.Commons.Core.JsonControl;
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.Commons.Models.Collector;
 using EVDEFEN.Commons.SettingsMFPM;
 using System;
 

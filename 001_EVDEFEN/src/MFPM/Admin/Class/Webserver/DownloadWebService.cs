@@ -1,4 +1,3 @@
-using EVDEFEN.Commons.Core.Format;
 using EVDEFEN.Commons.SettingsMFPM;
 using System;
 using System.ComponentModel;
@@ -6,8 +5,6 @@ using System.Net;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using EVDEFEN.Commons.Core.TraceControl;
-using EVDEFEN.Commons.Core.JsonControl;
-using EVDEFEN.Commons.Models.Collector;
 
 namespace EVDEFEN.MFPM.Admin.Class.Webserver
 {

@@ -1,4 +1,3 @@
-using EVDEFEN.Commons.Models.Collector;
 using EVDEFEN.Commons.SettingsMFPM;
 using EVDEFEN.MFPM.Admin.Class.SessionControl;
 using EVDEFEN.MFPM.Admin.Models;
@@ -34,7 +33,7 @@ namespace EVDEFEN.MFPM.Admin.Class.Webserver
             string value=webServer.DoCommunication("Login", parameters.ToArray());
 
             UserData = new JavaScriptSerializer().Deserialize<Table_Users_Data>(value);
-            return false;
+            return UserData != null;
         }
     }
 }

@@ -41,8 +41,8 @@ namespace EVDEFEN.MFPM.Admin.DataBaseManager.Sql.SqlLite
             query.AppendLine("`Name` TEXT, ");
             query.AppendLine("`Password` TEXT NOT NULL,");
             query.AppendLine("`SubClientId` INTEGER NOT NULL, ");
-            query.AppendLine("`Email` INTEGER, ");
-            query.AppendLine("`LoginName` INTEGER NOT NULL, ");
+            query.AppendLine("`Email` TEXT, ");
+            query.AppendLine("`LoginName` TEXT NOT NULL, ");
             query.AppendLine("`Credentials` TEXT NOT NULL DEFAULT NULL");
             query.AppendLine(")");
             database.RunCommand(query.ToString());
