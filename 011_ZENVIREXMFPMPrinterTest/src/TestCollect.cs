@@ -36,13 +36,15 @@ namespace ZENVIREX.MFPM.PrinterTest
         Utils Utils = new Utils();
         /// <summary>
         /// This marshals to the UI thread when needed. Every call, showing or hiding, also clears
-        /// textBox2 and toggles button1 opposite to the spinner.
+        /// textBox2 and toggles button1 opposite to the spinner. The form is asked, not the hidden
+        /// pictureBox1: before its handle exists Mono answers false and would create it on the
+        /// worker thread, whose end then leaves every later Invoke waiting.
         /// </summary>
         private void SetSpinning(bool visible)
         {
-            if (this.pictureBox1.InvokeRequired)
+            if (this.InvokeRequired)
             {
-                this.pictureBox1.Invoke(new MethodInvoker(() =>
+                this.Invoke(new MethodInvoker(() =>
                 {
                     this.SetSpinning(visible);
                 }));
