@@ -277,11 +277,29 @@ namespace EVDEFEN.MFPM.Service
                 trace.Write("Process_Update OK");
             }
             catch (Exception) { }
+
+            try
+            {
+                Process_ServerAddresses process_ServerAddresses = new Process_ServerAddresses();
+                process_ServerAddresses.Start("Process_ServerAddresses");
+                _ProcessesList.Add(process_ServerAddresses);
+                trace.Write("Process_ServerAddresses OK");
+            }
+            catch (Exception) { }
+
+            try
+            {
+                Process_Reiniciar process_Reiniciar = new Process_Reiniciar();
+                process_Reiniciar.Start("Process_Reiniciar");
+                _ProcessesList.Add(process_Reiniciar);
+                trace.Write("Process_Reiniciar OK");
+            }
+            catch (Exception) { }
         }
 
         /// <summary>
-        /// Starts one worker per Ricoh or Samsung printer for per-job billing, named with the
-        /// printer IP so threads can be told apart; other makers get none.
+        /// Starts the per-job billing workers of each Ricoh (print, copy and scan, fax) and Samsung
+        /// printer, named with the printer IP so threads can be told apart; other makers get none.
         /// </summary>
         private void RunExclusivePrintersProcess()
         {
@@ -310,6 +328,24 @@ namespace EVDEFEN.MFPM.Service
                                         process_RicohPrintJobs.Start("ProcessUnique_RicohPrintJobs - " + printer.IpAddress);
                                         _ProcessesList.Add(process_RicohPrintJobs);
                                         trace.Write("ProcessUnique_RicohPrintJobs " + printer.IpAddress + " OK");
+                                    }
+                                    catch (Exception) { }
+
+                                    try
+                                    {
+                                        ProcessUnique_RicohCopyJobs process_RicohCopyJobs = new ProcessUnique_RicohCopyJobs(printer);
+                                        process_RicohCopyJobs.Start("ProcessUnique_RicohCopyJobs - " + printer.IpAddress);
+                                        _ProcessesList.Add(process_RicohCopyJobs);
+                                        trace.Write("ProcessUnique_RicohCopyJobs " + printer.IpAddress + " OK");
+                                    }
+                                    catch (Exception) { }
+
+                                    try
+                                    {
+                                        ProcessUnique_RicohFaxJobs process_RicohFaxJobs = new ProcessUnique_RicohFaxJobs(printer);
+                                        process_RicohFaxJobs.Start("ProcessUnique_RicohFaxJobs - " + printer.IpAddress);
+                                        _ProcessesList.Add(process_RicohFaxJobs);
+                                        trace.Write("ProcessUnique_RicohFaxJobs " + printer.IpAddress + " OK");
                                     }
                                     catch (Exception) { }
                                 }

@@ -360,6 +360,7 @@ namespace EVDEFEN.MFPM.Service.Business
                 // address.
                 IPEndPoint ep = new IPEndPoint(IPAddress.Parse(_broadCast), 161);
                 this._socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                this._socket.EnableBroadcast = true;
                 this._socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 5);
                 this._socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 5);
                 this._endPoint = ep;
@@ -429,8 +430,17 @@ namespace EVDEFEN.MFPM.Service.Business
 
             // The same query is sent twice. A device that answers both sends appears twice in the
             // list, and InsertPrinterInLV drops the second one by IP address.
-            this._socket.SendTo(packet, this._endPoint);
-            this._socket.SendTo(packet, this._endPoint);
+            // On its own thread: an error here (a socket ReceivePackage already closed) is only
+            // traced, since an unhandled one would end the whole service.
+            try
+            {
+                this._socket.SendTo(packet, this._endPoint);
+                this._socket.SendTo(packet, this._endPoint);
+            }
+            catch (Exception er)
+            {
+                this._trace.Write("Exception: " + er.ToString());
+            }
         }
         #endregion
 
@@ -615,6 +625,25 @@ namespace EVDEFEN.MFPM.Service.Business
             Thread.Sleep(1);
 
             return true;
+        }
+        #endregion
+        #region Método: AddPrinter
+        /// <summary>
+        /// Lê a impressora de um endereço e a registra como as buscas fazem (KMF incluído).
+        /// </summary>
+        public bool AddPrinter(string ip, Trace trace)
+        {
+            this._isRunning = true;
+            this._trace = trace;
+            this._findPritersList = new List<FindResult>();
+            SNMPControl.Device.DeviceCollectRules rule = new SNMPControl.Device.DeviceCollectRules();
+            rule.CollectDeviceToKMF = true;
+            SNMPControl.Device device = SNMPControl.Device.GetDevice(ip, "public", rule);
+            PrintersManager mg = PrintersManager.Instance;
+            mg.Load(true);
+            bool added = device != null && this.InsertPrinterInLV(1, device, mg);
+            this._isRunning = false;
+            return added;
         }
         #endregion
         #region Método: SearchRange

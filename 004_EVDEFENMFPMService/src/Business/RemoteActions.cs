@@ -30,10 +30,33 @@ namespace EVDEFEN.MFPM.Service.Business
 
         #endregion //Builders
 
+        /// <summary>
+        /// AddPrinter registers the printer at the address NewValue names, as discovery does;
+        /// RemovePrinter removes the registered printer whose serial number NewValue names.
+        /// </summary>
         public void Execute(List<RemoteAction> remoteActionsList)
         {
             foreach (RemoteAction remoteAction in remoteActionsList)
             {
+                try
+                {
+                    _trace.Write("Ação " + remoteAction.DatabaseActionId + ": " + (Enum_RemoteActionTypes)remoteAction.ActionType + " " + remoteAction.NewValue);
+                    if (remoteAction.ActionType == (int)Enum_RemoteActionTypes.AddPrinter)
+                    {
+                        new Find().AddPrinter(remoteAction.NewValue, _trace);
+                    }
+                    else if (remoteAction.ActionType == (int)Enum_RemoteActionTypes.RemovePrinter)
+                    {
+                        PrintersManager printersManager = PrintersManager.Instance;
+                        printersManager.Load(true);
+                        foreach (Printer printer in printersManager.PrintersList.FindAll(p => p.SerialNumber == remoteAction.NewValue))
+                            printersManager.RemovePrinter(printer, true);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _trace.Write("Erro: " + ex.ToString());
+                }
             }
         }
 

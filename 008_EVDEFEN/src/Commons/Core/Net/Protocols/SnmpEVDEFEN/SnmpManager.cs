@@ -567,6 +567,9 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
             // system.
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
             socket.Bind(new IPEndPoint(IPAddress.Any, 0));
+            // Connected, so an agent-less host's "port unreachable" ends the receive at once on
+            // Linux too (Windows reports it on unconnected sockets as well).
+            socket.Connect(agent.AgentAddress);
 
             // A time-out of zero or less would mean no limit on receive, so 300 milliseconds is
             // used instead.
@@ -587,7 +590,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 throw new Exception("Erro o enviar pacote SNMP para o host: " + agent.AgentAddress.ToString() + ". Exception: " + ex.Message);
             }
 
-            // Replies from any address are accepted, because ep starts as Any.
+            // Replies come only from the agent, to which the socket is connected.
             EndPoint ep = new IPEndPoint(IPAddress.Any, 0);
             // Each reply is received into an 8192-byte buffer.
             byte[] data = new byte[8192];
