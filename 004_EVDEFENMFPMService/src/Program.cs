@@ -69,6 +69,9 @@ namespace EVDEFEN.MFPM.Service
             }
 
             trace.Write("[EVDEFEN.MFPM.Service]: Fim do Processo...");
+            // The process ends here: threads the stopped workers leave behind (Collect_KBF's
+            // hourly sleep, a billing collector's own loop) would otherwise keep it alive.
+            Environment.Exit(0);
             return 0;
         }
 

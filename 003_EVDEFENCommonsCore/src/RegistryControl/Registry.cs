@@ -12,6 +12,13 @@ namespace EVDEFEN.Commons.Core.RegistryControl
     {
         private readonly string _subKey;
 
+        /// <summary>
+        /// One opening of a key at a time in the process: Mono's file-backed registry reloads a
+        /// key's file when its last handle closes and is not safe for threads that open and close
+        /// the same key at once (values read as missing, "marked for deletion" errors).
+        /// </summary>
+        private static readonly object Sync = new object();
+
         public Registry(string subKeyOfHKLM)
         {
             _subKey = subKeyOfHKLM ?? string.Empty;
@@ -30,10 +37,11 @@ namespace EVDEFEN.Commons.Core.RegistryControl
         {
             try
             {
-                using (RegistryKey key = OpenKey(false))
-                {
-                    return key == null ? null : key.GetValue(name);
-                }
+                lock (Sync)
+                    using (RegistryKey key = OpenKey(false))
+                    {
+                        return key == null ? null : key.GetValue(name);
+                    }
             }
             catch
             {
@@ -70,6 +78,7 @@ namespace EVDEFEN.Commons.Core.RegistryControl
 
         public void WriteRegValue(string name, object value)
         {
+            lock (Sync)
             using (RegistryKey key = OpenKey(true))
             {
                 if (value is int)
@@ -81,6 +90,7 @@ namespace EVDEFEN.Commons.Core.RegistryControl
 
         public void DeleteRegValue(string name)
         {
+            lock (Sync)
             using (RegistryKey key = OpenKey(true))
             {
                 key.DeleteValue(name, false);

@@ -306,7 +306,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 Step("Toner", () => Toner = GetTonerLevels() ?? Toner);
                 Step("Units", () => GetGenericUnitsStatus());
             }
-            if (rules.CollectDeviceToKSF || rules.CollectDeviceToKCF || rules.CollectDeviceToKBF)
+            if (rules.CollectDeviceToKSF || rules.CollectDeviceToKBF)
                 Step("Counters", () => CountersList = GetCountersList() ?? new List<Counter>());
         }
 
