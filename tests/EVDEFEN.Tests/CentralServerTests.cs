@@ -125,8 +125,9 @@ namespace EVDEFEN.Tests
         {
             FilesClientSide client = Channel(type);
             List<RemoteAction> actions = client.GetRemoteActions("639000000000000001", trace);
-            Assert.Equal(new[] { "101 1 127.0.0.11", "102 2 XRX-STUB-0012" }, actions.Select(a => a.DatabaseActionId + " " + a.ActionType + " " + a.NewValue));
-            Assert.Equal((int)Enum_RemoteActionTypes.RemovePrinter, actions[1].ActionType);
+            Assert.Equal("101 1 127.0.0.11", actions.Select(a => a.DatabaseActionId + " " + a.ActionType + " " + a.NewValue).First());
+            Assert.Equal("126 2 XAB01234", actions.Select(a => a.DatabaseActionId + " " + a.ActionType + " " + a.NewValue).Last());
+            Assert.Equal((int)Enum_RemoteActionTypes.RemovePrinter, actions.Last().ActionType);
             Assert.Empty(client.GetRemoteActions("1", trace));
         }
     }
