@@ -226,6 +226,41 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
+        public void ServiceStart_StartsTheRicohCopyAndFaxBillingAndTheServerAddressesCheck()
+        {
+            Settings_MFPM s = Install();
+            s.HotFix_005 = Settings_MFPM.EnumHotFixStatus.finished;
+            s.CollectBillingInfo = true;
+            s.RemoteSocketPort = 1;
+            s.Printer_Ricoh.Login = "admin";
+            s.Printer_Ricoh.Password = "ricoh";
+            s.Printer_Kyocera.TimeBillingEspecificKyoceraSendDCType = "Horas";
+            Printer ricoh = Printer.GetPrinterObject(Enum_Manufacturers.Ricoh);
+            ricoh.IpAddress = "127.0.0.15";
+            ricoh.SerialNumber = "RCMPC25003";
+            ricoh.ModelName = "Aficio MP C2500";
+            ricoh.Ricoh_LastCopyIDRead = 101;
+            ricoh.Ricoh_LastFaxRecvIDRead = 0;
+            ricoh.Ricoh_LastFaxSentIDRead = 0;
+            ricoh.Ricoh_LastFaxSentID = 0;
+            PrintersManager.Instance.AddPrinter(ricoh, true);
+
+            EVDEFEN.MFPM.Service.Process service = new EVDEFEN.MFPM.Service.Process();
+            Func<List<Enum_JobTypes>> types = () => Blocks("kbf")[ricoh.SerialNumber].SelectMany(b => b.Element("Jobs").Elements("Job")).Select(j => (Enum_JobTypes)(int)j.Element("Type")).ToList();
+            service.Start();
+            try
+            {
+                Assert.True(WaitFor(() => types().Contains(Enum_JobTypes.Copy) && types().Contains(Enum_JobTypes.Fax) && s.RemoteSocketPort == 8050, 30));
+            }
+            finally
+            {
+                service.Stop();
+                Protocol.GetInstace(Enum_ServerChannelTypes.HTTP, true);
+            }
+            Assert.Contains(Enum_JobTypes.Scan, types());
+        }
+
+        [Fact]
         public void UpdateJob_DownloadsTheNewerVersionTheServerOffers()
         {
             Settings_MFPM s = Install();
