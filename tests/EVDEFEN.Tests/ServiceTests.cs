@@ -211,18 +211,19 @@ namespace EVDEFEN.Tests
         public void RemoteActions_AddThePrintersAtTheGivenAddressesAndRemoveTheGivenSerial_ThenTheKrf()
         {
             Install();
-            Assert.True(Run(new Process_KRF(), () => Directory.GetFiles(Settings_MFPM.Instance.WorkFolder, "*.krf").Length > 0, 90));
+            Func<XElement> krf = () => Directory.GetFiles(Settings_MFPM.Instance.WorkFolder, "*.krf").Select(f => XDocument.Load(f).Root.Element("RemoteStatus"))
+                .FirstOrDefault(k => k.Element("Printers").Elements("Printer").Any(p => ((string)p).Contains(Xerox)));
+            Assert.True(Run(new Process_KRF(), () => krf() != null, 60));
 
             List<Printer> store = PrintersManager.Instance.PrintersList;
             Assert.Contains(store, p => p.SerialNumber == Hp && p.IpAddress == "127.0.0.11");
             Assert.Contains(store, p => p.SerialNumber == Xerox && p.Manufacturer == Enum_Manufacturers.Xerox);
             Assert.DoesNotContain(store, p => p.SerialNumber == Canon);
             Assert.Equal((int)Enum_SendActions.CreatedPrinter, (int)Blocks("kmf")[Canon].Single().Element("Action"));
-            XElement krf = XDocument.Load(Directory.GetFiles(Settings_MFPM.Instance.WorkFolder, "*.krf").Single()).Root.Element("RemoteStatus");
-            List<string> printers = krf.Element("Printers").Elements("Printer").Select(p => (string)p).ToList();
+            List<string> printers = krf().Element("Printers").Elements("Printer").Select(p => (string)p).ToList();
             Assert.Contains(printers, p => p.Contains("║127.0.0.12║" + Xerox + "║Phaser 3160║"));
             Assert.DoesNotContain(printers, p => p.Contains(Canon));
-            Assert.Equal("639000000000000001", (string)krf.Element("Configurations").Element("SystemIdentification"));
+            Assert.Equal("639000000000000001", (string)krf().Element("Configurations").Element("SystemIdentification"));
         }
 
         [Fact]

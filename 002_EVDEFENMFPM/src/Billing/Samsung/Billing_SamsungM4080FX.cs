@@ -235,6 +235,8 @@ namespace EVDEFEN.MFPM.Billing.Samsung
                 }
 
             }
+            // Frees the connection: a host keeps only two open to it, so the third pass would time out.
+            response.Close();
             
             if (dataBilingValuesList.Count > 0)
             {

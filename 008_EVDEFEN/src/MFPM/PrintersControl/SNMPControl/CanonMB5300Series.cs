@@ -68,6 +68,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             Stream dataStream = response.GetResponseStream();
             StreamReader reader = new StreamReader(dataStream);
             string model = reader.ReadToEnd();
+            // Frees the connection: a host keeps only two open to it, and the next read waits.
+            response.Close();
 
             // The script is split on line feeds only, so a carriage return at the end of a line
             // stays in the returned model text.
