@@ -62,7 +62,10 @@ namespace EVDEFEN.Tests
                             messages.Add((string)text.GetValue(box));
                         else
                             box.ActiveControl.Text = fileName;
-                        ((Button)box.AcceptButton).PerformClick();
+                        // Clicked after this tick, so a box the click opens is answered too; a
+                        // file dialog that keeps refusing is cancelled rather than left open.
+                        Button button = (Button)(text == null && messages.Count > 3 ? box.CancelButton : box.AcceptButton);
+                        box.BeginInvoke((MethodInvoker)button.PerformClick);
                     }
                 };
                 timer.Start();
@@ -118,6 +121,9 @@ namespace EVDEFEN.Tests
         {
             using (TestCollect window = Open())
             {
+                // Mono's file dialog refuses to open in a folder that does not exist, such as a
+                // remembered Desktop.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
                 string list = Path.Combine(Sandbox.Settings.PathInstall, "oids.txt");
                 string csv = Path.Combine(Sandbox.Settings.PathInstall, "oids.csv");
                 File.WriteAllText(list, "Name/OID: .1.3.6.1.2.1.1.5.0;\r\n\r\n1.3.6.1.2.1.43.5.1.1.17.1\r\n1.3.6.1.4.1.99999.1.0\r\n");
