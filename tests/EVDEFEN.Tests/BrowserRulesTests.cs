@@ -10,10 +10,13 @@ namespace EVDEFEN.Tests
     /// </summary>
     public class BrowserRulesTests
     {
+        /// <summary>The printer as the counters job reads it: found for KCF, then its counters.</summary>
         private static Device ReadCounters(string ip)
         {
             Sandbox.Use();
-            return Device.GetDevice(ip, "public", new Device.DeviceCollectRules { CollectDeviceToKCF = true });
+            Device device = Device.GetDevice(ip, "public", new Device.DeviceCollectRules { CollectDeviceToKCF = true });
+            device.CountersList = device.GetCountersList();
+            return device;
         }
 
         [Fact]

@@ -798,8 +798,8 @@ namespace EVDEFEN.MFPM.Service.Business
                 Ping r = new Ping();
                 // Each ping waits up to 250 ms. serial is the user token that tells the pings
                 // apart.
-                r.SendAsync(ip, 250, serial);
                 r.PingCompleted += new PingCompletedEventHandler(p_PingCompleted);
+                r.SendAsync(ip, 250, serial);
                 Thread.Sleep(10);
 
                 this._pingsCurrent++;
@@ -865,7 +865,7 @@ namespace EVDEFEN.MFPM.Service.Business
             if (r.Status == IPStatus.Success)
             {
                 this._alives++;
-                this._ipsList.Add(r.Address.ToString());
+                lock (this._ipsList) this._ipsList.Add(r.Address.ToString());
             }
         }
         #endregion

@@ -241,6 +241,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             var stream = response.GetResponseStream();
             var sr = new StreamReader(stream);
             var content = sr.ReadToEnd();
+            response.Close();
 
             string[] stringSeparators = new string[] { "\n" };
             string[] lines = content.Split(stringSeparators, StringSplitOptions.None);
@@ -282,6 +283,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             var stream = response.GetResponseStream();
             var sr = new StreamReader(stream);
             var content = sr.ReadToEnd();
+            response.Close();
 
             string[] stringSeparators = new string[] { "\n" };
             string[] lines = content.Split(stringSeparators, StringSplitOptions.None);
@@ -328,6 +330,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             var stream = response.GetResponseStream();
             var sr = new StreamReader(stream);
             var content = sr.ReadToEnd();
+            response.Close();
 
             string[] stringSeparators = new string[] { "\n" };
             string[] lines = content.Split(stringSeparators, StringSplitOptions.None);
@@ -437,6 +440,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             var stream = response.GetResponseStream();
             var sr = new StreamReader(stream);
             var content = sr.ReadToEnd();
+            response.Close();
 
             string[] stringSeparators = new string[] { "\n" };
             string[] lines = content.Split(stringSeparators, StringSplitOptions.None);

@@ -56,6 +56,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             Stream stream = response.GetResponseStream();
             StreamReader reader = new StreamReader(stream);
             string pageContent = reader.ReadToEnd();
+            response.Close();
 
             // The loop below parses the whole page on every pass, so the result is the same as
             // parsing it once.
