@@ -21,8 +21,10 @@ namespace EVDEFEN.Commons.NetworkProtocol
         private const int TimeoutMilliseconds = 30000;
         private static readonly object syncRoot = new object();
         private static ClientSide _instance;
-        private TcpClient _client;
-        private NetworkStream _stream;
+        // One connection per thread: the workers share Instance and each opens, uses and closes
+        // its own connection.
+        [ThreadStatic] private static TcpClient _client;
+        [ThreadStatic] private static NetworkStream _stream;
 
         public static ClientSide Instance { get { lock (syncRoot) { return _instance ?? (_instance = new ClientSide()); } } }
 
