@@ -89,7 +89,7 @@ namespace EVDEFEN.Tests
         {
             Device device = Read("127.0.0.24");
             Assert.IsType<Epson>(device);
-            Assert.Equal("WF-C5790 Series", device.Model);
+            Assert.Equal("WF-C5790", device.Model);
             Assert.Equal("EPWFC5790001", device.SerialNumber);
             Counter general = device.CountersList.Find(c => c.Type == CounterType.General);
             Assert.Equal(12000, general.Mono);
