@@ -230,6 +230,9 @@ namespace EVDEFEN.Tests
         public void ServiceStart_StartsTheRicohCopyAndFaxBillingAndTheServerAddressesCheck()
         {
             Settings_MFPM s = Install();
+            // A collector the central stand-in has no remote actions for: Stop does not wait for
+            // the KRF worker, which would go on adding printers to the next test's store.
+            s.CollectorSystemIdentification = "639000000000000002";
             s.HotFix_005 = Settings_MFPM.EnumHotFixStatus.finished;
             s.CollectBillingInfo = true;
             s.RemoteSocketPort = 1;
