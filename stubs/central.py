@@ -181,6 +181,7 @@ class SocketServer(socketserver.ThreadingTCPServer):
 
 
 if __name__ == "__main__":
+    os.makedirs(RECEIVED, exist_ok=True)
     http = ThreadingHTTPServer(("127.0.0.1", 80), Http)
     threading.Thread(target=http.serve_forever, daemon=True).start()
     SocketServer(("127.0.0.1", 8050), Channel).serve_forever()

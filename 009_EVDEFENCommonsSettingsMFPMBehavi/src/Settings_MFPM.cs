@@ -38,8 +38,6 @@ namespace EVDEFEN.Commons.SettingsMFPM
             _registryDebugKey = new Registry(@"SOFTWARE\EVDEFEN\Debug");
         }
 
-        public Registry RegistryRootKey { get { return _registryRootKey; } }
-
         #region Registry helpers
 
         private string ReadString(string name, string defaultValue)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.Core.RegistryControl;
 using EVDEFEN.Commons.Core.TraceControl;
 using EVDEFEN.Commons.FilesProtocol;
 using EVDEFEN.Commons.FilesProtocol.FilesStruct;
@@ -28,9 +29,10 @@ namespace EVDEFEN.Tests
             Assert.Equal(Enum_ServerChannelTypes.Socket, new Settings_MFPM().ServerChannelType);
             settings.ServerChannelType = Enum_ServerChannelTypes.HTTP;
 
-            settings.RegistryRootKey.DeleteRegValue("TimeSendToDCInfo");
+            Registry root = new Registry(@"SOFTWARE\EVDEFEN\MFPM");
+            root.DeleteRegValue("TimeSendToDCInfo");
             Assert.Equal(60, settings.TimeSendToDCInfo);
-            Assert.Equal(60, settings.RegistryRootKey.ReadRegistryInt("TimeSendToDCInfo", -1));
+            Assert.Equal(60, root.ReadRegistryInt("TimeSendToDCInfo", -1));
             Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), settings.WorkFolder);
             Assert.True(Directory.Exists(settings.WorkFolder));
         }

@@ -77,7 +77,6 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
     /// <summary>A supply rule that can also read the toners alone.</summary>
     public interface IXeroxSupplyBehaviorWithTonerFlag
     {
-        List<Supply> GetSuppliesList(bool onlyToner);
     }
 
     /// <summary>The counter rule of a Zebra model (Zebra names it from this namespace).</summary>

@@ -26,7 +26,6 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows
     public struct AsnAnyValue
     {
         [FieldOffset(0)] public int number;
-        [FieldOffset(0)] public ulong counter64;
         [FieldOffset(0)] public AsnOctetString str;
     }
 

@@ -1,23 +1,14 @@
 using System.Collections.Generic;
-using EVDEFEN.Commons.Core.EnumsControl;
-using EVDEFEN.Commons.Core.TraceControl;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 {
     /// <summary>
-    /// Reads the printer with the community "public": the page counters (colour apart), the ink
-    /// cartridges, and the status of its LEDM page read through this model's code tables.
+    /// The members of the interfaces the model declares: the page counters (colour apart) and the
+    /// ink cartridges, read with the community "public".
     /// </summary>
     public partial class HPOfficeJetPro8620
     {
         private readonly string _ip;
-        private readonly Trace _trace;
-
-        public HPOfficeJetPro8620(string ip, Trace trace)
-        {
-            _ip = ip;
-            _trace = trace;
-        }
 
         public List<Counter> GetCountersList()
         {
@@ -29,12 +20,6 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
         public List<Supply> GetSuppliesList()
         {
             return HPReadings.GetSuppliesList(_ip, "public");
-        }
-
-        /// <summary>The LEDM status, with this model's code tables (GetCodigoId, GetGeralNivel).</summary>
-        public void GetStatus(ref Enum_AlertsLevels nivel, ref string status)
-        {
-            HPReadings.GetStatus(_ip, GetCodigoId(), GetGeralNivel(), _trace, ref nivel, ref status);
         }
     }
 }
