@@ -2,8 +2,9 @@
 """Stand-in for the embedded web servers of the printers whose jobs the billing collectors read
 (002): the job logs of a Toshiba (admin pages on :8080), Brother, HP, Kyocera, Xerox, Samsung,
 Ricoh, Konica and an Epson (HTTPS on :443), each on the loopback address of the stand-in printer
-of that make. The jobs are made up, in printer_web/jobs.json. Also the counter pages that some
-model rules of 008 read (Toshiba, Lexmark; see COUNTER_PAGES) and the pages that the browser-read
+of that make (and an HP Officejet Pro X476dw and a Xerox WorkCentre 5335). The jobs are made up,
+in printer_web/jobs.json, read from its copy in RUN_FOLDER again whenever that copy changes. Also
+the counter pages that some model rules of 008 read (Toshiba, Lexmark; see COUNTER_PAGES) and the pages that the browser-read
 model rules of 008 open (their own block below). Replies are HTTP/1.0 and close the connection,
 never gzipped; Basic auth and logins where the collectors send them.
 Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with openssl if missing)
@@ -11,6 +12,7 @@ Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with op
 import base64
 import json
 import os
+import shutil
 import socket
 import ssl
 import subprocess
@@ -20,8 +22,19 @@ import urllib.parse
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 HERE = os.path.dirname(os.path.abspath(__file__))
-with open(os.path.join(HERE, "printer_web", "jobs.json"), encoding="utf-8") as f:
-    JOBS = json.load(f)
+JOBS_FILE = os.path.join(HERE, "printer_web", "jobs.json")
+JOBS = {"mtime": None}
+
+
+def jobs(make):
+    """The make's jobs from JOBS_FILE, read again whenever the file changes (a job added while
+    the stand-in runs reaches the collectors at their next read)."""
+    mtime = os.path.getmtime(JOBS_FILE)
+    if JOBS["mtime"] != mtime:
+        with open(JOBS_FILE, encoding="utf-8") as f:
+            JOBS.update(json.load(f), mtime=mtime)
+    return JOBS.get(make, {})
+
 
 # make: (address, port, https)
 PRINTERS = {
@@ -30,6 +43,7 @@ PRINTERS = {
     "brother": ("127.0.0.17", 80, False), "samsung": ("127.0.0.18", 80, False),
     "toshiba": ("127.0.0.20", 8080, False), "konica": ("127.0.0.22", 80, False),
     "epson": ("127.0.0.24", 443, True),
+    "hpx476": ("127.0.0.23", 80, False), "xerox5335": ("127.0.0.31", 80, False),
 }
 
 RICOH_SESSION = "123456789012345"   # risessionid, 15 characters
@@ -43,8 +57,7 @@ class Server(ThreadingHTTPServer):
 
     def __init__(self, make):
         self.make = make
-        self.data = JOBS.get(make, {})
-        self.state = {"toshiba_log": list(self.data.get("jobs", [])), "toshiba_csv": None}
+        self.state = {"toshiba_log": list(jobs(make).get("jobs", [])), "toshiba_csv": None}
         self.lock = threading.Lock()
         address, port, _ = PRINTERS[make]
         super().__init__((address, port), Handler)
@@ -76,7 +89,7 @@ class Handler(BaseHTTPRequestHandler):
         url = urllib.parse.urlsplit(self.path)
         self.query = urllib.parse.parse_qs(url.query)
         self.body = self.read_body()
-        self.data = self.server.data
+        self.data = jobs(self.server.make)
         page = COUNTER_PAGES.get((self.server.make, url.path))
         if page:
             return self.reply(page(COUNTERS[self.server.make]))
@@ -294,6 +307,10 @@ class Handler(BaseHTTPRequestHandler):
                        for i, j in enumerate(self.data["jobs"], 1))
         self.reply('<html><body><table><tbody id="DoneJobListTableBody">\n%s</tbody></table></body></html>' % rows)
 
+    # The HP Officejet Pro X476dw (.23) and the Xerox WorkCentre 5335 (.31), the models the HP and
+    # Xerox collectors bill: the same pages, their own jobs.
+    hpx476, xerox5335 = hp, xerox
+
 
 # --- Printers read in a headless browser (the PuppeteerSharp rules of 008) ---------------------
 # Their pages are files under printer_web/<make>/, served by their path: a Canon iPF780 plotter
@@ -355,7 +372,10 @@ def certificate(folder):
 
 
 def main():
+    global JOBS_FILE
     run = sys.argv[1] if len(sys.argv) > 1 else HERE
+    if len(sys.argv) > 1:  # the jobs are read from a copy in the run folder, where a job can be added while it runs
+        JOBS_FILE = shutil.copy(JOBS_FILE, run)
     servers = []
     for make, (address, port, https) in PRINTERS.items():
         server = Server(make)

@@ -192,14 +192,21 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
-        public void BillingCollector_BillsTheJobLogOfARegisteredPrinter()
+        public void BillingCollector_BillsTheJobLogsOfTheRegisteredPrinters()
         {
             Settings_MFPM s = Install();
-            // One pass: the Kyocera collector's own loop then waits hours.
+            // One pass: the Kyocera and HP collectors' own loops then wait hours.
             s.Printer_Kyocera.TimeBillingEspecificKyoceraSendDCType = "Horas";
+            s.TimeBillingEspecificHPSendDCType = "Horas";
+            s.Printer_Xerox.Login = "admin";
+            s.Printer_Xerox.Password = "1111";
             Register(Enum_Manufacturers.Kyocera, "127.0.0.13", Kyocera, "ECOSYS P2135dn");
             Register(Enum_Manufacturers.HP, "127.0.0.99", "CNB0000099", "HP OFFICEJET PRO X476DW MFP");
-            Assert.True(Run(new Collect_KBF(), () => Blocks("kbf").Contains(Kyocera), 60));
+            Register(Enum_Manufacturers.HP, "127.0.0.23", "CN4761X0AB", "Officejet Pro X476dw");
+            Register(Enum_Manufacturers.Xerox, "127.0.0.31", "WC5335A001", "WorkCentre 5335");
+            Assert.True(Run(new Collect_KBF(), () => new[] { Kyocera, "CN4761X0AB", "WC5335A001" }.All(Blocks("kbf").Contains), 60));
+            Assert.Equal(new[] { "paulo", "renata" }, Blocks("kbf")["CN4761X0AB"].SelectMany(b => b.Descendants("User")).Select(u => (string)u));
+            Assert.Equal(new[] { "marcos", "julia" }, Blocks("kbf")["WC5335A001"].SelectMany(b => b.Descendants("User")).Select(u => (string)u));
 
             int year = DateTime.Now.Year;
             Assert.Equal(new[] { "lucas 4 " + year + "-12-04T15:10:00", "bia 1 " + year + "-12-04T09:30:00", "lucas 2 " + year + "-12-03T18:00:00" },
