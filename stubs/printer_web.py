@@ -5,8 +5,9 @@ Ricoh, Konica and an Epson (HTTPS on :443), each on the loopback address of the 
 of that make (and an HP Officejet Pro X476dw and a Xerox WorkCentre 5335). The jobs are made up,
 in printer_web/jobs.json, read from its copy in RUN_FOLDER again whenever that copy changes. Also
 the counter pages that some model rules of 008 read (Toshiba, Lexmark; see COUNTER_PAGES) and the
-pages that the browser-read model rules of 008 open (their own block below). Replies are HTTP/1.0 and close the connection,
-never gzipped; Basic auth and logins where the collectors send them.
+pages that the browser-read model rules of 008 open (their own block below). Replies are
+HTTP/1.0 and close the connection, never gzipped; Basic auth and logins where the collectors send
+them.
 Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with openssl if missing)
 """
 import base64
