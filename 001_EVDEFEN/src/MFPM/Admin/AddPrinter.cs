@@ -137,9 +137,9 @@ namespace EVDEFEN.MFPM.Admin
                         prt.SerialNumber = textSerie.Text;
                         prt.Community = txtCommunity.Text;
                         prt.QueueName = txtFila.Text;
-                        // This stores SelectedIndex as-is, so with nothing selected the value is
-                        // -1.
-                        prt.Manufacturer = (Commons.Core.EnumsControl.Enum_Manufacturers)ddlManufacturer.SelectedIndex;
+                        // With nothing selected (-1) this stores enum value 0, like the lookup
+                        // above.
+                        prt.Manufacturer = (Commons.Core.EnumsControl.Enum_Manufacturers)Math.Max(ddlManufacturer.SelectedIndex, 0);
                         if (ckIsManual.Checked)
                             prt.IsAddManual = true;
                         else
