@@ -17,6 +17,8 @@ namespace NetFwTypeLib
         NET_FW_IP_VERSION_ IpVersion { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(3)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(3)] [param: In] set; }
         [DispId(4)]
         NET_FW_SCOPE_ Scope { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(4)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(4)] [param: In] set; }
+        void _VtblGap1_2();
+
         [DispId(6)]
         bool Enabled { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(6)] get; [MethodImpl(MethodImplOptions.InternalCall)] [DispId(6)] [param: In] set; }
     }

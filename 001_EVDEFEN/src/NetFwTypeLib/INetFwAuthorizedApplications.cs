@@ -11,6 +11,8 @@ namespace NetFwTypeLib
     [TypeIdentifier]
     public interface INetFwAuthorizedApplications : System.Collections.IEnumerable
     {
+        void _VtblGap1_1();
+
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(2)]
         void Add([In][MarshalAs(UnmanagedType.Interface)] INetFwAuthorizedApplication app);
