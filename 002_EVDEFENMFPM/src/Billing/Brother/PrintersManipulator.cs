@@ -182,7 +182,7 @@ namespace EVDEFEN.MFPM.Billing.Brother
                 _communication.AddToPacket("Content-Type: application/x-www-form-urlencoded", 1);
                 _communication.AddToPacket("Accept-Encoding: gzip, deflate", 1);
                 _communication.AddToPacket("Host: " + printer.IpAddress, 1);
-                _communication.AddToPacket("Content-Length: 44", 1);
+                _communication.AddToPacket("Content-Length: " + ("Nf9=" + settings.Printer_Brother.PrinterPassword + "&loginurl=%2Fgeneral%2Fstatus.html").Length.ToString(), 1);
                 _communication.AddToPacket("Connection: Keep-Alive", 1);
                 _communication.AddToPacket("Cache-Control: no-cache", 2);
                 _communication.AddToPacket("Nf9=" + settings.Printer_Brother.PrinterPassword + "&loginurl=%2Fgeneral%2Fstatus.html", 1);
@@ -211,19 +211,19 @@ namespace EVDEFEN.MFPM.Billing.Brother
                         "&postif_registration_reject=1" +
                         "&Bd3=1" +/*LogtoNWPrint*/
                         "&Bd4=" + settings.Printer_Brother.SharedIpAddress +
-                        "&Bd5=" + settings.Printer_Brother.SharedFolder +
+                        "&Bd5=" + Uri.EscapeDataString(settings.Printer_Brother.SharedFolder ?? string.Empty) +
                         "&Bd6=" + printer.BrotherBillingFileName +
                         "&Bd7=1" +/*FileTypeLog (1 = CSV)*/
                         "&Bd8=0" +/*AuthMethodLog (0 = auto)*/
                         "&Bd9=" + settings.Printer_Brother.SharedUserName +
-                        "&Bda=" + settings.Printer_Brother.SharedPassword +
-                        "&Bdb=" + settings.Printer_Brother.SharedPassword +
+                        "&Bda=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
+                        "&Bdb=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
                         "&Bdc=" + "" +/*KerberosServerAddressLog - AuthServerAddressLog*/
                         "&Bdd=1";/*ErrDetecAct - ( 1 = Ignore Log & Print)*/
 
                     // The share password appears twice in the body. Both occurrences are masked
                     // before tracing.
-                    trace.Write("Comando:" + HideSecret(body, settings.Printer_Brother.SharedPassword));
+                    trace.Write("Comando:" + HideSecret(body, Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty)));
 
                     _communication.ClearPacket();
                     _communication.AddToPacket("POST /admin/logtonet.html HTTP/1.1", 1);
@@ -260,17 +260,17 @@ namespace EVDEFEN.MFPM.Billing.Brother
                         "&postif_registration_reject=1" +
                         "&B110=1" +/*LogtoNWPrint*/
                         "&B111=" + settings.Printer_Brother.SharedIpAddress +
-                        "&B112=" + settings.Printer_Brother.SharedFolder +
+                        "&B112=" + Uri.EscapeDataString(settings.Printer_Brother.SharedFolder ?? string.Empty) +
                         "&B113=" + printer.BrotherBillingFileName +/*KBFLog*/
                         "&B114=1" +/*FileTypeLog (1 = CSV)*/
                         "&B115=0" +/*AuthMethodLog (0 = auto)*/
                         "&B116=" + settings.Printer_Brother.SharedUserName +
-                        "&B117=" + settings.Printer_Brother.SharedPassword +
-                        "&B118=" + settings.Printer_Brother.SharedPassword +
+                        "&B117=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
+                        "&B118=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
                         "&B119=" + "" +/*KerberosServerAddressLog - AuthServerAddressLog*/
                         "&B11a=1";/*ErrDetecAct - ( 1 = Ignore Log & Print)*/
 
-                    trace.Write("Comando:" + HideSecret(body, settings.Printer_Brother.SharedPassword));
+                    trace.Write("Comando:" + HideSecret(body, Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty)));
 
                     _communication.ClearPacket();
                     _communication.AddToPacket("POST /admin/logtonet.html HTTP/1.1", 1);
@@ -328,13 +328,13 @@ namespace EVDEFEN.MFPM.Billing.Brother
                 string body =
                             "LogtoNWPrint=1" +
                             "&HostAddressLog=" + settings.Printer_Brother.SharedIpAddress +
-                            "&StoreDirectoryLog=" + settings.Printer_Brother.SharedFolder +
+                            "&StoreDirectoryLog=" + Uri.EscapeDataString(settings.Printer_Brother.SharedFolder ?? string.Empty) +
                             "&FileNameLog=" + printer.BrotherBillingFileName +
                             /*FileTypeLog (1 = CSV)*/"&FileTypeLog=1" +
                             "&AuthMethodLog=0" + /*AuthMethodLog (0 = auto)*/
                             "&UsernameLog=" + settings.Printer_Brother.SharedUserName +
-                            "&PasswordLog=" + settings.Printer_Brother.SharedPassword +
-                            "&RetypePasswordLog=" + settings.Printer_Brother.SharedPassword +
+                            "&PasswordLog=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
+                            "&RetypePasswordLog=" + Uri.EscapeDataString(settings.Printer_Brother.SharedPassword ?? string.Empty) +
                             "&KerberosServerAddressLog=";
 
                 _communication.ClearPacket();
