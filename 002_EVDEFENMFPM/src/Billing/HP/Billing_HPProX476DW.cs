@@ -228,9 +228,8 @@ namespace EVDEFEN.MFPM.Billing.HP
                             _trace.Write("Ocorreu um erro ao tentar coletar as informações do browser da impressora");
                             _trace.Write("Detalhes: ");
                             _trace.Write(ex.Message);
-                            // One bad entry ends the whole run without sending anything, so the
-                            // log stays unchanged and every job is retried on the next run.
-                            return;
+                            // A bad entry is skipped and the remaining entries are still sent.
+                            continue;
                         }
 
                     }
@@ -434,7 +433,8 @@ namespace EVDEFEN.MFPM.Billing.HP
             if (arr.Length > 1)
             {
                 result = arr[0];
-                result = char.ToUpper(result[0]) + result.Substring(1);
+                if (result.Length > 0)
+                    result = char.ToUpper(result[0]) + result.Substring(1);
             }
 
 
