@@ -289,14 +289,14 @@ namespace EVDEFEN.MFPM.Billing.Konica
                             {
                                 // The page shows the time as day/month/year; the day and month are
                                 // swapped before parsing. For example "25/03/2024 14:05" becomes
-                                // "03/25/2024 14:05", so it parses correctly only under a culture
-                                // that reads month/day.
+                                // "03/25/2024 14:05", which the invariant culture reads as month/day
+                                // on any machine.
                                 tipo = element7.InnerHtml.Replace("&nbsp;", " ").Replace("<br>", "");
                                 string[] data_array = tipo.Split(' ');
                                 tipo = data_array[0];
                                 string[] date_components = tipo.Split('/');
                                 tipo = date_components[1] + "/" + date_components[0] + "/" + date_components[2] + " " + data_array[1];
-                                Jobs.Time = Convert.ToDateTime(tipo);
+                                Jobs.Time = Convert.ToDateTime(tipo, System.Globalization.CultureInfo.InvariantCulture);
                             }
 
                             HtmlElement element8 = browser.Document.GetElementById("DJ_T_JM_" + (i + 1));
@@ -344,12 +344,16 @@ namespace EVDEFEN.MFPM.Billing.Konica
                 else
                 {
                     _trace.Write("Não foi encontrado dados de bilhetagem na página");
+                    IsProcessing = false;
+                    Application.Exit();
                 }
                 
             }
             else
             {
                 _trace.Write("Não conseguiu carregar os dados da url");
+                IsProcessing = false;
+                Application.Exit();
             }
         }
 
