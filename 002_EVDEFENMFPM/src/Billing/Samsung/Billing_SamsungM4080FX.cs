@@ -104,6 +104,8 @@ namespace EVDEFEN.MFPM.Billing.Samsung
             var response = request.GetResponse();
             var data = response.GetResponseStream();
             StreamReader reader = new StreamReader(data);
+            try
+            {
             bool jobSuccess = false;
 
             dataBilingValuesList = new List<DataBilingValues>();
@@ -238,6 +240,13 @@ namespace EVDEFEN.MFPM.Billing.Samsung
             // Frees the connection: a host keeps only two open to it, so the third pass would time out.
             response.Close();
             
+            }
+            finally
+            {
+                reader.Close();
+                response.Close();
+            }
+
             if (dataBilingValuesList.Count > 0)
             {
                 _trace.Write(@"Existem " + dataBilingValuesList.Count.ToString() + " trabalhos a serem coletados");
