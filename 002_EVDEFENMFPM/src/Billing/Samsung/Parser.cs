@@ -196,8 +196,8 @@ namespace EVDEFEN.MFPM.Billing.Samsung
                     // Instanciar um Job SAMSUNG
                     var jobx = new Job_Samsung();
 
-                    string usuario = v[2].Substring(v[2].IndexOf(":") + 1);
-                    string titulo = v[0].Substring(v[0].IndexOf(":") + 1);
+                    string usuario = v[2].Substring(v[2].IndexOf(":") + 1).Trim();
+                    string titulo = v[0].Substring(v[0].IndexOf(":") + 1).Trim();
                     // The date field is assumed to be ": yyyy-MM-dd HH:mm". The day is the 10
                     // characters after ": ", and the time starts 13 characters after the colon,
                     // with ":00" appended for ParseExact.
