@@ -1,3 +1,4 @@
+using System.IO;
 using EVDEFEN.Commons.Core.EnumsControl;
 using EVDEFEN.Commons.SettingsMFPM;
 using EVDEFEN.MFPM.PrintersControl.Printers;
@@ -28,6 +29,8 @@ namespace EVDEFEN.Tests
 
             new Process_CollectToshibaJobs(NewTrace(), printer).Process();
             Assert.Single(KbfFiles());
+            // The second export holds only the header; it is deleted like a billed one.
+            Assert.Empty(Directory.GetFiles(Path.Combine(Settings_MFPM.Instance.Printer_Toshiba.WorkFolder, printer.SerialNumber), "*.csv"));
         }
     }
 }

@@ -147,7 +147,7 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
 
         /// <summary>
         /// Processes every CSV found for this printer, one file at a time. Each file is deleted
-        /// after its attempt, whether it succeeded or failed, so a file that fails is not retried.
+        /// only after it was processed successfully, so a file that fails is retried later.
         /// Returns false if there were no files or if any step failed.
         /// </summary>
         public bool Process()
@@ -216,6 +216,7 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
                 List<string> files = csvFilesPath.ToList();
                 foreach (string fileToParser in files)
                 {
+                    bool fileProcessed = false;
                     try
                     {
                         _trace.Write("Arquivo para trabalhar: " + fileToParser);
@@ -229,7 +230,8 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
 
                         _trace.Write("ProcessCSVFile()");
 
-                        if (!ProcessCSVFile(fileToParser))
+                        fileProcessed = ProcessCSVFile(fileToParser);
+                        if (!fileProcessed)
                         {
                             _trace.Write("ProcessCSVFile() Completo");
                             _trace.Write("ARQUIVO CSV NÃO PROCESSADO...");
@@ -244,11 +246,14 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
                         finalResult = false;
                     }
 
+                    if (!fileProcessed)
+                        continue;
+
                     try
                     {
-                        // The delete is outside the processing try, so it also runs after an
-                        // exception. A failed delete is only logged, and the file is picked up
-                        // again on the next Process call.
+                        // The delete runs only after the file was processed successfully. A failed
+                        // delete is only logged, and the file is picked up again on the next
+                        // Process call.
                         File.Delete(fileToParser);
                         _trace.Write("Apagado arquivo: " + fileToParser);
                     }
@@ -312,12 +317,13 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
                         _trace.Write("Extrair os jobs");
                         jobsByPrinter = ExtractJobs(headerPositions, lines, startJobsPos);
 
-                        // A file that yields no jobs ends here. Nothing has been counted yet, so
-                        // the saved counter stays untouched for the next file.
+                        // A file that yields no jobs ends here and counts as processed, so it is
+                        // deleted. Nothing has been counted yet, so the saved counter stays
+                        // untouched for the next file.
                         if (!(jobsByPrinter.Count > 0))
                         {
                             _trace.Write("Nenhum job extraído... saindo...");
-                            return false;
+                            return true;
                         }
                         _trace.Write("Jobs extraídos: " + jobsByPrinter.Count);
                     }
@@ -391,8 +397,9 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
                 int difContMono = deviceCounterAll.Mono - lastContMono;
                 int difContColor = deviceCounterAll.Color - lastContColor;
                 // The first argument is the counter key returned by LoadLastCounter, despite the
-                // name. It is saved on every run, even when the reading was judged bad above.
-                _commons.SaveCounter(lastCounterLoadded, deviceCounterAll.Color, deviceCounterAll.Mono);
+                // name. It is saved here only when the reading was not judged bad above.
+                if (lastCountersLoadded)
+                    _commons.SaveCounter(lastCounterLoadded, deviceCounterAll.Color, deviceCounterAll.Mono);
                 _trace.Write("Diferenças de contadores obtidas, cor: " + difContColor + ", mono: " + difContMono);
 
                 _trace.Write("Copiar CSV para a pasta de envio para o servidor");
@@ -629,7 +636,7 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
 
             foreach (string line in lines)
             {
-                string[] columns = line.Split(',');
+                string[] columns = SplitCsvLine(line);
                 if (columns.Length > 2)
                 {
                     posReadPos++;
@@ -1178,10 +1185,9 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
         }
 
         /// <summary>
-        /// Removes every double quote and every carriage return, then splits the text on \n. A
-        /// quoted field that contains a comma is therefore split into two columns, and every later
-        /// index moves by one. A trailing newline produces a final empty line, which ExtractJobs
-        /// skips.
+        /// Removes every carriage return, then splits the text on \n. Double quotes are kept here
+        /// and handled when each line is split into cells. A trailing newline produces a final
+        /// empty line, which ExtractJobs skips.
         /// </summary>
         List<string> GetLines(string fileName)
         {
@@ -1190,18 +1196,42 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
 
             // Encoding.Default is the system ANSI code page, so non-ASCII user or document names
             // depend on the machine's locale.
-            string fileRead = System.IO.File.ReadAllText(fileName, System.Text.Encoding.Default).Replace("\"", "");
+            string fileRead = System.IO.File.ReadAllText(fileName, System.Text.Encoding.Default);
             fileRead = fileRead.Replace("\r", "");
             string[] arrayLines = fileRead.Split('\n');
 
             foreach (var item in arrayLines)
             {
-                var vvv = item.Replace("\"", "");
+                var vvv = item;
                 lines.Add(vvv);
                 System.Threading.Thread.Sleep(2);
             }
 
             return lines;
+        }
+
+        /// <summary>
+        /// Splits a line on commas that are outside double quotes. The quotes are dropped.
+        /// </summary>
+        private string[] SplitCsvLine(string line)
+        {
+            List<string> cells = new List<string>();
+            System.Text.StringBuilder cell = new System.Text.StringBuilder();
+            bool inQuotes = false;
+            foreach (char c in line)
+            {
+                if (c == '"')
+                    inQuotes = !inQuotes;
+                else if (c == ',' && !inQuotes)
+                {
+                    cells.Add(cell.ToString());
+                    cell.Length = 0;
+                }
+                else
+                    cell.Append(c);
+            }
+            cells.Add(cell.ToString());
+            return cells.ToArray();
         }
 
         /// <summary>
@@ -1246,7 +1276,7 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
                         // counts as 1 page. Sets defaults to 1 in the same way.
                         int pages = 1;
 
-                        string[] columns = line.Split(',');
+                        string[] columns = SplitCsvLine(line);
                         foreach (var item in columns)
                         {
                             System.Threading.Thread.Sleep(1);
