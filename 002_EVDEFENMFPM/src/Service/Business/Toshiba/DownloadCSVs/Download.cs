@@ -363,9 +363,9 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs
 
                 string tag = pageHTML.Substring(pos, pageHTML.Length - pos - 1);
 
-                // The match is case-sensitive, and a missing ".csv" makes Substring throw because
+                // The match ignores case, and a missing ".csv" makes Substring throw because
                 // IndexOf returns -1.
-                int endPosCsv = tag.IndexOf(".csv");
+                int endPosCsv = tag.IndexOf(".csv", StringComparison.OrdinalIgnoreCase);
 
                 string s = tag.Substring(0, endPosCsv);
 
