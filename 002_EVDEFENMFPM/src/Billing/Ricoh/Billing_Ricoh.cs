@@ -1232,7 +1232,7 @@ namespace EVDEFEN.MFPM.Billing.Ricoh
 			// Efetuar login
 			Settings_MFPM settings = Settings_MFPM.Instance;
 			packet = new List<byte>();
-			string body = "userid_work=&userid=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.Printer_Ricoh.Login)).Replace("=", "%3D") + "&password_work=&password=" + Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.Printer_Ricoh.Password)).Replace("=", "%3D") + "&open=";
+			string body = "userid_work=&userid=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.Printer_Ricoh.Login))) + "&password_work=&password=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(settings.Printer_Ricoh.Password))) + "&open=";
 			byte[] ContentLength = Encoding.UTF8.GetBytes("Content-Length: " + body.Length.ToString());
 			this._communication.AddToPacket(ref packet, "POST /web/guest/" + this._acronym + "/websys/webArch/login.cgi HTTP/1.1", false);
 			this._communication.AddToPacket(ref packet, "Referer: http://" + printer.IpAddress + "/web/guest/" + this._acronym + "/websys/webArch/authForm.cgi", false);

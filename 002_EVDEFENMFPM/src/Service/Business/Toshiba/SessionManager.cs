@@ -132,14 +132,15 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
 
 
             List<byte> packet = new List<byte>();
-            string contentToLogin = "USERNAME=" + login + "&PASS=" + password;
+            string contentToLogin = "USERNAME=" + Uri.EscapeDataString(login ?? string.Empty) +
+                "&PASS=" + Uri.EscapeDataString(password ?? string.Empty);
 
             _communication.AddToPacket(ref packet, "POST /ADMIN/Login HTTP/1.1", false);
             _communication.AddToPacket(ref packet, "Referer: http://" + _ipAddress +
                 ":8080/TopAccess/Administrator/Login/Login.htm", false);
             _communication.AddToPacket(ref packet, "Host: " + _ipAddress + ":8080", false);
             // The true flag appears to close the header block, so the body is added after it.
-            // Content-Length counts chars, which equals bytes only for single-byte credentials.
+            // Content-Length counts chars, which equals bytes because the form body is percent-encoded ASCII.
             _communication.AddToPacket(ref packet, "Content-Length: " + contentToLogin.Length.ToString(), true);
             _communication.AddToPacket(ref packet, contentToLogin, false);
 
