@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace EVDEFEN.Commons.Core.CommonsControl
 {
@@ -74,8 +75,8 @@ namespace EVDEFEN.Commons.Core.CommonsControl
             get
             {
                 string value = _receivedStrMonew.Replace('.', ',');
-                // Convert.ToDecimal parses with the current thread culture.
-                return Convert.ToDecimal(value);
+                // Convert.ToDecimal parses with comma as the decimal separator, whatever the thread culture.
+                return Convert.ToDecimal(value, new NumberFormatInfo { NumberDecimalSeparator = ",", NumberGroupSeparator = "." });
             }
         }
 
@@ -140,12 +141,12 @@ namespace EVDEFEN.Commons.Core.CommonsControl
                 values[0] = Core.Instance.Commons.GetDecimalSeparator(values[0]);
 
                 // Cuts rather than rounds: "12,3456" with decimals 2 gives "12,34".
-                if (values[1].Length > decimals)
+                if (values.Length > 1 && values[1].Length > decimals)
                 {
                     values[1] = values[1].Substring(0, decimals);
                 }
 
-                value = values[0] + "," + values[1];
+                value = values.Length > 1 ? values[0] + "," + values[1] : values[0];
             }
 
             // Turns "R.$" into "R$", and "R$ ." or "R$. " into "R$ ".
