@@ -37,7 +37,7 @@ namespace EVDEFEN.Commons.Core.CriptographyControl
                 return string.Empty;
             try
             {
-                return Convert.ToBase64String(Encrypt(System.Text.Encoding.ASCII.GetBytes(input)));
+                return Convert.ToBase64String(Encrypt(System.Text.Encoding.UTF8.GetBytes(input)));
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace EVDEFEN.Commons.Core.CriptographyControl
                 return string.Empty;
             try
             {
-                return System.Text.Encoding.ASCII.GetString(Decrypt(Convert.FromBase64String(input)));
+                return System.Text.Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(input)));
             }
             catch
             {
@@ -64,7 +64,7 @@ namespace EVDEFEN.Commons.Core.CriptographyControl
             if (useTry == true)
                 return Decrypt(input);
             else
-                return System.Text.Encoding.ASCII.GetString(Decrypt(Convert.FromBase64String(input)));
+                return System.Text.Encoding.UTF8.GetString(Decrypt(Convert.FromBase64String(input)));
         }
 
         private byte[] Encrypt(byte[] input)
