@@ -34,7 +34,7 @@ namespace EVDEFEN.Commons.Core.SerializationControl
 			String XmlizedString = null;
 			MemoryStream memoryStream = new MemoryStream();
 			XmlSerializer xs = new XmlSerializer(obj.GetType());
-			XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
+			XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
 
 
 			xs.Serialize(xmlTextWriter, obj);
