@@ -32,14 +32,15 @@ namespace EVDEFEN.Commons.Core.ServiceControl
 			int GENERIC_WRITE = 0x40000000;
 			IntPtr sc = OpenSCManager(null, null, GENERIC_WRITE);
 
-			if (sc.ToInt32() != 0)
+			if (sc != IntPtr.Zero)
 			{
 				int deleteFlag = 0x00010000;
 
 				IntPtr svc = OpenService(sc, svcName, deleteFlag);
-				if (svc.ToInt32() != 0)
+				if (svc != IntPtr.Zero)
 				{
 					int success = DeleteService(svc);
+					CloseServiceHandle(svc);
 					if (success != 0)
 					{
 						CloseServiceHandle(sc);
@@ -226,13 +227,13 @@ namespace EVDEFEN.Commons.Core.ServiceControl
 			{
 				// 1 - Abrir o service manager
 				IntPtr scManagerHandle = OpenSCManager(null, null, SC_MANAGER_CREATE_SERVICE);
-				if (scManagerHandle.ToInt32() != 0)
+				if (scManagerHandle != IntPtr.Zero)
 				{
 
 					// 2 - Criar o Servico
 					IntPtr scHandle = CreateService(scManagerHandle, svcName, svcDispName, SYSTEM, SERVICE_WIN32_OWN_PROCESS, paramAuto, SERVICE_ERROR_NORMAL, svcPath, null, 0, null, null, null);
 
-					if (scHandle.ToInt32() == 0)
+					if (scHandle == IntPtr.Zero)
 					{
 						CloseServiceHandle(scManagerHandle);
 						return false;
