@@ -155,8 +155,9 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                     _trace.Write("Reiniciando a coleta de bilhetagem...");
                 }
             }
-            catch (Exception)
+            catch (Exception _ex)
             {
+                _trace.Write("Erro: " + _ex.ToString());
             }
         }
 
