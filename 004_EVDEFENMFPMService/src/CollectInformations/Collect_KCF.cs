@@ -35,6 +35,8 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                 while (Running)
                 {
                     _trace.Write("Iniciando...");
+                    try
+                    {
                     EVDEFEN.MFPM.PrintersControl.PrintersManager _printers = EVDEFEN.MFPM.PrintersControl.PrintersManager.Instance;
                     _printers.Load(true);
 
@@ -69,12 +71,18 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                             _trace.Write("Erro: " + _ex.ToString());
                         }
                     }
+                    }
+                    catch (Exception _ex)
+                    {
+                        _trace.Write("Erro: " + _ex.ToString());
+                    }
                     _trace.Write("Aguardando " + _settings.TimeCollectCounters.ToString() + " horas");
                     WaitSeconds(_intervalTime);
                 }
             }
             catch (Exception _ex)
             {
+                _trace.Write("Erro: " + _ex.ToString());
             }
         }
 
