@@ -120,6 +120,8 @@ namespace EVDEFEN.Tests
             Assert.Equal("Toner low", (string)xerox.Element("Status"));
             Assert.Equal((int)Enum_AlertsLevels.Warning, (int)xerox.Element("Nivel"));
             Assert.Equal(15, (int)xerox.Element("LevelTonerBlack"));
+            Assert.True((bool)xerox.Element("IsTonerBlackEmpty"));
+            Assert.False((bool)xerox.Element("IsTonerYellowEmpty"));
             Assert.Equal(45678, (int)xerox.Element("TotalPagesMono"));
             XElement hp = ksf[Hp].Single();
             Assert.Equal(123456, (int)hp.Element("TotalPagesMono"));

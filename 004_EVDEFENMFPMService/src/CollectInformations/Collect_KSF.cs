@@ -489,11 +489,13 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                         trace.Write(e.Message);
                         trace.Write(e.ToString());
                     }
+                    lock (lock_StartCollect)
+                    {
                     try
                     {
                         // GetStatusToner must run right before DoCreateKSF, because the flags it
-                        // sets are static and another printer's thread can overwrite them at any
-                        // time.
+                        // sets are static and shared by every printer's thread; both run under
+                        // lock_StartCollect.
                         GetStatusToner(trace, device);
                     }
                     catch
@@ -501,6 +503,7 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                         trace.Write("Não foi possível identificar se o toner está vazio");
                     }
                     DoCreateKSF(ref fileName, trace, device);
+                    }
 
 
 
@@ -913,31 +916,31 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                             {
                             }
                         }
-                        // These status checks assign both true and false, so they replace anything
-                        // the Brother list set above for magenta, cyan, yellow and black.
+                        // These status checks clear flags only for devices other than Brother, so
+                        // they keep anything the Brother list set above for magenta, cyan, yellow and black.
                         if (device.Status.ToLower().Contains("Magenta Toner Empty".ToLower()))
                         {
                             Collect_KSF.IsTonerMagentaEmpty = true;
                         }
-                        else
+                        else if (device.Manufacturer != Enum_Manufacturers.Brother)
                             Collect_KSF.IsTonerMagentaEmpty = false;
                         if (device.Status.ToLower().Contains("Cyan Toner Empty".ToLower()))
                         {
                             Collect_KSF.IsTonerCyanEmpty = true;
                         }
-                        else
+                        else if (device.Manufacturer != Enum_Manufacturers.Brother)
                             Collect_KSF.IsTonerCyanEmpty = false;
                         if (device.Status.ToLower().Contains("Yellow Toner Empty".ToLower()))
                         {
                             Collect_KSF.IsTonerYellowEmpty = true;
                         }
-                        else
+                        else if (device.Manufacturer != Enum_Manufacturers.Brother)
                             Collect_KSF.IsTonerYellowEmpty = false;
                         if (device.Status.ToLower().Contains("Black Toner Empty".ToLower()))
                         {
                             Collect_KSF.IsTonerBlackEmpty = true;
                         }
-                        else
+                        else if (device.Manufacturer != Enum_Manufacturers.Brother)
                             IsTonerBlackEmpty = false;
                         // A generic "toner empty" message with no color is counted as black.
                         if (device.Status.ToLower().Contains("Acabou o toner.".ToLower())|| device.Status.ToLower().Contains("Toner empty".ToLower()))
@@ -1014,11 +1017,11 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                         }
                         else
                         {
-                            // Devices other than Brother map these generic phrases onto yellow or
-                            // black as the lines show; low and near-empty messages are counted as
+                            // Devices other than Brother map these generic phrases onto black as
+                            // the lines show; low and near-empty messages are counted as
                             // empty.
-                            if (device.Status.ToLower().Contains("Toner low".ToLower())) IsTonerYellowEmpty = true;
-                            if (device.Status.ToLower().Contains("Toner Empty".ToLower())) IsTonerYellowEmpty = true;
+                            if (device.Status.ToLower().Contains("Toner low".ToLower())) IsTonerBlackEmpty = true;
+                            if (device.Status.ToLower().Contains("Toner Empty".ToLower())) IsTonerBlackEmpty = true;
                             if (device.Status.ToLower().Contains("Toner is low".ToLower())) IsTonerBlackEmpty = true;
                             if (device.Status.ToLower().Contains("Toner near empty".ToLower())) IsTonerBlackEmpty = true;
                         }
