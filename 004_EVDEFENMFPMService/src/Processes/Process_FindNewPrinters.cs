@@ -61,8 +61,10 @@ namespace EVDEFEN.MFPM.Service.Processes
                             settings.UpdatingPrinters = true;
                             finder.SearchRange(ipsToSearch);
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            trace.Write("Erro: " + ex.ToString());
+                            finder.IsRunning = false;
                         }
                     }
                     else
@@ -73,8 +75,10 @@ namespace EVDEFEN.MFPM.Service.Processes
                             settings.UpdatingPrinters = true;
                             finder.Search();
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            trace.Write("Erro: " + ex.ToString());
+                            finder.IsRunning = false;
                         }
                     }
                     trace.Write("Aguardando busca...");
