@@ -224,6 +224,7 @@ namespace EVDEFEN.Commons.FilesProtocol.ProcessServerSide
             {
                 int tPasta = 0;
                 int tNotPasta = 0;
+                bool extractFailed = false;
 
                 Settings_Server setts = Settings_Server.Instance;
                 using (ZipFile zip = ZipFile.Read(file))
@@ -251,11 +252,17 @@ namespace EVDEFEN.Commons.FilesProtocol.ProcessServerSide
                             e.Extract(folder, ExtractExistingFileAction.OverwriteSilently);
                             tPasta++;
                         }
-                        catch
+                        catch (Exception extractError)
                         {
                             tNotPasta++;
+                            extractFailed = true;
+                            TraceManager.GetInstance(Settings_Server.Instance.TraceFolder, "Server_Errors").WriteForcedActive(extractError.ToString());
                         }
                     }
+                }
+                if (extractFailed)
+                {
+                    return false;
                 }
                 DeleteFile(file);              
                 return true;
