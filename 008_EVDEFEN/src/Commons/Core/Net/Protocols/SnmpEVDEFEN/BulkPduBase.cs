@@ -9,6 +9,9 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         protected BulkPduBase()
             : base()
         {
+            // Random is created per instance, so PDUs created within the same clock tick may get equal ids.
+            Random rd = new Random();
+            this._requestid = rd.Next(1, 999999999);
         }
 
         #region private members
@@ -31,17 +34,13 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         }
 
         /// <summary>
-        /// The getter ignores the stored value and returns a new random number from 1 to 999999998
-        /// on every read.
+        /// Starts as a random id chosen at construction; returns the value assigned by the setter or by Decode.
         /// </summary>
         public int RequestID
         {
             get 
             {
-                // A new Random seeded from the clock is created per read, so reads close together
-                // can repeat a value.
-                Random rd = new Random();
-                return rd.Next(1, 999999999);
+                return this._requestid;
             }
             set { this._requestid = value; }
         }

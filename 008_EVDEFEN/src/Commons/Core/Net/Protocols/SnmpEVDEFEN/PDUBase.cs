@@ -92,7 +92,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
             {
                 GetBulkPdu pdu = (GetBulkPdu)this;
                 SnmpAsnGetBulkPDU gbp = new SnmpAsnGetBulkPDU();
-                // RequestID here is a new random value, not one set earlier or decoded.
+                // RequestID is the id chosen when the PDU was built, or the value set or decoded since.
                 gbp.AsnObjects.Add(new AsnInteger(pdu.RequestID));
                 gbp.AsnObjects.Add(new AsnInteger(pdu.NonRepeaters));
                 gbp.AsnObjects.Add(new AsnInteger(pdu.MaxRepetitions));
