@@ -9,6 +9,9 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         protected CommonPDUBase()
             : base()
         {
+            // Random is created per instance, so PDUs created within the same clock tick may get equal ids.
+            Random rd = new Random();
+            this._requestid = rd.Next(1, 999999999);
         }
 
         #region private members
@@ -31,15 +34,13 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         }
 
         /// <summary>
-        /// Every read gives a fresh random id, never the value assigned by the setter or by Decode.
+        /// Starts as a random id chosen at construction; returns the value assigned by the setter or by Decode.
         /// </summary>
         public int RequestID
         {
             get 
             {
-                // Random is created per call, so ids read within the same clock tick may be equal.
-                Random rd = new Random();
-                return rd.Next(1, 999999999);
+                return this._requestid;
             }
             set { this._requestid = value; }
         }
