@@ -78,7 +78,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Encoding.Asn
 		public static byte[] FromOctetString(string octet) {
 			byte[] Res = null;
 
-			if(octet.Length > 0) {
+			if(octet.Length >= 0) {
 				byte[] temp = (new System.Text.ASCIIEncoding()).GetBytes(octet);
 				byte[] temp2 = FromLength((ulong)temp.Length);
 				MemoryStream ms = new MemoryStream();
@@ -207,7 +207,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Encoding.Asn
 
 			int RetVal = 0;
 			if(length > 0) {
-				RetVal = (byte)memorystream.ReadByte();
+				RetVal = (sbyte)(byte)memorystream.ReadByte();
 				length--;
 				while(length != 0) {
 					RetVal <<= 8;
@@ -330,7 +330,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Encoding.Asn
 		/// </summary>
 		/// <param name="memorystream">MemoryStream containing the BER encoded message.</param>
 		public static uint ToUnsignedInteger32(MemoryStream memorystream) {
-            return (uint)ToInteger32(memorystream);
+            return (uint)ToUnsignedInteger64(memorystream);
 		}
 		/// <summary>
 		/// Decodes a BER message into an UInt64.
