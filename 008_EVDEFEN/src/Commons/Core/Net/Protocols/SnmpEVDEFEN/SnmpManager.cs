@@ -112,7 +112,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 }
                 catch (Exception exc)
                 {
-                    if (retry == agent.Retries - 1)
+                    if (retry >= agent.Retries - 1)
                         throw exc;
                     retry++;
                     continue;
@@ -211,7 +211,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 }
                 catch (Exception exc)
                 {
-                    if (retry == agent.Retries - 1)
+                    if (retry >= agent.Retries - 1)
                         throw exc;
                     retry++;
                     continue;
@@ -248,8 +248,8 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         /// <returns>List of SNMPVariables with the response.</returns>
         public List<SnmpVariable> GetBulkResponse(string[] oidsArray, int maxRepetitions, int nonRepeaters, string agentAdress)
         {
-            // This overload always sends to the agent held by this instance.
-            return GetBulkResponse(oidsArray, maxRepetitions, nonRepeaters, _agent);
+            // This overload sends to the given address, with the community of this instance's agent.
+            return GetBulkResponse(oidsArray, maxRepetitions, nonRepeaters, new Agent(agentAdress, _agent.Community));
         }
 
         /// <summary>
@@ -333,7 +333,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 }
                 catch (Exception exc)
                 {
-                    if (retry == agent.Retries - 1)
+                    if (retry >= agent.Retries - 1)
                         throw exc;
                     retry++;
                     continue;
@@ -437,7 +437,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 }
                 catch (Exception exc)
                 {
-                    if (retry == agent.Retries - 1)
+                    if (retry >= agent.Retries - 1)
                         throw exc;
                     retry++;
                     continue;
@@ -538,7 +538,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 }
                 catch (Exception exc)
                 {
-                    if (retry == agent.Retries - 1)
+                    if (retry >= agent.Retries - 1)
                         throw exc;
                     retry++;
                     continue;
@@ -565,7 +565,8 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         {
             // Each call opens a new UDP socket on any local address and a port chosen by the
             // system.
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
             socket.Bind(new IPEndPoint(IPAddress.Any, 0));
             // Connected, so an agent-less host's "port unreachable" ends the receive at once on
             // Linux too (Windows reports it on unconnected sockets as well).
@@ -612,6 +613,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
             byte[] result = new byte[recv];
             Array.Copy(data, 0, result, 0, recv);
             return result;
+            }
         }
 
         /// <summary>
