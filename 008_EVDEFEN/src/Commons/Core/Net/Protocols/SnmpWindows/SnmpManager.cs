@@ -87,7 +87,9 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows
         {
             // Closing happens before the result is read, so the binding list must stay valid after
             // the session ends.
-            if (!SnmpMgrClose(session))
+            Boolean closed = SnmpMgrClose(session);
+            session = IntPtr.Zero;
+            if (!closed)
             {
                 SnmpUtilVarBindListFree(ref variableBindings);
                 throw new Exception("SnmpMgrClose fault occurredValores de erro: " + SnmpManager.GetLastError().ToString() + ", outro " + Marshal.GetLastWin32Error());
@@ -142,8 +144,15 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows
             else if (errorStatus == 2)
             {
                 IntPtr varName = IntPtr.Zero;
+                IntPtr namePtr = Marshal.AllocHGlobal(IntPtr.Size);
+                Marshal.WriteIntPtr(namePtr, IntPtr.Zero);
+                SnmpVarBind bind = (SnmpVarBind)Marshal.PtrToStructure(variableBindings.list, typeof(SnmpVarBind));
+                SnmpMgrOidToStr(ref bind.name, namePtr);
+                varName = Marshal.ReadIntPtr(namePtr);
+                Marshal.FreeHGlobal(namePtr);
                 String text = Marshal.PtrToStringAnsi(varName);
                 SnmpManager.SnmpUtilMemFree(varName);
+                SnmpManager.SnmpUtilVarBindListFree(ref variableBindings);
 
                 throw new Exception("SnmpMgrRequest: variable does not exist " + text + "Valores de erro: " + SnmpManager.GetLastError().ToString() + ", outro " + Marshal.GetLastWin32Error());
             }
@@ -209,6 +218,11 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows
             }
             catch (Exception ex)
             {
+                if (session != IntPtr.Zero)
+                {
+                    SnmpMgrClose(session);
+                    session = IntPtr.Zero;
+                }
                 // Only the message is kept; the original exception type and stack trace are
                 // dropped.
                 throw new Exception(ex.Message);
