@@ -155,9 +155,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         /// </summary>
         public override string GetModel()
         {
-            // This local hides the deviceModel field. Rules built in the switch below stay local,
-            // except in the MF110/910 case, which writes the field through this.
+            // This local hides the deviceModel field. Rules built in the listed cases below are
+            // copied to the field after the switch; the default-case rule is not kept, and the
+            // MF110/910 case writes the field through this.
             IDeviceModel deviceModel = null;
+            bool isDefaultRule = false;
             #region obter modelo a partir de método generico
 
             try
@@ -276,6 +278,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     default:
                         Trace.Write("Entrando na regra default");
                         deviceModel = new CanonMB5100Series(IPAddress, Community);
+                        isDefaultRule = true;
                         Trace.Write("chegou aqui? linha 190");
                         break;
                 }
@@ -285,6 +288,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 Trace.Write("Erro ao tentar obter os dados pela regra CANON ir1643i ....");
                 Trace.Write(ex.Message);
                 Trace.Write(ex.StackTrace);
+            }
+            if (deviceModel != null && !isDefaultRule)
+            {
+                this.deviceModel = deviceModel;
             }
             // Model is set even after an exception in the switch. Later calls then reuse this
             // value and do not query the device again.
@@ -451,9 +458,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 case "iPF780":
                 case "iPF770":
                     Trace.Write("case iPF780 linha 276");
-                    // This case replaces the rule but does not read firmware, so the earlier
-                    // _firmware is returned.
+                    // This case replaces the rule and reads firmware from it.
                     deviceModel = new CanonIPF780(IPAddress, Community, base.Trace);
+                    _firmware = deviceModel.GetFirmware();
                     Trace.Write("chegou aqui? linha 278");
                     Trace.Write("ip: " + IPAddress);
                     Trace.Write("community: " + Community);
@@ -703,7 +710,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
         public override List<Supply> GetSuppliesList()
         {
-            // GetModel can leave deviceModel unset for most models, because its rules are local.
+            // GetModel leaves deviceModel unset when its switch throws or the model is not listed.
             // In that case the supplies come from a rule stored by an earlier call, such as
             // GetCountersList. When no rule exists, the result is an empty list.
             if (string.IsNullOrWhiteSpace(Model) || string.IsNullOrEmpty(Model))
