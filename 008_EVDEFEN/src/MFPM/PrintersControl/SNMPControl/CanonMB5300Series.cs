@@ -64,12 +64,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             WebRequest request = WebRequest.Create(XML_URI);
             // A network failure or HTTP error status throws here; nothing in this method catches
             // it, so the exception reaches the caller.
-            WebResponse response = request.GetResponse();
-            Stream dataStream = response.GetResponseStream();
-            StreamReader reader = new StreamReader(dataStream);
-            string model = reader.ReadToEnd();
-            // Frees the connection: a host keeps only two open to it, and the next read waits.
-            response.Close();
+            string model;
+            using (WebResponse response = request.GetResponse())
+            using (Stream dataStream = response.GetResponseStream())
+            using (StreamReader reader = new StreamReader(dataStream))
+            {
+                model = reader.ReadToEnd();
+            }
 
             // The script is split on line feeds only, so a carriage return at the end of a line
             // stays in the returned model text.
