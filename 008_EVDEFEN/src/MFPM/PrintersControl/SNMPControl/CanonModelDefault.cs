@@ -189,11 +189,12 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     try
                     {
                         // Collects every write_value(" call, taking the text from the call up to
-                        // its first ')'. The loop stops when no further call is found.
+                        // its first ')'. The loop stops when no further call, or no ')' after it, is found.
                         posJS = counters_HTML.IndexOf("write_value(\"", posJS);
                         if (posJS <= 0) break;
                         int start = posJS;
                         int end = counters_HTML.IndexOf(")", start);
+                        if (end < 0) break;
                         int size = end - start;
                         string counter = counters_HTML.Substring(start, size);
                         // Calls whose first argument begins with 0 are skipped.
