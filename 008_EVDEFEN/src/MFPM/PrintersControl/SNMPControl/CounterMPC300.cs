@@ -160,9 +160,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     _trace.Write("[contPrintPB]: " + contPrintPB);
                     _trace.Write("[contPrintCOR]: " + contPrintCOR);
                     _trace.Write("[/PRINT]");
-                    // The break ends the whole loop, so only the first counter in the list gets
+                    // The continue moves on to the next counter, so every counter in the list gets
                     // added.
-                    break;
+                    continue;
                 }
 
                 if (c.Type == CounterType.Copy)
@@ -173,7 +173,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     _trace.Write("[contCopyPB]: " + contCopyPB);
                     _trace.Write("[contCopyCOR]: " + contCopyCOR);
                     _trace.Write("[/COPY]");
-                    break;
+                    continue;
                 }
 
                 if (c.Type == CounterType.Scan)
@@ -184,7 +184,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     _trace.Write("[contScanPB]: " + contScanPB);
                     _trace.Write("[contScanCOR]: " + contScanCOR);
                     _trace.Write("[/SCAN]");
-                    break;
+                    continue;
                 }
             }
 
