@@ -110,9 +110,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             conversionOK = Int32.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.10"), out i);
             if (conversionOK)
             {
-                // Assignment discards the value read from index 11; only index 10 ends up in
-                // Color.
-                prt.Color = i;
+                // Index 10 is added to the value read from index 11.
+                prt.Color = prt.Color + i;
             }
 
             prt.Total = prt.Mono + prt.Color;
@@ -165,8 +164,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             }
         }
         /// <summary>
-        /// Adds onto the caller's values; the break stops after the first matching entry, which is
-        /// always General-skipped Copy, so print and scan are never reached.
+        /// Adds onto the caller's values for each print, copy and scan entry in the list.
         /// </summary>
         public void GetSeparatedCounter(ref int contPrintPB, ref int contPrintCOR, ref int contCopyPB, ref int contCopyCOR, ref int contScanPB, ref int contScanCOR)
         {
@@ -179,19 +177,19 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 {
                     contPrintPB = contPrintPB + c.Mono;
                     contPrintCOR = contPrintCOR + c.Color;
-                    break;
+                    continue;
                 }
                 if (c.Type == EVDEFEN.MFPM.PrintersControl.SNMPControl.CounterType.Copy)
                 {
                     contCopyPB = contCopyPB + c.Mono;
                     contCopyCOR = contCopyCOR + c.Color;
-                    break;
+                    continue;
                 }
                 if (c.Type == EVDEFEN.MFPM.PrintersControl.SNMPControl.CounterType.Scan)
                 {
                     contScanPB = contScanPB + c.Mono;
                     contScanCOR = contScanCOR + c.Color;
-                    break;
+                    continue;
                 }
             }
         }
