@@ -57,8 +57,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 gen.Color += i;
             }
 
-            // Copy has no Total set here, so this check relies on the Counter type deriving Total
-            // itself.
+            // Copy Total is the sum of its mono and colour figures.
+            gen.Total = gen.Mono + gen.Color;
             if (gen.Total > 0)
             {
                 l.Add(gen);
@@ -78,14 +78,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.64 Print#4 - 1 color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.64"), out i);
-            if (conversionOK) prt.Color = i;
+            if (conversionOK) prt.Color += i;
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.61 Print#1 - 1 color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.61"), out i);
             if (conversionOK) prt.Color += i;
 
-            // Print#4 assigns rather than adds, so it replaces the 2-colour value before Print#1
-            // is added to it.
+            // Print#3, Print#4 and Print#1 are all added into the one Color figure.
             prt.Total = prt.Mono + prt.Color;
 
             if (prt.Total > 0)
@@ -101,11 +100,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             utot.Mono = gen.Mono + prt.Mono;
             utot.Color = gen.Color + prt.Color;
 
-            // No new read happens here: conversionOK and i still hold the Print#1 read, so Total
-            // comes from that value when it parsed.
+            // No new read happens here: Total is the sum of the mono and colour figures.
             if (conversionOK)
             {
-                utot.Total = i;
+                utot.Total = utot.Mono + utot.Color;
             }
             else
             {
