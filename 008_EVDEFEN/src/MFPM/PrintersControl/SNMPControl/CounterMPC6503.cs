@@ -39,13 +39,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.33 General#3 - Black&Color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.33"), out i);
-            // Each colour read assigns, so only the last colour read that parsed survives in
-            // Color.
-            if (conversionOK) gen.Color = i;
+            // Each colour read after the first adds to Color, so all colour readings that parsed
+            // are summed.
+            if (conversionOK) gen.Color += i;
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.34 General#4 - Full Color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.34"), out i);
-            if (conversionOK) gen.Color = i;
+            if (conversionOK) gen.Color += i;
 
             // Total is the sum of the two parts, for example 800 mono and 150 colour give 950.
             gen.Total = gen.Mono + gen.Color;
@@ -71,9 +71,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.39 Print#1 - 1 color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.39"), out i);
-            // Assignment here discards the 2-colour value read just before; only Print#1 plus
-            // Print#4 remain.
-            if (conversionOK) prt.Color = i;
+            // Added to the 2-colour value read just before, so Print#3, Print#1 and Print#4
+            // are summed.
+            if (conversionOK) prt.Color += i;
 
             // .1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.40 Print#4 - 1 color
             conversionOK = Int32.TryParse(PrintersControl.SNMPControl.Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.40"), out i);
