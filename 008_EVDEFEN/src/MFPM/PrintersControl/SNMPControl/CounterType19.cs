@@ -31,9 +31,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             if (valRead) item.Total = value;
             valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.1.14"), out value); //Scaner
             if (valRead) item.Mono = value;
-            // Colour is derived as Total minus Mono even when the Mono read failed; for example
+            // Colour is derived as Total minus Mono only when the Mono read succeeded; for example
             // Total 5000 and Mono 3200 gives Colour 1800.
-            item.Color = item.Total - item.Mono;
+            if (valRead) item.Color = item.Total - item.Mono;
             // A counter is only reported when its total is positive, so devices without a given
             // function return a shorter list.
             if (item.Total > 0) countList.Add(item);
@@ -43,7 +43,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             if (valRead) item.Total = value;
             valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.9"), out value); //Impresiones monocromaticas
             if (valRead) item.Mono = value;
-            item.Color = item.Total - item.Mono;
+            if (valRead) item.Color = item.Total - item.Mono;
             if (item.Total > 0) countList.Add(item);
 
             item = new Counter(CounterType.Copy);
@@ -51,7 +51,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             if (valRead) item.Total = value;
             valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.3"), out value); //Copiado
             if (valRead) item.Mono = value;
-            item.Color = item.Total - item.Mono;
+            if (valRead) item.Color = item.Total - item.Mono;
             if (item.Total > 0) countList.Add(item);
 
             return countList;

@@ -29,8 +29,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             if (valRead) item.Total = value;
             valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.2"), out value); //Impresiones monocromaticas
             if (valRead) item.Mono = value;
-            // Colour is derived even if the mono read failed, so it then equals Total.
-            item.Color = item.Total - item.Mono;
+            // Colour is only derived when the mono read succeeded.
+            if (valRead) item.Color = item.Total - item.Mono;
             if (item.Total > 0) countList.Add(item);
 
             /*Impresora*/
