@@ -266,8 +266,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     sup.ColorantValue = Enum_TonerTypes.CMY;
                 }
             }
-            // The last supply in the list is skipped by this bound.
-            for (int i = 0; i < l.Count - 1; i++)
+            for (int i = 0; i < l.Count; i++)
             {
                 try
                 {

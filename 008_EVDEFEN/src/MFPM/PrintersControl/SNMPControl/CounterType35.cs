@@ -36,19 +36,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             {
                 item.Total = value;
             }
-            // Mono is set to the full total, while Colour is read separately, so Mono plus Color
-            // exceeds Total whenever colour is non-zero.
+            // Mono starts as the full total, and colour is subtracted from it once colour is read.
             item.Mono = item.Total;
             valRead = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.367.3.2.1.2.19.5.1.9.13"), out value); //Impresiones a Color
             if (valRead)
             {
                 item.Color = value;
+                item.Mono = item.Total - item.Color;
             }
 
 
-            // General is only reported when total, mono and colour are all positive, so a device
-            // with zero colour pages is left out.
-            if (item.Total > 0 && item.Mono > 0 && item.Color > 0)
+            // General is reported whenever its total is positive.
+            if (item.Total > 0)
             {
                 countList.Add(item);
             }
@@ -122,8 +121,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
 
             item.Total = item.Color + item.Mono;
-            // Scan, like General, is only reported when both parts are positive.
-            if (item.Total > 0 && item.Mono > 0 && item.Color > 0)
+            // Scan, like General, is reported whenever its total is positive.
+            if (item.Total > 0)
             {
                 countList.Add(item);
             }
@@ -209,7 +208,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // Post-pass over supplies: exact-name matches copy Percent into Level, and a zero
             // level becomes -1.
-            for (int i = 0; i < ItemsList.Count - 1; i++)
+            for (int i = 0; i < ItemsList.Count; i++)
             {
                 try
                 {
