@@ -72,12 +72,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             {
                 var request = WebRequest.CreateHttp(url);
 
-                var response2 = request.GetResponse();
-                var dataStream2 = response2.GetResponseStream();
-                var reader2 = new StreamReader(dataStream2);
-
-                //<Load HTML from printer>
-                string html = reader2.ReadToEnd();
+                string html;
+                using (var response2 = request.GetResponse())
+                using (var dataStream2 = response2.GetResponseStream())
+                using (var reader2 = new StreamReader(dataStream2))
+                {
+                    //<Load HTML from printer>
+                    html = reader2.ReadToEnd();
+                }
 
                 HtmlDocument htmlDoc = new HtmlDocument();
                 htmlDoc.LoadHtml(html); 
