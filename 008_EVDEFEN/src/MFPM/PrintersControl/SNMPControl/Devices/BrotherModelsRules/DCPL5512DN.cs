@@ -32,11 +32,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
             {
                 Uri serverUri = new Uri(url);
                 System.Net.WebRequest request = System.Net.WebRequest.Create(serverUri);
-                System.Net.WebResponse response = request.GetResponse();
-                System.IO.Stream dataStream = response.GetResponseStream();
-                System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
-
-                string html = reader.ReadToEnd();
+                string html;
+                using (System.Net.WebResponse response = request.GetResponse())
+                using (System.IO.Stream dataStream = response.GetResponseStream())
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(dataStream))
+                {
+                    html = reader.ReadToEnd();
+                }
                 HtmlAgilityPack.HtmlDocument htmlDocument = new HtmlAgilityPack.HtmlDocument();
                 htmlDocument.LoadHtml(html);
 
