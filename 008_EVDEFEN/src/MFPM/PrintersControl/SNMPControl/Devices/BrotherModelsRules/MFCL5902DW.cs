@@ -36,10 +36,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
 
             Uri objUri = new Uri(url);
             WebRequest req = WebRequest.Create(objUri);
-            WebResponse resp = req.GetResponse();
-            Stream objSTREAM = resp.GetResponseStream();
-            StreamReader objReader = new StreamReader(objSTREAM);
-            string conteudo = objReader.ReadToEnd();
+            string conteudo;
+            using (WebResponse resp = req.GetResponse())
+            using (Stream objSTREAM = resp.GetResponseStream())
+            using (StreamReader objReader = new StreamReader(objSTREAM))
+            {
+                conteudo = objReader.ReadToEnd();
+            }
             string[] texto = conteudo.Split('\n');
             string value = "";
             try
