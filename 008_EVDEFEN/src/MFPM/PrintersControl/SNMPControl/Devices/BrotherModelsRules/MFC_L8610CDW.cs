@@ -142,11 +142,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
             TonerLevels level = new TonerLevels();
             Uri serverUri = new Uri(url);
             System.Net.WebRequest request = System.Net.WebRequest.Create(serverUri);
-            System.Net.WebResponse response = request.GetResponse();
-            System.IO.Stream dataStream = response.GetResponseStream();
-            System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
-
-            string html = reader.ReadToEnd();
+            string html;
+            using (System.Net.WebResponse response = request.GetResponse())
+            using (System.IO.Stream dataStream = response.GetResponseStream())
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(dataStream))
+            {
+                html = reader.ReadToEnd();
+            }
             string[] lines = html.Split('\n');
             string valueFind = "";
             try
