@@ -44,11 +44,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
             // para resolver esta questão eu adiciono esta linha de configuração na requisição.
             request.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(delegate { return true; });
 
-            var response = (HttpWebResponse)request.GetResponse();
-
-            Stream objSTREAM = response.GetResponseStream();
-            StreamReader objReader = new StreamReader(objSTREAM);
-            string html = objReader.ReadToEnd();
+            string html;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (Stream objSTREAM = response.GetResponseStream())
+            using (StreamReader objReader = new StreamReader(objSTREAM))
+            {
+                html = objReader.ReadToEnd();
+            }
 
             HtmlDocument doc = new HtmlDocument();
             doc.LoadHtml(html);
