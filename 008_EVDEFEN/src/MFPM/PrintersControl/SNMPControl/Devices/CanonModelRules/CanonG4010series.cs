@@ -111,9 +111,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             System.Net.HttpWebRequest httpReq = req as System.Net.HttpWebRequest;
             if (httpReq != null)
                 httpReq.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(AcceptAllCertifications);
-            System.Net.WebResponse resp = req.GetResponse();
-            System.IO.Stream stream = resp.GetResponseStream();
-            System.IO.StreamReader sr = new System.IO.StreamReader(stream);
+            using (System.Net.WebResponse resp = req.GetResponse())
+            using (System.IO.Stream stream = resp.GetResponseStream())
+            using (System.IO.StreamReader sr = new System.IO.StreamReader(stream))
+            {
             string Line = "";
             int statusCode = 0;
             while ((Line = sr.ReadLine()) != null)
@@ -173,6 +174,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                 }
 
 
+            }
             }
             return true;
 
