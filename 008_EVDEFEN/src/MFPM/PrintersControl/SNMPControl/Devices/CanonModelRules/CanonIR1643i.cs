@@ -18,6 +18,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
         private string IpAdress = "";
         private string Community = "";
         private Trace _trace = null;
+        private Enum_AlertsLevels _webNivel;
+        private string _webStatus = "";
         Settings_Canon canonConfig = Settings_MFPM.Instance.Printer_Canon;
         #endregion
 
@@ -141,9 +143,19 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             Enum_AlertsLevels tempNivel = nivel;
             string tempStatus = status;
             GetWebStatusDeviceAsync(tempNivel, status);
-            bool finalResult = GetWebStatusDeviceAsync(tempNivel, status).Equals(true);
+            bool finalResult;
+            try
+            {
+                finalResult = GetWebStatusDeviceAsync(tempNivel, status).Result;
+            }
+            catch (AggregateException)
+            {
+                finalResult = false;
+            }
             if (finalResult)
             {
+                nivel = _webNivel;
+                status = _webStatus;
                 return true;
             }else
               return false;
@@ -179,7 +191,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
 
                     if (elementHandle.Length != 0)
                     {
-                        statusIcon = elementHandle[0]?.ToString();
+                        statusIcon = await (await elementHandle[0].GetPropertyAsync("value")).JsonValueAsync<string>() ?? "";
                         if (statusIcon.Contains("/media/sg_wrn.png"))
                         {
                             status = "Warning";
@@ -199,6 +211,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                     }
                     else
                         return false;
+                    _webNivel = nivel;
+                    _webStatus = status;
                     await browser.DisposeAsync();
                     await browser.CloseAsync();
                     return true;
@@ -241,13 +255,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                     Supply supplyBlack = new Supply();
                     string xpath = "";                   
                     xpath = "//*[@id=\"tonerInfomationModule\"]/table/tbody/tr/td[2]";
+                    await page.WaitForXPathAsync(xpath);
                     var elementHandle = await page.XPathAsync(xpath);
                     _trace.Write("Black gwsl: " + (elementHandle.Length != 0 ? elementHandle[0]?.ToString() : ""));
                     string insumo = "";
                     if (elementHandle.Length != 0)
                     {
                         _trace.Write("achou na busca gwsl");
-                        insumo = elementHandle[0]?.ToString();
+                        insumo = await (await elementHandle[0].GetPropertyAsync("textContent")).JsonValueAsync<string>() ?? "";
                         if (insumo.Contains("-%"))
                         {
                             _trace.Write("gwsl: nivel do insumo era -%");
@@ -259,7 +274,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                             supplyBlack.Type = 6;
                             supplyBlack.ColorantValue = Enum_TonerTypes.Black;
                             supplyBlack.DateTimeRead = DateTime.Now;
-                            supplyBlack.Percent = Convert.ToInt32(insumo);
+                            supplyBlack.Percent = Convert.ToInt32(insumo.Replace("%", "").Trim());
                             suppliesList.Add(supplyBlack);
                             _trace.Write("gwsl: finalizou a busca");
                         }
