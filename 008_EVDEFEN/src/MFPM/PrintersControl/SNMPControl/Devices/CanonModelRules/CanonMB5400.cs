@@ -109,9 +109,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             System.Net.HttpWebRequest httpRequest = request as System.Net.HttpWebRequest;
             if (httpRequest != null)
                 httpRequest.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(this.AcceptAllCertifications);
-            System.Net.WebResponse response = request.GetResponse();
-            System.IO.Stream dataStream = response.GetResponseStream();
-            System.IO.StreamReader reader = new System.IO.StreamReader(dataStream);
+            using (System.Net.WebResponse response = request.GetResponse())
+            using (System.IO.Stream dataStream = response.GetResponseStream())
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(dataStream))
+            {
 
             string line = "";
             int valor = 0;
@@ -168,6 +169,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
                             break;
                     }
                 }
+            }
             }
 
             return true;
