@@ -184,6 +184,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
 
 
             }
+            sr.Close();
+            resp.Close();
             return true;
            
         }
@@ -206,7 +208,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.CanonModelRules
             supply.Type = 3;
             supply.DateTimeRead = DateTime.Now;
             supply.ColorantValue = Enum_TonerTypes.Black;
-            supply.Percent = Convert.ToInt32(ColorantValue);
+            int percent;
+            if (!Int32.TryParse(ColorantValue, out percent))
+                return listSupply;
+            supply.Percent = percent;
             listSupply.Add(supply);
             return listSupply;
 
