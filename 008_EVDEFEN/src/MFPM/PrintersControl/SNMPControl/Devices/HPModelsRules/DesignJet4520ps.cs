@@ -213,8 +213,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                 {
                     string m2_txt = xnUsage.SelectSingleNode("./Usage").InnerText.ToString();
 
-                    // Parsing uses the current culture's decimal separator.
-                    double m2_per_page = Convert.ToDouble(m2_txt);
+                    // Parsing uses the invariant culture, so a dot is the decimal separator.
+                    double m2_per_page = Convert.ToDouble(m2_txt, System.Globalization.CultureInfo.InvariantCulture);
 
                     // Each media usage is scaled by 100 and rounded to an int before summing. For
                     // example, 12.34 becomes 1234.
@@ -246,7 +246,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     {
                         string ml_txt = xnUsageItem.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
 
-                        double ml_per_page = Convert.ToDouble(ml_txt);
+                        double ml_per_page = Convert.ToDouble(ml_txt, System.Globalization.CultureInfo.InvariantCulture);
 
                         counter.Total += Convert.ToInt32(ml_per_page * 100);
                     }
