@@ -201,11 +201,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                 foreach (XmlNode node in doc.SelectNodes(@"/Serviceability/Printer_Usage/Media_Usage/Media"))
                 {
                     string n = node.SelectSingleNode("./Usage").InnerText.ToString();
-                    // The decimal point is swapped for a comma before Convert.ToDecimal, which
-                    // uses the current culture, so "12.5" parses as 12.5 only where comma is the
-                    // decimal separator.
-                    n = n.Replace(".", ",");
-                    decimal teste = Convert.ToDecimal(n);
+                    // A decimal comma is swapped for a point before Convert.ToDecimal, which
+                    // uses the invariant culture, so "12.5" parses as 12.5 on any machine.
+                    n = n.Replace(",", ".");
+                    decimal teste = Convert.ToDecimal(n, System.Globalization.CultureInfo.InvariantCulture);
                     // Area is stored in hundredths, e.g. 12.5 becomes 1250; Convert.ToInt32 rounds
                     // any further decimals.
                     counterItem.Total += Convert.ToInt32(teste * 100);

@@ -190,11 +190,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 
                 foreach (XmlNode node in doc.SelectNodes(@"/Serviceability/Printer_Usage/Media_Usage/Media"))
                 {
-                    // The decimal point becomes a comma for the culture-dependent
+                    // A decimal comma becomes a point for the culture-independent
                     // Convert.ToDecimal.
                     string n = node.SelectSingleNode("./Usage").InnerText.ToString();
-                    n = n.Replace(".", ",");
-                    decimal teste = Convert.ToDecimal(n);
+                    n = n.Replace(",", ".");
+                    decimal teste = Convert.ToDecimal(n, System.Globalization.CultureInfo.InvariantCulture);
                     // Area is stored rounded to whole units here, not in hundredths as for the
                     // L25500 and Z6100.
                     counterItem.Total += Convert.ToInt32(teste);
@@ -220,8 +220,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     foreach (XmlNode node2 in node.SelectNodes("./Type"))
                     {
                         string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
-                        n = n.Replace(".", ",");
-                        decimal teste = Convert.ToDecimal(n);
+                        n = n.Replace(",", ".");
+                        decimal teste = Convert.ToDecimal(n, System.Globalization.CultureInfo.InvariantCulture);
                         // Each value is rounded to a whole number before summing, so fractions are
                         // lost per entry, e.g. 0.4 + 0.4 adds 0.
                         counterItem.Total += Convert.ToInt32(teste);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EVDEFEN.Commons.Core;
 using EVDEFEN.Commons.Core.EnumsControl;
 using System.Xml;
+using System.Globalization;
 
 namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 {
@@ -190,11 +191,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 
                 foreach (XmlNode node in doc.SelectNodes(@"/Serviceability/Printer_Usage/Media_Usage/Media"))
                 {
-                    // The decimal point becomes a comma for the culture-dependent
+                    // A decimal comma becomes a point for the culture-independent
                     // Convert.ToDecimal.
                     string n = node.SelectSingleNode("./Usage").InnerText.ToString();
-                    n = n.Replace(".", ",");
-                    decimal teste = Convert.ToDecimal(n);
+                    n = n.Replace(",", ".");
+                    decimal teste = Convert.ToDecimal(n, CultureInfo.InvariantCulture);
                     // Area is stored in hundredths, e.g. 12.5 becomes 1250.
                     counterItem.Total += Convert.ToInt32(teste * 100);
                 }
@@ -217,8 +218,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     foreach (XmlNode node2 in node.SelectNodes("./Type"))
                     {
                         string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
-                        n = n.Replace(".", ",");
-                        decimal teste = Convert.ToDecimal(n);
+                        n = n.Replace(",", ".");
+                        decimal teste = Convert.ToDecimal(n, CultureInfo.InvariantCulture);
                         counterItem.Total += Convert.ToInt32(teste);
 
                     }
