@@ -310,9 +310,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
             byte[] msg1 = System.Text.Encoding.UTF8.GetBytes("GET /hp/device/this.LCDispatcher?nav=hp.Usage HTTP/1.1");
             byte[] msg2 = System.Text.Encoding.UTF8.GetBytes("Accept: image/gif, image/x-xbitmap, image/jpeg, image/pjpeg, application/x-shockwave-flash, application/vnd.ms-excel, application/vnd.ms-powerpoint, application/msword, */*");
             byte[] msg3 = System.Text.Encoding.UTF8.GetBytes("Accept-Language: pt-br");
-            // The request asks for gzip or deflate, while the reply is decoded as plain UTF-8
+            // The request asks for an uncompressed body, since the reply is decoded as plain UTF-8
             // text.
-            byte[] msg4 = System.Text.Encoding.UTF8.GetBytes("Accept-Encoding: gzip, deflate");
+            byte[] msg4 = System.Text.Encoding.UTF8.GetBytes("Accept-Encoding: identity");
             byte[] msg5 = System.Text.Encoding.UTF8.GetBytes("User-Agent: Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.1; SV1; .NET CLR 1.1.4322; InfoPath.1)");
             byte[] msg6 = System.Text.Encoding.UTF8.GetBytes("Host: " + _ip);
             byte[] msg7 = System.Text.Encoding.UTF8.GetBytes("Connection: Keep-Alive");
