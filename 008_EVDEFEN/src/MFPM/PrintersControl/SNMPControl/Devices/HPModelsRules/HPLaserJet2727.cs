@@ -26,8 +26,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
             HttpInspector httpInspector = new HttpInspector(_urlSupplySettings);
             string html = httpInspector.RequestHTML();
             int i = html.IndexOf("HP Part Number") + 16;
-            int j = html.IndexOf("</font>", i);
-            string PartNumber = html.Substring(i, j - i);
+            int j = i < 16 || i > html.Length ? -1 : html.IndexOf("</font>", i);
+            string PartNumber = j < 0 ? string.Empty : html.Substring(i, j - i);
 
             List<Supply> supplies = new List<Supply>();
             Supply supply = new Supply();
@@ -36,7 +36,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 
             i = html.IndexOf("Serial Number:") + 156;
 
-                string SerialNumber = html.Substring(i, 7);
+                string SerialNumber = i < 156 || i + 7 > html.Length ? string.Empty : html.Substring(i, 7);
                 supply.SerialNumber = SerialNumber;
         
             
