@@ -57,10 +57,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
         {
             string URLe = "http://" + IpAddress + "/start/start.htm";
 
-            // Each call adds the validation handler again to the process-wide callback.
+            // The handler is on the process-wide callback only while the request is made.
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidation;
             WebRequest wrq = WebRequest.Create(URLe);
-            WebResponse Response = wrq.GetResponse();
+            WebResponse Response;
+            try
+            {
+                Response = wrq.GetResponse();
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= ServerCertificateValidation;
+            }
             using (StreamReader sr = new StreamReader(Response.GetResponseStream()))
             {
                 string line;
@@ -115,9 +123,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             Counter CopyCounter = new Counter(CounterType.Print);
             Counter TotalCounter = new Counter(CounterType.General);
 
+            // The handler is on the process-wide callback only while the request is made.
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidation;
             WebRequest wrq = WebRequest.Create(Url);
-            WebResponse Response = wrq.GetResponse();
+            WebResponse Response;
+            try
+            {
+                Response = wrq.GetResponse();
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= ServerCertificateValidation;
+            }
             using (StreamReader sr = new StreamReader(Response.GetResponseStream()))
             {
                 string line;
@@ -165,10 +182,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             if (CopyCounter.Mono > 0) counters.Add(CopyCounter);
             if (ImpCounter.Mono > 0) counters.Add(ImpCounter);
 
-            // The general counter appears only when both are positive. Its Total is never set.
+            // The general counter appears only when both are positive.
             if (CopyCounter.Mono > 0 && ImpCounter.Mono > 0)
             {
                 TotalCounter.Mono += CopyCounter.Mono + ImpCounter.Mono;
+                TotalCounter.Total = TotalCounter.Mono;
                 counters.Add(TotalCounter);
             }
 
@@ -176,9 +194,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
         }
         private bool ServerCertificateValidation(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {
+            if (sslPolicyErrors == System.Net.Security.SslPolicyErrors.None)
+                return true;
             HttpWebRequest request = sender as HttpWebRequest;
-            // Host is compared with a full URL, so this returns false for every request.
-            if (request != null && request.Address.Host.Equals(Url, StringComparison.OrdinalIgnoreCase))
+            // Other certificates are accepted only for requests to this device's address.
+            if (request != null && request.Address.Host.Equals(IpAddress, StringComparison.OrdinalIgnoreCase))
                 return true;
             else
                 return false;
