@@ -29,10 +29,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
         {
             string URLe = "http://" + IpAddress + "/start/start.htm";
 
-            // Each call adds the handler again, so the global callback list grows with every call.
+            // The handler is on the process-wide callback only while the request is made.
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidation;
             WebRequest wrq = WebRequest.Create(URLe);
-            WebResponse Response = wrq.GetResponse();
+            WebResponse Response;
+            try
+            {
+                Response = wrq.GetResponse();
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= ServerCertificateValidation;
+            }
             using (StreamReader sr = new StreamReader(Response.GetResponseStream()))
             {
                 string line;
@@ -90,9 +98,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             Counter ScanCounter = new Counter(CounterType.Scan);
             
 
+            // The handler is on the process-wide callback only while the request is made.
             ServicePointManager.ServerCertificateValidationCallback += ServerCertificateValidation;
             WebRequest wrq = WebRequest.Create(Url);
-            WebResponse Response = wrq.GetResponse();
+            WebResponse Response;
+            try
+            {
+                Response = wrq.GetResponse();
+            }
+            finally
+            {
+                ServicePointManager.ServerCertificateValidationCallback -= ServerCertificateValidation;
+            }
             using (StreamReader sr = new StreamReader(Response.GetResponseStream()))
             {
                 string line;
@@ -200,7 +217,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             if (request != null && request.Address.Host.Equals(Url, StringComparison.OrdinalIgnoreCase))
                 return true;
             else
-                return false;
+                return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         }
     }
 }
