@@ -51,9 +51,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             if (printCounter.Total > 0) countersList.Add(printCounter);
             //FaxReceived
             Counter faxReceiveCounter = new Counter(CounterType.FaxReceived);
-            // Fax mono is read from the .4 node directly under the branch, while the colour parts
-            // use the .3 row.
-            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.2.1.1.4"), out oid_value);
+            // Fax mono and the colour parts are all read from the .3 row.
+            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.2.1.1.3.1"), out oid_value);
             if (result) faxReceiveCounter.Mono = oid_value;
             result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.2.1.1.3.3"), out oid_value);
             if (result) faxReceiveCounter.Color = oid_value;
