@@ -61,6 +61,13 @@ namespace EVDEFEN.Tests
             Assert.Equal(-1, device.Toner.LevelTonerCyan);
             Assert.Equal("Ready to print.", device.Status);
             Assert.Equal(Enum_AlertsLevels.Normal, device.Nivel);
+
+            // A TASKalfa whose host-resources status is 5 (down; the Brother stand-in's) is an error.
+            Device taskalfa = new Kyocera { IPAddress = "127.0.0.17", Community = "public", Model = "TASKalfa 2552ci" };
+            Enum_AlertsLevels nivel = Enum_AlertsLevels.Normal;
+            string status = "";
+            taskalfa.GetStatus(ref nivel, ref status);
+            Assert.Equal(Enum_AlertsLevels.Error, nivel);
         }
 
         [Fact]

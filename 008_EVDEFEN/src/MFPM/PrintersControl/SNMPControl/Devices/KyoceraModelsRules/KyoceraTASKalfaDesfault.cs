@@ -104,7 +104,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             estado = Snmp.ReadOID(IpAdress,Community, ".1.3.6.1.2.1.25.3.2.1.5.1");
             // The host-resources status reply is matched as text, so a reply containing the digit
             // 3 anywhere counts as Warning.
-            if (estado.Contains("down"))
+            if (estado.Contains("down") || estado.Contains("5"))
             {
                 nivel = Enum_AlertsLevels.Error;
             }
