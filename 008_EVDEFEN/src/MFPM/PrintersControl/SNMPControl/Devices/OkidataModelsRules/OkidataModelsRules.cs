@@ -121,10 +121,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
             //para supplies 0, 1 ,2 ,3 
             string nivelatual = (".1.3.6.1.4.1.2001.1.1.1.1.100.3.1.1.100.");
             string nivelreal = ".1.3.6.1.4.1.2001.1.1.1.1.100.3.1.1.3.";
-            // Positions 0 to 3 are read by index without checking Count, so the walk must have
-            // found at least four entries. The vendor OIDs use the same index y + 1 as the
+            // Positions 0 to 3 are read by index, as far as the walk found entries. The
+            // vendor OIDs use the same index y + 1 as the
             // standard supplies table.
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < 4 && y < suppliesOutput.Count; y++)
             {
                 Supply s = suppliesOutput[y];
                 try
@@ -176,9 +176,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
             }
 
             //supplies 4 ,5 ,6 , 7
-            for (int y = 0; y <= 3; y++)
+            for (int y = 0; y <= 3 && y + 4 < suppliesOutput.Count; y++)
             {
-                // Positions 4 to 7 are read by index, so the list must hold at least eight
+                // Positions 4 to 7 are read by index, as far as the list holds
                 // entries. The vendor subtree here uses 4.1.1 with SNMP index y + 1 (1 to 4), not
                 // the list position + 1.
                 Supply s = suppliesOutput[y + 4];
@@ -233,9 +233,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
 
 
             //supplies 8 ,9 e 10
-            for (int y = 8; y <= 10; y++)
+            for (int y = 8; y <= 10 && y < suppliesOutput.Count; y++)
             {
-                // Positions 8 to 10 are read by index, so the list must hold at least eleven
+                // Positions 8 to 10 are read by index, as far as the list holds
                 // entries. These use the standard Printer MIB supplies columns (8 max capacity, 5
                 // type, 9 level) at index y + 1.
                 Supply s = suppliesOutput[y];

@@ -111,9 +111,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
             string _StartOIDSuppliesMaxCapacity = ".1.3.6.1.4.1.2001.1.1.1.1.100.3.1.1.100.";
             string _StartOIDSuppliesLevel = ".1.3.6.1.4.1.2001.1.1.1.1.100.3.1.1.3.";
 
-            // Fixed positions assume the table has at least 11 rows; fewer make the list indexer
-            // throw out of the method.
-            for (int _l = 0; _l < 4; _l++)
+            // Fixed positions are read as far as the table has rows.
+            for (int _l = 0; _l < 4 && _l < _SuppliesList.Count; _l++)
             {
                 Supply _TempSupply = _SuppliesList[_l];
 
@@ -177,7 +176,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
             _StartOIDSuppliesMaxCapacity = ".1.3.6.1.4.1.2001.1.1.1.1.100.4.1.1.4.";
             _StartOIDSuppliesLevel = ".1.3.6.1.4.1.2001.1.1.1.1.100.4.1.1.3.";
 
-            for (int _l = 0; _l <= 3; _l++)
+            for (int _l = 0; _l <= 3 && _l + 4 < _SuppliesList.Count; _l++)
             {
                 // Positions 4-7 map to vendor table rows 1-4.
                 Supply _TempSupply = _SuppliesList[_l + 4];
@@ -238,7 +237,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.OkidataModelsRules
             string _StartOIDSuppliesType = ".1.3.6.1.2.1.43.11.1.1.5.1.";
 
             // Positions 8-10 map to standard table rows 9-11.
-            for (int _l = 8; _l <= 10; _l++)
+            for (int _l = 8; _l <= 10 && _l < _SuppliesList.Count; _l++)
             {
                 Supply _TempSupply = _SuppliesList[_l];
 
