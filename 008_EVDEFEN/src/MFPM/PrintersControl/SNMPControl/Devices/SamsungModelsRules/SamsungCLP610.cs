@@ -230,9 +230,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            // </td> must fall within 24 characters of the value start, or
-                            // Substring throws.
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            // The value ends at the next </td> after its start.
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
 
                             // Only the exact text "Unidenti" is cleared here; yellow uses the
@@ -245,7 +244,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
 
                             s.SerialNumber = resultado;                            
@@ -256,7 +255,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos = pos + "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
 
                             if (resultado == "Unidenti") resultado = "";
@@ -267,7 +266,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
                             s.SerialNumber = resultado;
                             break;
@@ -277,7 +276,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
 
                             if (resultado.ToLower().IndexOf("unid") > -1) resultado = "";
@@ -301,7 +300,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
 
                             if (resultado == "Unidenti") resultado = "";
@@ -312,7 +311,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             htmlLocal = htmlSupplies.Substring(pos, pos1 - pos).Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace("&nbsp;", "");
                             pos = htmlLocal.IndexOf("<td class=\"valueFont\">");
                             pos += "<td class=\"valueFont\">".Length;
-                            pos1 = htmlLocal.IndexOf("</td>", pos, 24);
+                            pos1 = htmlLocal.IndexOf("</td>", pos);
                             resultado = htmlLocal.Substring(pos, pos1 - pos);
                             s.SerialNumber = resultado;
                             break;
@@ -321,11 +320,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                             break;
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    // Clears the part number, then rethrows, which aborts the whole list.
+                    // Clears the part number and keeps the entry; the rest of the list is still returned.
                     s.PartNumber = "";
-                    throw new Exception("Erro ao pegar Part Number e Serial", ex);
                 }
             }
 
