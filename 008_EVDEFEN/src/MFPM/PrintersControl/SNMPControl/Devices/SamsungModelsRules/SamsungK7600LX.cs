@@ -92,7 +92,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                 list.Add(counterGeneral);
             }
 
-            result              = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_0").ChildNodes;
+            result              = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_0")?.ChildNodes;
 
             try
             {
@@ -102,7 +102,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
             {                
             }
 
-            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_1").ChildNodes;
+            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_1")?.ChildNodes;
 
             try
             {
