@@ -98,7 +98,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                 list.Add(counterGeneral);
             }
 
-            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_0").ChildNodes;
+            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_0")?.ChildNodes;
 
             try
             {
@@ -112,7 +112,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.SamsungModelsRules
                 Trace.Write(ex.StackTrace);
             }
 
-            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_1").ChildNodes;
+            result = hmlDoc.GetElementbyId("swstable_counterFaxList_expandTR_1")?.ChildNodes;
 
             try
             {
