@@ -95,10 +95,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         supplies[i].MaxCapacity = 3000;
                         supplies[i].Unit = 19;
                         supplies[i].Type = 3;
-                        // The level index is fixed per color (cyan 1, magenta 2, yellow 3, black
-                        // 4, zenvirex 5), not taken from the row's own position. The colorant index
-                        // does use the row's position.
-                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1.1"));
+                        // The level index is taken from the row's own position, as is the colorant
+                        // index.
+                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1." + System.Convert.ToString(i + 1)));
                         // Percent is copied straight from Level, so the level value is taken to be
                         // a percent already.
                         supplies[i].Percent = supplies[i].Level;
@@ -111,7 +110,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         supplies[i].MaxCapacity = 3000;
                         supplies[i].Unit = 19;
                         supplies[i].Type = 3;
-                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1.2"));
+                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1." + System.Convert.ToString(i + 1)));
                         supplies[i].Percent = supplies[i].Level;
                         supplies[i].ColorantIndex = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.3.1." + System.Convert.ToString(i + 1)));
                         supplies[i].DateTimeRead = System.DateTime.Now;
@@ -122,7 +121,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         supplies[i].MaxCapacity = 3000;
                         supplies[i].Unit = 19;
                         supplies[i].Type = 3;
-                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1.3"));
+                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1." + System.Convert.ToString(i + 1)));
                         supplies[i].Percent = supplies[i].Level;
                         supplies[i].ColorantIndex = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.3.1." + System.Convert.ToString(i + 1)));
                         supplies[i].DateTimeRead = System.DateTime.Now;
@@ -133,7 +132,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         supplies[i].MaxCapacity = 3000;
                         supplies[i].Unit = 19;
                         supplies[i].Type = 3;
-                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1.4"));
+                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1." + System.Convert.ToString(i + 1)));
                         supplies[i].Percent = supplies[i].Level;
                         supplies[i].ColorantIndex = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.3.1." + System.Convert.ToString(i + 1)));
                         supplies[i].DateTimeRead = System.DateTime.Now;
@@ -144,7 +143,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         supplies[i].MaxCapacity = 25000;
                         supplies[i].Unit = 19;
                         supplies[i].Type = 9;
-                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1.5"));
+                        supplies[i].Level = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.9.1." + System.Convert.ToString(i + 1)));
                         supplies[i].Percent = supplies[i].Level;
                         supplies[i].ColorantIndex = System.Convert.ToInt32(Snmp.ReadOID(this._ip, this._community, ".1.3.6.1.2.1.43.11.1.1.3.1." + System.Convert.ToString(i + 1)));
                         supplies[i].DateTimeRead = System.DateTime.Now;
