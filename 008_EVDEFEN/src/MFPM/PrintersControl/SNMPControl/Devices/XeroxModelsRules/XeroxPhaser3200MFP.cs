@@ -112,8 +112,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                     {
                         supply.ColorantValue = Enum_TonerTypes.UNDEFINED;
                         supply.MaxCapacity = -2;
-                        // Unit and Type both read column 5, so the two always hold the same value.
-                        supply.Unit = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.5.1." + Convert.ToString(w + 1)));
+                        // Unit reads column 7 and Type reads column 5.
+                        supply.Unit = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.7.1." + Convert.ToString(w + 1)));
                         supply.Type = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.5.1." + Convert.ToString(w + 1)));
                         supply.Level = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.9.1." + Convert.ToString(w + 1)));
                         supply.Percent = supply.Level;
