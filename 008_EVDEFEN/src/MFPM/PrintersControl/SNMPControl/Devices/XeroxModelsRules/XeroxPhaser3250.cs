@@ -67,7 +67,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
                         // Non-toner rows take their max capacity from the device's column 8
                         // instead of a fixed number.
                         supply.MaxCapacity = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.8.1." + Convert.ToString(w + 1)));
-                        supply.Unit = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.5.1." + Convert.ToString(w + 1)));
+                        supply.Unit = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.7.1." + Convert.ToString(w + 1)));
                         supply.Type = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.5.1." + Convert.ToString(w + 1)));
                         supply.Level = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.9.1." + Convert.ToString(w + 1)));
                         supply.Percent = supply.Level;
