@@ -69,11 +69,12 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
             HttpInspector httpObj = new HttpInspector("http://" + _ip + "/UE/view_usage_profile_page");
             string htmlTemp = httpObj.RequestHTML();
 
-            // If either section marker is missing, IndexOf returns -1 and Substring throws outside
-            // any try. The whole counter read then fails, including the SNMP counters already
-            // gathered.
+            // If either section marker is missing, the colour levels are left at zero and the
+            // SNMP counters already gathered are kept.
             int startPos = htmlTemp.ToLower().IndexOf("medidores de faturamento");
+            if (startPos < 0) { return values; }
             int endPos = htmlTemp.ToLower().IndexOf("percentual de uso pelo modo de qualidade de impress",startPos);
+            if (endPos < 0) { return values; }
             string htmlCutted = htmlTemp.Substring(startPos, endPos - startPos);
             try
             {
