@@ -131,11 +131,16 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.XeroxModelsRules
             }
 
             //General
-            c = new Counter(CounterType.General);
-            // This read is outside any try. A failure throws out of the method and loses every
-            // counter gathered above.
-            c.Total = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"));
-            if (c.Total > 0) l.Add(c);
+            try
+            {
+                c = new Counter(CounterType.General);
+                // A failed read leaves the general counter out of the list.
+                c.Total = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"));
+                if (c.Total > 0) l.Add(c);
+            }
+            catch
+            {
+            }
 
             return l;
 
