@@ -533,8 +533,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             {
                 Trace.Write("Obtendo dados de contadores");
                 // The cast requires every class created in the switch to implement
-                // IHPCounterBehavior. On failure, the error is logged and CountersList is returned
-                // as the empty list set at the start.
+                // IHPCounterBehavior. On failure, the error is logged and the standard counters
+                // are read instead.
                 this.CountersList = ((IHPCounterBehavior)this._objModel).GetCountersList();
                 _objTraceBenchmark.Write("[LISTA COUNTER]");
                 foreach (Counter c in this.CountersList)
@@ -559,6 +559,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 Trace.Write(_builder.ToString());
                 this.FeedBack += _builder.ToString();
                 Trace.Write("Bucando o modelo padrão");
+                this.CountersList = this.GetCountersListDefault();
                 return this.CountersList;
             }
         }
