@@ -73,10 +73,12 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 //Carrega o html pelo ip da impressora
                 Uri WebPageURL = new Uri("http://" + url);
                 WebRequest WebPageRequest = WebRequest.Create(WebPageURL);
-                WebResponse WebPageResponse = WebPageRequest.GetResponse();
-                Stream StreamObject = WebPageResponse.GetResponseStream();
-                StreamReader StreamReaderObject = new StreamReader(StreamObject);
-                this._html = StreamReaderObject.ReadToEnd();
+                using (WebResponse WebPageResponse = WebPageRequest.GetResponse())
+                using (Stream StreamObject = WebPageResponse.GetResponseStream())
+                using (StreamReader StreamReaderObject = new StreamReader(StreamObject))
+                {
+                    this._html = StreamReaderObject.ReadToEnd();
+                }
                 // The text is lower-cased, so any search in _html must use lower-case tags.
                 this._html = this._html.ToLower();
             }
