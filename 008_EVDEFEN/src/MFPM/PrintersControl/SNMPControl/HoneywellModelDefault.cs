@@ -298,6 +298,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             {
                 toner.Percent = (int)Enum_TonersPercentControl.WithoutTimeToCalculate;
             }
+            listSupplies.Add(toner);
 
             return listSupplies;
 
