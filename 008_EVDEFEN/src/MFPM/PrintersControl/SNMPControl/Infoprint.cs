@@ -56,9 +56,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                         case "16":
                             try
                             {
-                                // Dividing by 0.3048 is done in double; a result beyond Int32
+                                // Multiplying by 0.3048 is done in double; a result beyond Int32
                                 // range throws and the catch keeps the unscaled value.
-                                counter.Total = Convert.ToInt32(Convert.ToDouble(counter.Total / 0.3048));
+                                counter.Total = Convert.ToInt32(Convert.ToDouble(counter.Total * 0.3048));
                             }
                             catch { }
                             break;
