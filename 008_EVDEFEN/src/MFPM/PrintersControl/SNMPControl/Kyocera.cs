@@ -502,13 +502,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     if (this.Model.ToLower().Contains("taskalfa"))
                     {
                         Trace.Write("Utilizando a regra padrão das TASKalfa");
-                        if (_iKyoceraCounterBehavior == null) _iKyoceraCounterBehavior = new KyoceraTASKalfaDesfault(IPAddress, Community);
+                        if (!(_iKyoceraCounterBehavior is KyoceraTASKalfaDesfault)) _iKyoceraCounterBehavior = new KyoceraTASKalfaDesfault(IPAddress, Community);
                         ((KyoceraTASKalfaDesfault)_iKyoceraCounterBehavior).GetStatus(ref nivel, ref status);
                         return;
                     }
                     else if (this.Model.ToLower().Contains("ecosys"))
                     {
-                        if (_iKyoceraCounterBehavior == null) _iKyoceraCounterBehavior = new KyoceraECOSYSP2135dn(IPAddress, Community);
+                        if (!(_iKyoceraCounterBehavior is KyoceraECOSYSP2135dn)) _iKyoceraCounterBehavior = new KyoceraECOSYSP2135dn(IPAddress, Community);
                         Trace.Write("entrou na regra da ECOSYS P2135 dn");
                         ((KyoceraECOSYSP2135dn)_iKyoceraCounterBehavior).GetStatus(ref nivel, ref status);
                         return;
@@ -516,7 +516,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     else if (this.Model.ToLower().Contains("fs-"))
                     {
                         Trace.Write("entrou na regra da FS");
-                        if (_iKyoceraCounterBehavior == null) _iKyoceraCounterBehavior = new KyoceraFSDefault(IPAddress, IsColor, Community);
+                        if (!(_iKyoceraCounterBehavior is KyoceraFSDefault)) _iKyoceraCounterBehavior = new KyoceraFSDefault(IPAddress, IsColor, Community);
                         ((KyoceraFSDefault)_iKyoceraCounterBehavior).GetStatus(ref nivel, ref status);
                     }
 
