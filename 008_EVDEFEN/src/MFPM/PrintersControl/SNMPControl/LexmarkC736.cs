@@ -51,20 +51,22 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         {
             /* Verificar se o contador será adquirido da interface HTML */
             HttpInspector httpInspector = new HttpInspector(_urlGeneralSettings, _httpUser, _httpPass); //Página principal de configurações da impressora@admin
-            // Both pages are lowercased before parsing, so the markers searched in them must be
-            // written in lower case to match.
+            // The general settings page, and the statistics page for the English and Portuguese
+            // parsers, are lowercased, so their markers are written in lower case. The Spanish
+            // parser's labels are mixed-case, so it gets the statistics page as served.
             string html = httpInspector.RequestHTML().ToLower();
             Device.Language systemLanguage = GetLanguageHtmlParser(html);
             if (systemLanguage == Device.Language.Unknown)
                 throw new Exception("Não será possível realizar o parser para buscar a lista de contadores porque a página HMTL do dispositivo " + _ipAddress + " encontra-se em linguagem nao homologada.");
             httpInspector = new HttpInspector(_urlDeviceStatistics, _httpUser, _httpPass); //Página de estatísticas dos contadores da impressora@admin
-            html = httpInspector.RequestHTML().ToLower();
+            string statisticsPage = httpInspector.RequestHTML();
+            html = statisticsPage.ToLower();
             switch (systemLanguage)
             {
                 case Device.Language.EN_EN:
                     return GetCountersListHtmlParserInEnglish(html);
                 case Device.Language.ES_ES:
-                    return GetCountersListHtmlParserInEspanol(html);
+                    return GetCountersListHtmlParserInEspanol(statisticsPage);
                 case Device.Language.PT_BR:
                     return GetCountersListHtmlParserInPortuguese(html);
                 default:
