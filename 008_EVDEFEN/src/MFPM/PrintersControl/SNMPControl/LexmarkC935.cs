@@ -169,7 +169,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             try
             {
                 index = deviceUsageTableHtml.IndexOf("pia</b></p></td><td><p>");
-                indexEnd = deviceUsageTableHtml.IndexOf("Total</p></td><td><p>", index);
+                indexEnd = deviceUsageTableHtml.IndexOf("Total</p></td><td><p>", index) + 60;
                 string tableCopy = deviceUsageTableHtml.Substring(index, indexEnd - index);
 
                 // The skip is the literal's length plus one. That only reaches the value if the
@@ -178,10 +178,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 indexEnd = tableCopy.IndexOf("</p></td>", index);
                 string mono = tableCopy.Substring(index, indexEnd - index).Replace(" ", "").Replace(">", "");
 
-                // Copy's total is taken from the first cell after any label ending in "tica". It
-                // depends on that label coming before any other label with the same ending in
-                // tableCopy.
-                index = tableCopy.IndexOf("tica</p></td><td><p>") + "tica</p></td><td><p>".Length;// tamb~em tem acento errado 
+                // Copy's total is taken from the value cell after the "Total" label in tableCopy.
+                index = tableCopy.IndexOf("Total</p></td><td><p>") + "Total</p></td><td><p>".Length;
                 indexEnd = tableCopy.IndexOf("</p></td>", index);
                 string total = tableCopy.Substring(index, indexEnd - index).Replace(" ", "");
 
