@@ -68,6 +68,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
 //ABA USOS - Print
 			int index = html.IndexOf("Contagem lados de m");
+			if (index < 0)
+			{
+				return counters;
+			}
 
 			int index2 = html.IndexOf("</TABLE>", index);
 			string tabelaUsos = html.Substring(index, index2 - index);
