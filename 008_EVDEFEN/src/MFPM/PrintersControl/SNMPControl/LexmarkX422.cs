@@ -38,13 +38,25 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         
 
         /// <summary>
-        /// Always fetches the statistics page and parses it as Portuguese. The English and Spanish
-        /// parsers and the language detection are not called from here.
+        /// Reads the interface language from the general settings page, then fetches the statistics
+        /// page and parses it with the matching parser. Portuguese is used when the language is
+        /// unknown or cannot be read.
         /// </summary>
         public List<SNMPControl.Counter> GetCountersList()
         {
+            Device.Language language = Device.Language.Unknown;
+            try
+            {
+                HttpInspector objLang = new HttpInspector(this._urlGeneralSettings, _httpUser, _httpPass);
+                language = GetLanguageHtmlParser(objLang.RequestHTML());
+            }
+            catch { }
             HttpInspector objHttp = new HttpInspector(this._urlDeviceStatistics, _httpUser, _httpPass);
             string html = objHttp.RequestHTML();
+            if (language == Device.Language.EN_EN)
+                return GetCountersListHtmlParserInEnglish(html);
+            else if (language == Device.Language.ES_ES)
+                return GetCountersListHtmlParserInEspanol(html);
             return GetCountersListHtmlParserInPortuguese(html);
         }
         /// <summary>
