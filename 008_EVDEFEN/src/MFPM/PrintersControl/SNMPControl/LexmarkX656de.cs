@@ -963,14 +963,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             str.Append("User-Agent: Mozilla/4.0 (compatible; MSIE 8.0; Windows NT 6.1; Trident/4.0; GTB6; SLCC2; .NET CLR 2.0.50727; .NET CLR 3.5.30729; .NET CLR 3.0.30729; Media Center PC 6.0; OfficeLiveConnector.1.4; OfficeLivePatch.1.3; InfoPath.2; FDM; MS-RTC LM 8; MS-RTC EA 2) chromeframe/5.0.342.0\r\n");
             str.Append("Accept-Encoding: gzip, deflate\r\n");
             str.Append("Host: " + ip + "\r\n");
-            // Content-Length is fixed at 108, whatever the password length is. The device reads
+            // Content-Length is the byte count of the form body. The device reads
             // the body according to this header.
-            str.Append("Content-Length: 108\r\n");
+            string body = "login_type=password_only&goto=%2Fcgi-bin%2Fdynamic%2Freports_and_information.html&accid=13&password=" + Uri.EscapeDataString(this._httpPass ?? "");
+            str.Append("Content-Length: " + System.Text.Encoding.UTF8.GetByteCount(body) + "\r\n");
             str.Append("Connection: Keep-Alive\r\n");
             str.Append("Cache-Control: no-cache\r\n");
             str.Append("\r\n");
-            // The password is added as it is, without URL encoding.
-            str.Append("login_type=password_only&goto=%2Fcgi-bin%2Fdynamic%2Freports_and_information.html&accid=13&password=" + this._httpPass);
+            // The password is added URL encoded.
+            str.Append(body);
             input = str.ToString();
 
             byte[] packet = new byte[input.Length];
@@ -1057,8 +1058,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             byte[] receivedData = new byte[1024 * 10];
             int length = 0;
 
-            // The loop stops only when a receive returns 0 bytes, which means the server has
-            // closed. A failed receive keeps the previous length, so the loop goes on receiving.
+            // The loop stops when a receive returns 0 bytes, which means the server has
+            // closed. A failed receive, such as a timeout, also ends the loop.
             // The reply is decoded as ASCII, so any non-ASCII byte becomes '?'. That is why the
             // parser searches by accent-free fragments.
             do
@@ -1070,6 +1071,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 }
                 catch
                 {
+                    length = 0;
                 }
             }
             while (length != 0);
