@@ -70,10 +70,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             try
             {
                 trace.Write("Capturando os dados da web da impressora...");
-                WebResponse responseRun = requestPrint.GetResponse();
-                Stream resStreamRun = responseRun.GetResponseStream();
-                responseReader = new StreamReader(resStreamRun);
-                htmlPage = responseReader.ReadToEnd();
+                using (WebResponse responseRun = requestPrint.GetResponse())
+                {
+                    Stream resStreamRun = responseRun.GetResponseStream();
+                    using (responseReader = new StreamReader(resStreamRun))
+                    {
+                        htmlPage = responseReader.ReadToEnd();
+                    }
+                }
             }
             catch (Exception e)
             {
