@@ -49,8 +49,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         /// <summary>
         /// Fetches two device pages in a fixed order. The general-settings page comes first and
         /// only gates the run by language. The statistics page is requested only after that check
-        /// passes. Both pages are lower-cased before parsing, and every parser label must match
-        /// that casing.
+        /// passes. The general-settings page is lower-cased before parsing. The statistics page is
+        /// lower-cased only for the Portuguese parser, whose labels match that casing.
         /// </summary>
         public List<Counter> GetCountersList()
         {
@@ -63,9 +63,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             if (deviceLanguage == Device.Language.Unknown)
                 throw new Exception("Não será possível realizar o parser para buscar a lista de contadores porque a página HMTL do dispositivo " + _ipAddress + " encontra-se em linguagem nao homologada.");
             inspector = new HttpInspector(_urlDeviceStatistics, _httpUser, _httpPass);
-            html = inspector.RequestHTML().ToLower();
-            // Any language other than Unknown is parsed with the Portuguese labels.
-            return GetCountersListHtmlParserInPortuguese(html);
+            html = inspector.RequestHTML();
+            // English and Spanish labels are matched in the page's original casing. Any other
+            // known language is parsed with the lower-cased Portuguese labels.
+            if (deviceLanguage == Device.Language.EN_EN)
+                return GetCountersListHtmlParserInEnglish(html);
+            if (deviceLanguage == Device.Language.ES_ES)
+                return GetCountersListHtmlParserInEspanol(html);
+            return GetCountersListHtmlParserInPortuguese(html.ToLower());
         }
 
         #endregion
