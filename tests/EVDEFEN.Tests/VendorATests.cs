@@ -76,6 +76,8 @@ namespace EVDEFEN.Tests
             Assert.Equal(350, Find(device.CountersList, CounterType.FaxSent).Total);
             Assert.Equal(4200, Find(device.CountersList, CounterType.Duplex).Total);
             Assert.Equal(56789, Find(device.CountersList, CounterType.General).Total);
+            Counter print = Find(new MX2310U("127.0.0.19", "public").GetCountersList(), CounterType.Print);
+            Assert.Equal(new[] { 30000, 9000, 39000 }, new[] { print.Mono, print.Color, print.Total });
         }
 
         [Fact]

@@ -48,9 +48,9 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             tmpcounter = new Counter(CounterType.Print);
 
-            // Print Mono reads the same .5.4.61 OID as General Mono, while Print Color reads
+            // Print Mono reads the .1.4.61 OID, while Print Color reads
             // .1.4.63.
-            res = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.2385.1.1.19.2.1.3.5.4.61"), out value);
+            res = int.TryParse(Snmp.ReadOID(_ipAddress, _community, ".1.3.6.1.4.1.2385.1.1.19.2.1.3.1.4.61"), out value);
             if (res)
                 tmpcounter.Mono = value;
 
