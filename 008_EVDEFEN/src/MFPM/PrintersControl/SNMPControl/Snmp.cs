@@ -154,6 +154,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 IntPtr str = IntPtr.Zero;
                 String errorMsg = Marshal.PtrToStringAnsi(str);
                 Snmp.SnmpUtilMemFree(str);
+                Snmp.SnmpUtilVarBindListFree(ref this.variableBindings);
                 throw new Exception("SnmpMgrRequest: variable does not exist " + errorMsg);
             }
             else if (errorStatus > 0)
@@ -211,6 +212,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 SnmpVarBindListCreate(oidStr);
                 SnmpRequest(Snmp.SNMP_PDU_GET);
                 SnmpClose();
+                this.session = IntPtr.Zero;
 
                 SnmpVarBind varBind = (SnmpVarBind)Marshal.PtrToStructure(this.variableBindings.list, typeof(SnmpVarBind));
                 String getret = SnmpVarToString(varBind);
@@ -221,6 +223,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             }
             catch (Exception e)
             {
+                if (this.session != IntPtr.Zero)
+                {
+                    Snmp.SnmpMgrClose(this.session);
+                    this.session = IntPtr.Zero;
+                }
                 // Only the message of the inner exception is carried into the new exception.
                 throw new Exception(e.Message);
             }
