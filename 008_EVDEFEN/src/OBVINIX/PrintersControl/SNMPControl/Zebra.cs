@@ -15,6 +15,7 @@ namespace EVDEFEN.OBVINIX.PrintersControl.SNMPControl
         private IZebraCounterBehavior _iZebraCounterBehavior;
         public Zebra(string ipAddress)
         {
+            IPAddress = ipAddress;
             Manufacturer = Enum_Manufacturers.Zebra;
         }
         /// <summary>
