@@ -294,7 +294,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 {
                     // On first read the current time is both returned and persisted, so a schedule
                     // with no stored value is due immediately rather than never.
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextOffLinePrintersCheck = DateTime.Now;
                 }
                 // The read must use exactly the pattern the setter writes. The two are kept in
@@ -307,7 +307,7 @@ namespace EVDEFEN.Commons.SettingsServer
             {
                 // Keep this pattern identical to the one the getter parses with, or stored values
                 // will throw on the next read.
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextOffLinePrintersCheck", newValue);
             }
         }
@@ -321,7 +321,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 string NameValueData = _registryRootKey.ReadRegistryString("NextClientsInformationsCheck", string.Empty);
                 if (string.IsNullOrEmpty(NameValueData))
                 {
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextClientsInformationsCheck = DateTime.Now;
                 }
                 DateTime newTime = DateTime.ParseExact(NameValueData, "dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
@@ -329,7 +329,7 @@ namespace EVDEFEN.Commons.SettingsServer
             }
             set
             {
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextClientsInformationsCheck", newValue);
             }
         }
@@ -341,7 +341,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 string NameValueData = _registryRootKey.ReadRegistryString("NextCalcToners", string.Empty);
                 if (string.IsNullOrEmpty(NameValueData))
                 {
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextCalcToners = DateTime.Now;
                 }
                 DateTime newTime = DateTime.ParseExact(NameValueData, "dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
@@ -349,7 +349,7 @@ namespace EVDEFEN.Commons.SettingsServer
             }
             set
             {
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextCalcToners", newValue);
             }
         }
@@ -361,7 +361,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 string NameValueData = _registryRootKey.ReadRegistryString("NextImportUsers", string.Empty);
                 if (string.IsNullOrEmpty(NameValueData))
                 {
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextImportUsers = DateTime.Now;
                 }
                 DateTime newTime = DateTime.ParseExact(NameValueData, "dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
@@ -369,7 +369,7 @@ namespace EVDEFEN.Commons.SettingsServer
             }
             set
             {
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextImportUsers", newValue);
             }
         }
@@ -382,7 +382,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 string NameValueData = _registryRootKey.ReadRegistryString("NextDailyActions", string.Empty);
                 if (string.IsNullOrEmpty(NameValueData))
                 {
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextDailyActions = DateTime.Now;
                 }
                 DateTime newTime = DateTime.ParseExact(NameValueData, "dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
@@ -390,7 +390,7 @@ namespace EVDEFEN.Commons.SettingsServer
             }
             set
             {
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextDailyActions", newValue);
             }
         }
@@ -401,7 +401,7 @@ namespace EVDEFEN.Commons.SettingsServer
                 string NameValueData = _registryRootKey.ReadRegistryString("NextCountersAdjustment", string.Empty);
                 if (string.IsNullOrEmpty(NameValueData))
                 {
-                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss");
+                    NameValueData = DateTime.Now.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                     this.NextCountersAdjustment = DateTime.Now;
                 }
                 DateTime newTime = DateTime.ParseExact(NameValueData, "dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
@@ -409,7 +409,7 @@ namespace EVDEFEN.Commons.SettingsServer
             }
             set
             {
-                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss");
+                string newValue = value.ToString("dd/MM/yyyy HH:mm:sss", System.Globalization.CultureInfo.InvariantCulture);
                 _registryRootKey.WriteRegValue("NextCountersAdjustment", newValue);
             }
         }
