@@ -597,8 +597,11 @@ namespace ZENVIREX.MFPM.PrinterTest
                         file_ksf.LevelTonerYellow = device.Toner.LevelTonerYellow;
                     }
                     catch { }
-                    file_ksf.Toshiba_TotalPagesMono = counter.Mono;
-                    file_ksf.Toshiba_TotalPagesColor = counter.Color;
+                    if (counter != null)
+                    {
+                        file_ksf.Toshiba_TotalPagesMono = counter.Mono;
+                        file_ksf.Toshiba_TotalPagesColor = counter.Color;
+                    }
 
                     file_ksf.Maintenance = device.MPLife;
                     file_ksf.DrumUnit = device.DrumUnit;
@@ -758,7 +761,7 @@ namespace ZENVIREX.MFPM.PrinterTest
                             // now holds the CSV output instead of the input list.
                             _content += oid + "; " + value + ";\n";
                         }
-                        catch (ExecutionEngineException)
+                        catch (Exception)
                         {
 
                         }
