@@ -11,7 +11,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         /// <summary>
         /// Valor em Money
         /// </summary>
-        private string _receivedStrMonew;
+        private string _receivedStrMoney;
 
         /// <summary>
         /// Mascarar para Exibicao
@@ -20,7 +20,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         {
             get
             {
-                string value = "R$ " + _receivedStrMonew;
+                string value = "R$ " + _receivedStrMoney;
                 if (!value.Contains(",")) value += ",00";
 
                 string[] values = value.Split(',');
@@ -40,7 +40,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         {
             get
             {
-                string value = _receivedStrMonew;
+                string value = _receivedStrMoney;
                 if (!value.Contains(",")) value += ",00";
 
                 var values = value.Split(',');
@@ -58,7 +58,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         {
             get
             {
-                string value = _receivedStrMonew;
+                string value = _receivedStrMoney;
                 // Unlike the display styles, a fraction that is present is not padded: "10,5"
                 // stays "10,5", and only "10" becomes "10,00".
                 if (!value.Contains(",")) value += ",00";
@@ -74,7 +74,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         {
             get
             {
-                string value = _receivedStrMonew.Replace('.', ',');
+                string value = _receivedStrMoney.Replace('.', ',');
                 // Convert.ToDecimal parses with comma as the decimal separator, whatever the thread culture.
                 return Convert.ToDecimal(value, new NumberFormatInfo { NumberDecimalSeparator = ",", NumberGroupSeparator = "." });
             }
@@ -103,7 +103,7 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         /// <param name="value">Valor da string</param>
 		public void SetValue(string value)
         {
-            _receivedStrMonew = value;
+            _receivedStrMoney = value;
             ResetValue();
         }
 
@@ -114,17 +114,17 @@ namespace EVDEFEN.Commons.Core.CommonsControl
         private void ResetValue()
         {
             // Null or empty input is stored as "0,00", so the getters never work on null.
-            if (string.IsNullOrEmpty(_receivedStrMonew))
+            if (string.IsNullOrEmpty(_receivedStrMoney))
             {
-                _receivedStrMonew = "0,00";
+                _receivedStrMoney = "0,00";
             }
             else
             {
-                _receivedStrMonew = _receivedStrMonew.Trim().Replace("R$", "");
+                _receivedStrMoney = _receivedStrMoney.Trim().Replace("R$", "");
                 // Removes every dot as a thousands separator, so "R$ 1.234,5" is stored as
                 // "1234,5".
-                _receivedStrMonew = _receivedStrMonew.Replace(".", "").Trim();
-                _receivedStrMonew = _receivedStrMonew.Replace("R$", "").Trim();
+                _receivedStrMoney = _receivedStrMoney.Replace(".", "").Trim();
+                _receivedStrMoney = _receivedStrMoney.Replace("R$", "").Trim();
             }
         }
 

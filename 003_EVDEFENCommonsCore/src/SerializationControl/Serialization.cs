@@ -71,11 +71,11 @@ namespace EVDEFEN.Commons.Core.SerializationControl
 			{
 				var serializer = new BinaryFormatter();
 
-				using (Stream chnl = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
+				using (Stream stream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
 				{
-					serializer.Serialize(chnl, obj);
-					chnl.Flush();
-					chnl.Close();
+					serializer.Serialize(stream, obj);
+					stream.Flush();
+					stream.Close();
 				}
 
 				result = true;
@@ -98,11 +98,11 @@ namespace EVDEFEN.Commons.Core.SerializationControl
 			{
 				var deserilizer = new BinaryFormatter();
 
-				using (Stream chnl = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+				using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
 					// filePath é o endereço do meu arquivo objeto, onde foi salvo minha classe no formato binário.
-					var obj = deserilizer.Deserialize(chnl);
-					chnl.Close();
+					var obj = deserilizer.Deserialize(stream);
+					stream.Close();
 					result = true;
 					return obj;
 				}

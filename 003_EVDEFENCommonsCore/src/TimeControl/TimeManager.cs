@@ -40,8 +40,7 @@ namespace EVDEFEN.Commons.Core.TimeControl
         /// <returns></returns>
         public string GetStringFromTimeToUser(DateTime time)
         {
-            var result = time.ToString("dd/MM/yyyy HH:mm:ss");
-            return result;
+            return time.ToString("dd/MM/yyyy HH:mm:ss");
         }
 
         /// <summary>
@@ -53,8 +52,7 @@ namespace EVDEFEN.Commons.Core.TimeControl
         {
             try
             {
-                var result = Convert.ToDateTime(time, CultureInfo.InvariantCulture);
-                return result;
+                return Convert.ToDateTime(time, CultureInfo.InvariantCulture);
             }
             catch (Exception)
             {
@@ -80,8 +78,7 @@ namespace EVDEFEN.Commons.Core.TimeControl
             {
                 error = string.Empty;
                 time = time.Replace("T", " ");
-                var result = DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-                return result;
+                return DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
             catch (Exception e)
             {

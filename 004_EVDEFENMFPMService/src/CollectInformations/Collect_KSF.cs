@@ -299,10 +299,10 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                                         {
                                             try
                                             {
-                                                string ttt = device.GetBrothertonerEmpty();
-                                                string tt1 = ttt.Replace("Substitua o Cartucho de Toner", "");
-                                                string[] tt2 = tt1.Split('&');
-                                                foreach (var item in tt2)
+                                                string emptyTonerText = device.GetBrothertonerEmpty();
+                                                string emptyTonerColours = emptyTonerText.Replace("Substitua o Cartucho de Toner", "");
+                                                string[] emptyTonerParts = emptyTonerColours.Split('&');
+                                                foreach (var item in emptyTonerParts)
                                                 {
                                                     var itens = item.Trim();
                                                     if (itens.Contains("Preto") || itens.Contains("Black")) IsTonerBlackEmpty = true;
@@ -365,10 +365,10 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                                             try
                                             {
                                                
-                                                string ttt = device.GetBrothertonerEmpty();  
-                                                string tt1 = ttt.Replace("Substitua o Cartucho de Toner", "");
-                                                string[] tt2 = tt1.Split('&');
-                                                foreach (var item in tt2)
+                                                string emptyTonerText = device.GetBrothertonerEmpty();  
+                                                string emptyTonerColours = emptyTonerText.Replace("Substitua o Cartucho de Toner", "");
+                                                string[] emptyTonerParts = emptyTonerColours.Split('&');
+                                                foreach (var item in emptyTonerParts)
                                                 {
                                                     var itens = item.Trim();
                                                     if (itens.Contains("Preto")|| itens.Contains("Black")) IsTonerBlackEmpty = true;
@@ -561,8 +561,7 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                   {
                       object t =
                           key.GetValue("Client");
-                      string dbt = t.ToString();
-                      ksf.dataBase = dbt;
+                      ksf.dataBase = t.ToString();
                   }
                     catch (Exception)
                  {
@@ -576,8 +575,7 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                   {
                       object t =
                           key.GetValue("ClientIP");
-                      string ipt = t.ToString();
-                      ksf.clientIp = ipt;
+                      ksf.clientIp = t.ToString();
                   }
                         catch (Exception)
                  {
@@ -896,10 +894,10 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                             try
                             {
                               
-                                string ttt =device.GetBrothertonerEmpty();
-                                string tt1 = ttt.Replace("Substitua o Cartucho de Toner", "");
-                                string[] tt2 = tt1.Split('&');
-                                foreach (var item in tt2)
+                                string emptyTonerText =device.GetBrothertonerEmpty();
+                                string emptyTonerColours = emptyTonerText.Replace("Substitua o Cartucho de Toner", "");
+                                string[] emptyTonerParts = emptyTonerColours.Split('&');
+                                foreach (var item in emptyTonerParts)
                                 {
                                     var itens = item.Trim();
                                     // Color names are matched in both Portuguese and English,
@@ -986,10 +984,10 @@ namespace EVDEFEN.MFPM.Service.CollectInformations
                             }
                             else
                                 Collect_KSF.IsTonerYellowEmpty = false;
-                            string ttt = device.GetBrothertonerEmpty();
-                            string tt1 = ttt.Replace("Substitua o Cartucho de Toner", "");
-                            string[] tt2 = tt1.Split('&');
-                            foreach (var item in tt2)
+                            string emptyTonerText = device.GetBrothertonerEmpty();
+                            string emptyTonerColours = emptyTonerText.Replace("Substitua o Cartucho de Toner", "");
+                            string[] emptyTonerParts = emptyTonerColours.Split('&');
+                            foreach (var item in emptyTonerParts)
                             {
                                 var itens = item.Trim();
                                 if (itens.Contains("Preto") || itens.Contains("Black"))

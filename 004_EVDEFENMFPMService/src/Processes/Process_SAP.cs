@@ -118,10 +118,10 @@ namespace EVDEFEN.MFPM.Service.Processes
                     // The cache is stored compressed. It is decompressed in place to count lines
                     // and compressed again afterwards.
                     Core.Instance.Compress.DecompressFile(cacheFile);
-                    int count1File1 = File.ReadAllLines(file.FullName).Length;
-                    int count2File2 = File.ReadAllLines(cacheFile).Length;
+                    int fileLineCount = File.ReadAllLines(file.FullName).Length;
+                    int cacheLineCount = File.ReadAllLines(cacheFile).Length;
                     Core.Instance.Compress.CompressFile(cacheFile);
-                    if (count1File1 == count2File2)
+                    if (fileLineCount == cacheLineCount)
                     {
                         return true;
                     }

@@ -38,8 +38,8 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
             var lastDate = GetLastDaTeBilling();
             var uri = new Uri(url);
-            var kwm = WebRequest.Create(uri);
-            var response = kwm.GetResponse();
+            var request = WebRequest.Create(uri);
+            var response = request.GetResponse();
             var dataStream = response.GetResponseStream();
             StreamReader steamReader = new StreamReader(dataStream);
             var htmlDoc = new HtmlAgilityPack.HtmlDocument();

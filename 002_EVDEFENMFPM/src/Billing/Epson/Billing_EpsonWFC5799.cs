@@ -172,15 +172,15 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
                     _trace.Write("Coleta de dados finalizada!");
 
-                    string Renponse = "";
+                    string response = "";
                     if (fileKBF.JobsList.Count > 0)
                     {
                         _trace.Write("Gerando KBF...");
-                        Renponse = Protocol.GetInstace(Settings_MFPM.Instance.ServerChannelType).ClientSide.AddTempFile(fileKBF, trace: _trace);
+                        response = Protocol.GetInstace(Settings_MFPM.Instance.ServerChannelType).ClientSide.AddTempFile(fileKBF, trace: _trace);
                         _trace.Write("KBF gerado!");
                     }
 
-                    if (Renponse != "" && Renponse != "Sem jobs na lista" && Renponse != "" && Renponse != "hasSended")
+                    if (response != "" && response != "Sem jobs na lista" && response != "" && response != "hasSended")
                     {
                         if (!Directory.Exists(logBilhetagemFolder))
                         {
@@ -346,15 +346,15 @@ namespace EVDEFEN.MFPM.Billing.Epson
 
                             _trace.Write("Coleta de dados finalizada!");
 
-                            string Renponse = "";
+                            string response = "";
                             if (fileKBF.JobsList.Count > 0)
                             {
                                 _trace.Write("Gerando KBF...");
-                                Renponse = Protocol.GetInstace(Settings_MFPM.Instance.ServerChannelType).ClientSide.AddTempFile(fileKBF, trace: _trace);
+                                response = Protocol.GetInstace(Settings_MFPM.Instance.ServerChannelType).ClientSide.AddTempFile(fileKBF, trace: _trace);
                                 _trace.Write("KBF gerado!");
                             }
 
-                            if (Renponse != "" && Renponse != "Sem jobs na lista" && Renponse != "" && Renponse != "hasSended")
+                            if (response != "" && response != "Sem jobs na lista" && response != "" && response != "hasSended")
                             {
                                 if (!Directory.Exists(logBilhetagemFolder))
                                 {

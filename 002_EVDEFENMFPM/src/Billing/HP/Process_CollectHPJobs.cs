@@ -74,8 +74,8 @@ namespace EVDEFEN.MFPM.Billing.HP
                         {
                             _trace.Write("Preparando para iniciar a coleta dos dados....");
                             _trace.Write("IP: " + _printer.IpAddress + " - SerialNumber: " + _printer.SerialNumber);
-                            var cHPX476DW = new Billing_HPProX476DW(_trace, _printer);
-                            cHPX476DW.StartCollect();
+                            var billing = new Billing_HPProX476DW(_trace, _printer);
+                            billing.StartCollect();
                         }
                         break;
                 }

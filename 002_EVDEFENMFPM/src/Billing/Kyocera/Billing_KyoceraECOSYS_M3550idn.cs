@@ -274,20 +274,20 @@ namespace EVDEFEN.MFPM.Billing.Kyocera
 
                         if (ele == xmlDoc.GetElementsByTagName("JobBilling")[xmlDoc.GetElementsByTagName("JobBilling").Count - 1])
                         {
-                            XmlNode vurma = xmlDoc.GetElementsByTagName("Billing")[0];
+                            XmlNode billingNode = xmlDoc.GetElementsByTagName("Billing")[0];
 
                             node = xmlDoc.CreateElement("JobBilling");
                             XmlAttribute att = xmlDoc.CreateAttribute("SerialNumber");
                             att.Value = _printer.SerialNumber;
                             node.Attributes.Append(att);
 
-                            vurma.AppendChild(node);
+                            billingNode.AppendChild(node);
 
                             XmlNode data = xmlDoc.CreateElement("Data");
                             data.InnerText = novaDataBilhetagem.ToString();
                             node.AppendChild(data);
 
-                            xmlDoc.AppendChild(vurma);
+                            xmlDoc.AppendChild(billingNode);
                         }
                     }
 

@@ -243,62 +243,62 @@ namespace EVDEFEN.MFPM.Billing.SAP
             correctsJobsList = new List<Job_SAP>();
 
             var context12 = EVDEFEN.Commons.SettingsMFPM.Settings_MFPM.Instance;
-            Trace testeTrace = TraceManager.GetInstance(context12.TraceFolder, "Test-SAP-GetToshibaJobsList");
-            testeTrace.Write("Iniciando o método - GetToshibaJobsList");
+            Trace debugTrace = TraceManager.GetInstance(context12.TraceFolder, "Test-SAP-GetToshibaJobsList");
+            debugTrace.Write("Iniciando o método - GetToshibaJobsList");
 
             trace.Write("Converter os jobs em Jobs da Toshiba");
 
             PrintersManager printersManager = PrintersManager.Instance;
             Dictionary<string, List<Job_Base>> jobsToReturn = new Dictionary<string, List<Job_Base>>();
 
-            testeTrace.Write("Percorrendo a lista de jobSAP");
+            debugTrace.Write("Percorrendo a lista de jobSAP");
             foreach (Job_SAP jobSAP in jobsList)
             {
-                testeTrace.Write("");
+                debugTrace.Write("");
                 #region log
                 try
                 {
-                    testeTrace.Write("SAP_Device: " + jobSAP.SAP_Device);
+                    debugTrace.Write("SAP_Device: " + jobSAP.SAP_Device);
                 }
                 catch (Exception)
                 {
-                    testeTrace.Write("var SAP_Device é nula");
+                    debugTrace.Write("var SAP_Device é nula");
                 }
 
                 try
                 {
-                    testeTrace.Write("Printer_SerialNumber: " + jobSAP.Printer_SerialNumber);
+                    debugTrace.Write("Printer_SerialNumber: " + jobSAP.Printer_SerialNumber);
                 }
                 catch (Exception)
                 {
-                    testeTrace.Write("var Printer_SerialNumber é nula");
+                    debugTrace.Write("var Printer_SerialNumber é nula");
                 }
                 
                 try
                 {
-                    testeTrace.Write("ReadTime: " + jobSAP.ReadTime.ToString());
+                    debugTrace.Write("ReadTime: " + jobSAP.ReadTime.ToString());
                 }
                 catch (Exception)
                 {
-                    testeTrace.Write("var ReadTime é nula");
+                    debugTrace.Write("var ReadTime é nula");
                 }
 
                 try
                 {
-                    testeTrace.Write("SAP_Date: " + jobSAP.SAP_Date);
+                    debugTrace.Write("SAP_Date: " + jobSAP.SAP_Date);
                 }
                 catch (Exception)
                 {
-                    testeTrace.Write("var SAP_Date está nula");
+                    debugTrace.Write("var SAP_Date está nula");
                 }
                 
                 try
                 {
-                    testeTrace.Write("SAP_Time: " + jobSAP.SAP_Time);
+                    debugTrace.Write("SAP_Time: " + jobSAP.SAP_Time);
                 }
                 catch (Exception)
                 {
-                    testeTrace.Write("var SAP_Time está nula");
+                    debugTrace.Write("var SAP_Time está nula");
                 }
                 #endregion
 
@@ -308,45 +308,45 @@ namespace EVDEFEN.MFPM.Billing.SAP
                     Job_Toshiba jobToshiba = null;
 
 
-                    testeTrace.Write("IF : verificar a fila vinda da impressora - string.IsNullOrEmpty(jobSAP.SAP_Device)");
+                    debugTrace.Write("IF : verificar a fila vinda da impressora - string.IsNullOrEmpty(jobSAP.SAP_Device)");
                     // Jobs with no queue name and jobs whose queue matches no printer still get a
                     // ReadTime, so the log of ignored jobs can show it, but they are never billed.
                     if (string.IsNullOrEmpty(jobSAP.SAP_Device))
                     {
-                        testeTrace.Write("Entrou no IF");
+                        debugTrace.Write("Entrou no IF");
                         jobSAP.Printer_SerialNumber = string.Empty;
                         jobSAP.ReadTime = GetReadTime(jobSAP.SAP_Date, jobSAP.SAP_Time, trace);
                         unknownJobsList.Add(jobSAP);
                         LogUnknownJob("Nome de fila em branco", jobSAP);
-                        testeTrace.Write("jobSAP foi adicionado na lista de unknownJobsList");
+                        debugTrace.Write("jobSAP foi adicionado na lista de unknownJobsList");
                         continue;
                     }
-                    testeTrace.Write("Não entrou no IF");
+                    debugTrace.Write("Não entrou no IF");
 
                     Printer printer = null;
-                    testeTrace.Write("Printer = null");
+                    debugTrace.Write("Printer = null");
 
-                    testeTrace.Write("obter a impressora de acordo com a fila vinda do SAP");
-                    testeTrace.Write("printer = printersManager.GetPrinterByQueue(jobSAP.SAP_Device);");
+                    debugTrace.Write("obter a impressora de acordo com a fila vinda do SAP");
+                    debugTrace.Write("printer = printersManager.GetPrinterByQueue(jobSAP.SAP_Device);");
                     printer = printersManager.GetPrinterByQueue(jobSAP.SAP_Device);
 
                     if (printer == null)
                     {
-                        testeTrace.Write("Entrou no IF - (printer == null)");
+                        debugTrace.Write("Entrou no IF - (printer == null)");
                         jobSAP.Printer_SerialNumber = string.Empty;
                         jobSAP.ReadTime = GetReadTime(jobSAP.SAP_Date, jobSAP.SAP_Time, trace);
                         unknownJobsList.Add(jobSAP);
                         LogUnknownJob("Fila não encontrada no MFP", jobSAP);
                         continue;
                     }
-                    testeTrace.Write("Não entrou no IF");
+                    debugTrace.Write("Não entrou no IF");
 
                     #region Log
-                    testeTrace.Write("Printer.SerialNumber: " + printer.SerialNumber);
-                    testeTrace.Write("JobSAP.SAP_Date: " + jobSAP.SAP_Date); 
-                    testeTrace.Write("jobSAP.SAP_Time: " + jobSAP.SAP_Time);
+                    debugTrace.Write("Printer.SerialNumber: " + printer.SerialNumber);
+                    debugTrace.Write("JobSAP.SAP_Date: " + jobSAP.SAP_Date); 
+                    debugTrace.Write("jobSAP.SAP_Time: " + jobSAP.SAP_Time);
                     
-                    testeTrace.Write("Printer.Manufacturer: " + printer.Manufacturer.ToString());
+                    debugTrace.Write("Printer.Manufacturer: " + printer.Manufacturer.ToString());
                     #endregion
                     
 

@@ -69,7 +69,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 }
                 // Both parts are already zeroed on a failed read, so the total is never built from
                 // a stale value; the list always holds exactly this one counter.
-                c.Total = (int)(c.Mono + c.Color);
+                c.Total = c.Mono + c.Color;
                 trace.Write("c.Total = " + c.Total.ToString());
                 listCounter.Add(c);
 

@@ -78,7 +78,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 cScan.Mono = _scan;
                 cScan.Total = _scanTotal;
                 // Total is mono plus color, e.g. 800 mono and 200 color give 1000.
-                cGeneral.Total = (int)(cGeneral.Mono + cGeneral.Color);
+                cGeneral.Total = cGeneral.Mono + cGeneral.Color;
 
                 trace.Write("c.Mono = " + cGeneral.Mono.ToString());
                 trace.Write("c.Color = " + cGeneral.Color.ToString());

@@ -214,8 +214,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         {
             Trace.Write("chegou? linha 161 - true");
             // Always reports success and leaves nivel and status unchanged.
-            bool retorno = true;
-            return retorno;
+            return true;
         }
 
 

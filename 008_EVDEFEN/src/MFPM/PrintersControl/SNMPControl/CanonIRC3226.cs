@@ -85,39 +85,39 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 options.AcceptInsecureCerts = true;
                 options.ExecutablePath = Utils.FindBrowser(string.Empty);
                 options.Args = Utils.BrowserArgs;
-                using (var browserr = await PuppeteerSharp.Puppeteer.LaunchAsync(options))
+                using (var browser = await PuppeteerSharp.Puppeteer.LaunchAsync(options))
                 {
-                    using (var pagee = await browserr.NewPageAsync())
+                    using (var page = await browser.NewPageAsync())
                     {
-                        _trace.Write("Página criada! (" + pagee + ")");
+                        _trace.Write("Página criada! (" + page + ")");
 
-                        await pagee.GoToAsync(urlLogin, PuppeteerSharp.WaitUntilNavigation.Networkidle2);
+                        await page.GoToAsync(urlLogin, PuppeteerSharp.WaitUntilNavigation.Networkidle2);
 
                         // Both login fields must exist before typing, otherwise the clicks and
                         // typing would fail on a page that is still loading.
-                        await pagee.WaitForSelectorAsync("#USERNAME");
-                        await pagee.WaitForSelectorAsync("#PASSWORD_T");
+                        await page.WaitForSelectorAsync("#USERNAME");
+                        await page.WaitForSelectorAsync("#PASSWORD_T");
 
-                        await pagee.ClickAsync("#USERNAME");
+                        await page.ClickAsync("#USERNAME");
                         // The one-second pauses after each click give the field time to take focus
                         // before typing.
                         await Task.Delay(1000);
-                        await pagee.TypeAsync("#USERNAME", canonConfig.Login.ToString());
+                        await page.TypeAsync("#USERNAME", canonConfig.Login.ToString());
 
-                        await pagee.ClickAsync("#PASSWORD_T");
+                        await page.ClickAsync("#PASSWORD_T");
                         await Task.Delay(1000);
-                        await pagee.TypeAsync("#PASSWORD_T", canonConfig.Password.ToString());
+                        await page.TypeAsync("#PASSWORD_T", canonConfig.Password.ToString());
 
-                        await pagee.ClickAsync(".ButtonEnable");
+                        await page.ClickAsync(".ButtonEnable");
 
                         // Waits up to 30 seconds for the page after login to finish loading; a
                         // timeout throws and no list is returned.
-                        await pagee.WaitForFunctionAsync("document.readyState === 'complete'", new PuppeteerSharp.WaitForFunctionOptions()
+                        await page.WaitForFunctionAsync("document.readyState === 'complete'", new PuppeteerSharp.WaitForFunctionOptions()
                         {
                             Timeout = 30000
                         });
 
-                        var pageContent = await pagee.GetContentAsync();
+                        var pageContent = await page.GetContentAsync();
 
                         var htmlDoc = new HtmlAgilityPack.HtmlDocument();
                         htmlDoc.LoadHtml(pageContent);
@@ -199,8 +199,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
                         // The browser is disposed and then closed inside its using block, so it is
                         // released again when the block exits.
-                        await browserr.DisposeAsync();
-                        await browserr.CloseAsync();
+                        await browser.DisposeAsync();
+                        await browser.CloseAsync();
 
                         return suppliesList;
                     }

@@ -63,7 +63,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 {
                     c.Color = _color;
                 }
-                c.Total = (int)(c.Mono + c.Color);
+                c.Total = c.Mono + c.Color;
 
                 trace.Write("c.Mono = " + c.Mono.ToString());
                 trace.Write("c.Color = " + c.Color.ToString());

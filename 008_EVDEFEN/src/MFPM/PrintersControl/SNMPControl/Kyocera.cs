@@ -354,11 +354,11 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
                     // Colorant name from the Printer MIB colorant table, keyed by the index read
                     // above and matched case-insensitively.
-                    string sss = Snmp.ReadOID(IPAddress, Community, strOID4 + s.ColorantIndex.ToString());
+                    string colorantName = Snmp.ReadOID(IPAddress, Community, strOID4 + s.ColorantIndex.ToString());
 
                     // An empty name at colorant index 1 is taken as black. A name outside the four
                     // colours leaves ColorantValue unchanged.
-                    if (sss == "")
+                    if (colorantName == "")
                     {
                         if (s.ColorantIndex == 1)
                         {
@@ -367,18 +367,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                         }
                         else
                         {
-                            if (sss.ToLower() == "Black".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.BLACK;
-                            else if (sss.ToLower() == "Cyan".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.CYAN;
-                            else if (sss.ToLower() == "Magenta".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.MAGENTA;
-                            else if (sss.ToLower() == "Yellow".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.YELLOW;
+                            if (colorantName.ToLower() == "Black".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.BLACK;
+                            else if (colorantName.ToLower() == "Cyan".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.CYAN;
+                            else if (colorantName.ToLower() == "Magenta".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.MAGENTA;
+                            else if (colorantName.ToLower() == "Yellow".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.YELLOW;
                         }
                     }
                     else
                     {
-                        if (sss.ToLower() == "Black".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.BLACK;
-                        else if (sss.ToLower() == "Cyan".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.CYAN;
-                        else if (sss.ToLower() == "Magenta".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.MAGENTA;
-                        else if (sss.ToLower() == "Yellow".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.YELLOW;
+                        if (colorantName.ToLower() == "Black".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.BLACK;
+                        else if (colorantName.ToLower() == "Cyan".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.CYAN;
+                        else if (colorantName.ToLower() == "Magenta".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.MAGENTA;
+                        else if (colorantName.ToLower() == "Yellow".ToLower()) s.ColorantValue = Commons.Core.EnumsControl.Enum_TonerTypes.YELLOW;
                     }
                 }
                 catch

@@ -605,7 +605,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 indexEnd = html.ToLower().IndexOf("</p></td>", index);
                 //Esse contador aqui representa a totalização de mídias GENERAL
                 string folhasUsadas = html.Substring(index, indexEnd - index).Replace(" ", "");
-                int foUs = Convert.ToInt32(folhasUsadas);
+                int sheetsUsed = Convert.ToInt32(folhasUsadas);
 
 
                 // This searches the whole page, not the usage table. The first "lados
@@ -616,17 +616,17 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 //Esse contador representa a totalização de lados usados ou lados selecionados
                 string ladosSelecionados = html.Substring(index, indexEnd - index).Replace(" ", "");
 
-                int ldSe = Convert.ToInt32(ladosSelecionados);
+                int sidesSelected = Convert.ToInt32(ladosSelecionados);
 
                 // If sides do not exceed sheets, the exception is swallowed by the catch below, so
                 // no Duplex counter is added at all rather than one with zero.
-                if (ldSe > foUs)
+                if (sidesSelected > sheetsUsed)
                 {
                     Counter c = new Counter(CounterType.Duplex);
                     // Each sheet printed on both sides adds one side beyond its sheet, so (sides -
                     // sheets) is the number of duplex sheets, and times 2 gives duplex sides. For
                     // example, 1500 sides on 1000 sheets gives (1500 - 1000) * 2 = 1000.
-                    c.Total = ((ldSe - foUs) * 2);
+                    c.Total = ((sidesSelected - sheetsUsed) * 2);
                     listOfcounters.Add(c);
                 }
                 else

@@ -326,7 +326,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             // or a read error yields null, not "".
             string src = @"C:\mib.csv";
 
-            string Retono = null;
+            string retorno = null;
             try
             {
                 StreamReader sr = new StreamReader(src);
@@ -339,8 +339,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     // into null for the whole lookup.
                     if (b[1].Trim().ToLower() == oid.ToLower())
                     {
-                        Retono = b[3].Trim();
-                        Retono = Retono.Replace("\"", "").Trim();
+                        retorno = b[3].Trim();
+                        retorno = retorno.Replace("\"", "").Trim();
                         break;
                     }
                 }
@@ -348,10 +348,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             }
             catch
             {
-                Retono = null;
+                retorno = null;
             }
 
-            return Retono;
+            return retorno;
         }
 
         #endregion

@@ -122,7 +122,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
         {
             _countersList = new List<Counter>();
             bool isParsed = false;
-            int zzCounter = 0;
+            int counterValue = 0;
             //[i]:0=Copy;1=Fax;2=FaxInternet;3=Scanner;4=FaxOther
             string[] subUnits = new string[6];
             string subUnit = "1";
@@ -151,24 +151,24 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             // The page count from the standard Printer MIB is used for both Total and Mono first.
             // The vendor mono reading below overrides Mono only if it parses, and Total stays the
             // standard count.
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out counterValue);
             if (isParsed)
             {
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
                 counter.Mono = counter.Total;
             }
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador geral Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.34"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.34"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador geral mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.33"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.33"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador geral color Xerox.";
 
@@ -180,31 +180,31 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             //Impressões xerox
             counter = new Counter(CounterType.Print);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.7"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.7"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de impressão mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.73"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.73"), out counterValue);
             // Readings 73 and 74 are added to the mono print count only when they parse. A failure
             // adds nothing and is not reported.
             if (isParsed)
-                counter.Mono = counter.Mono + zzCounter;
+                counter.Mono = counter.Mono + counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.74"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.74"), out counterValue);
             if (isParsed)
-                counter.Mono = counter.Mono + zzCounter;
+                counter.Mono = counter.Mono + counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.29"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.29"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de impressão color Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.72"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.72"), out counterValue);
             if (isParsed)
-                counter.Color = counter.Color + zzCounter;
+                counter.Color = counter.Color + counterValue;
 
             // Total is always rebuilt as Mono + Color here, whatever the individual reads did. For
             // example, mono 1200 plus color 300 gives 1500.
@@ -215,15 +215,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             //Copias xerox
             counter = new Counter(CounterType.Copy);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.3"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.3"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de cópias mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.25"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.25"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de cópias color Xerox.";
 
@@ -234,29 +234,29 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             //Duplex xerox
             counter = new Counter(CounterType.Duplex);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.5"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.5"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador duplex mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.16"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.16"), out counterValue);
             if (isParsed)
-                counter.Mono += zzCounter;
+                counter.Mono += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.27"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.27"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
 
             // Duplex mixes copy-subunit readings (5, 16, 27) with print-subunit readings (9, 31)
             // into one counter.
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.9"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.9"), out counterValue);
             if (isParsed)
-                counter.Mono += zzCounter;
+                counter.Mono += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.31"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.31"), out counterValue);
             if (isParsed)
-                counter.Color += zzCounter;
+                counter.Color += counterValue;
 
             counter.Total = counter.Mono + counter.Color;
 
@@ -265,15 +265,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             //A3 e cópias A3
             counter = new Counter(CounterType.A3);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.44"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.44"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.43"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.43"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 color Xerox.";
 
@@ -283,15 +283,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 _countersList.Add(counter);
 
             counter = new Counter(CounterType.A3Copy);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.6"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.6"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 de cópias mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.28"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + copySubUnit + ".20.28"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 de cópias color Xerox.";
 
@@ -301,15 +301,15 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 _countersList.Add(counter);
 
             counter = new Counter(CounterType.A3Print);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.10"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.10"), out counterValue);
             if (isParsed)
-                counter.Mono = zzCounter;
+                counter.Mono = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 de impressão mono Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.32"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.32"), out counterValue);
             if (isParsed)
-                counter.Color = zzCounter;
+                counter.Color = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador A3 de impressão color Xerox.";
 
@@ -320,41 +320,41 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             // Fax recebidos e A3
             counter = new Counter(CounterType.FaxReceived);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.14"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.14"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de fax A4 recebidos Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.14"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.14"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxOtherSubUnit + ".20.14"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxOtherSubUnit + ".20.14"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.16"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.16"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.17"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.17"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.19"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.19"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
             // Sub-units 104, 138 and 139 are fixed indexes read in addition to the discovered fax
             // sub-units.
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.14"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.14"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.15"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.15"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
              if (counter.Total > 0)
                  _countersList.Add(counter);
@@ -362,95 +362,95 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
             // A3FaxReceived is not added to _countersList before counter is replaced on the next
             // statement.
             counter = new Counter(CounterType.A3FaxReceived);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.17"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.17"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de fax A3 recebidos Xerox.";
              
             //Fax enviados e A3
             counter = new Counter(CounterType.FaxSent);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.13"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxSubUnit + ".20.13"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de fax enviados Xerox.";
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.13"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + faxInternetSubUnit + ".20.13"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.138.20.13"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.138.20.13"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.139.20.13"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.139.20.13"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.13"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6.104.20.13"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
             if (counter.Total > 0)
                 _countersList.Add(counter);
 
             //Scan xerox
             counter = new Counter(CounterType.Scan);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.11"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.11"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
             else
                 FeedBack += "\r\nThread ID = " + System.Threading.Thread.CurrentThread.ManagedThreadId.ToString() + ". Erro ao pegar os contador de scanner Xerox.";
 
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.12"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.12"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.21"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.21"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.23"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.23"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.66"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + scanSubUnit + ".20.66"), out counterValue);
             if (isParsed)
-                counter.Total += zzCounter;
+                counter.Total += counterValue;
 
             if (counter.Total > 0)
                 _countersList.Add(counter);
 
 
             counter = new Counter(CounterType.ColorLevel_01);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.80"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.80"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
 
             // Reading 34 (the general mono count) is subtracted from reading 80. For example, 5000
             // − 4200 gives 800. If only 34 parses, Total goes negative and the counter is dropped.
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.34"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.34"), out counterValue);
             if (isParsed)
-                counter.Total = counter.Total - zzCounter;
+                counter.Total = counter.Total - counterValue;
 
             if (counter.Total > 0)
                 _countersList.Add(counter);
 
             counter = new Counter(CounterType.ColorLevel_02);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.81"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.81"), out counterValue);
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
 
             if (counter.Total > 0)
                 _countersList.Add(counter);
 
             counter = new Counter(CounterType.ColorLevel_03);
-            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.82"), out zzCounter);
+            isParsed = int.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.253.8.53.13.2.1.6." + subUnit + ".20.82"), out counterValue);
 
             if (isParsed)
-                counter.Total = zzCounter;
+                counter.Total = counterValue;
 
             if (counter.Total > 0)
                 _countersList.Add(counter);

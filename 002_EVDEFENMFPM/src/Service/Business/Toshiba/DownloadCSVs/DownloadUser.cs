@@ -48,24 +48,24 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs
         {
             string[] retorno = new string[] { };
 
-            int zz = pageHtml.IndexOf(tag);
-            if (zz > 0)
+            int position = pageHtml.IndexOf(tag);
+            if (position > 0)
             {
-                zz = zz + tag.Length;
-                pageHtml = pageHtml.Substring(zz);
+                position = position + tag.Length;
+                pageHtml = pageHtml.Substring(position);
 
                 tag = ")";
-                zz = pageHtml.IndexOf(tag);
-                if (zz > 0)
+                position = pageHtml.IndexOf(tag);
+                if (position > 0)
                 {
-                    zz = zz + tag.Length;
+                    position = position + tag.Length;
                     // Keeps everything up to but not including the first ")", so a value that
                     // itself contains ")" truncates the list.
-                    pageHtml = pageHtml.Substring(0, zz - 1);
+                    pageHtml = pageHtml.Substring(0, position - 1);
 
                     tag = "(";
-                    zz = pageHtml.IndexOf(tag);
-                    if (zz > 0)
+                    position = pageHtml.IndexOf(tag);
+                    if (position > 0)
                     {
                         //estado inicial 
                         //"sDeptAdminTableData",new Array("Activar","Desactivado","N/A",true,true,false,false);
@@ -73,7 +73,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba.DownloadCSVs
                         //Valor final
                         //Activar,Desactivado,N/A,true,true,false,false
                         //-,-,-,5,-,-,true
-                        pageHtml = pageHtml.Substring(zz + 1);
+                        pageHtml = pageHtml.Substring(position + 1);
                         pageHtml = pageHtml.Replace("\"", "");
                         pageHtml = pageHtml.Replace("{", "");
                         pageHtml = pageHtml.Replace("}", "");

@@ -1202,8 +1202,7 @@ namespace EVDEFEN.MFPM.Billing.Toshiba.Billing.Parser.Toshiba
 
             foreach (var item in arrayLines)
             {
-                var vvv = item;
-                lines.Add(vvv);
+                lines.Add(item);
                 System.Threading.Thread.Sleep(2);
             }
 

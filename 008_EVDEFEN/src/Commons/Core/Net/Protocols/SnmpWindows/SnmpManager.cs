@@ -63,8 +63,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpWindows
                 return ReadOID(ip, community, oid);
 
             SnmpManager obj = new SnmpManager();
-            string resoult = obj.SNMPget(ip, community, oid);
-            return resoult;
+            return obj.SNMPget(ip, community, oid);
         }
 
         private void SnmpOpen(String agent, String community)

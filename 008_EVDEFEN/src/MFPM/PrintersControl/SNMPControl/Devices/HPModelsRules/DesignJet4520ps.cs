@@ -211,7 +211,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 
                 foreach (XmlNode xnUsage in xd.SelectNodes("/Serviceability/Printer_Usage/Media_Usage/Media"))
                 {
-                    string m2_txt = xnUsage.SelectSingleNode("./Usage").InnerText.ToString();
+                    string m2_txt = xnUsage.SelectSingleNode("./Usage").InnerText;
 
                     // Parsing uses the invariant culture, so a dot is the decimal separator.
                     double m2_per_page = Convert.ToDouble(m2_txt, System.Globalization.CultureInfo.InvariantCulture);
@@ -244,7 +244,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                 {
                     foreach (XmlNode xnUsageItem in xnUsage.SelectNodes("./Type"))
                     {
-                        string ml_txt = xnUsageItem.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
+                        string ml_txt = xnUsageItem.SelectSingleNode("./Total_Ink_Consumed").InnerText;
 
                         double ml_per_page = Convert.ToDouble(ml_txt, System.Globalization.CultureInfo.InvariantCulture);
 

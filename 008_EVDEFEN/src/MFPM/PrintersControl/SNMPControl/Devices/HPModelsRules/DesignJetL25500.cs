@@ -200,7 +200,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
 
                 foreach (XmlNode node in doc.SelectNodes(@"/Serviceability/Printer_Usage/Media_Usage/Media"))
                 {
-                    string n = node.SelectSingleNode("./Usage").InnerText.ToString();
+                    string n = node.SelectSingleNode("./Usage").InnerText;
                     // A decimal comma is swapped for a point before Convert.ToDecimal, which
                     // uses the invariant culture, so "12.5" parses as 12.5 on any machine.
                     n = n.Replace(",", ".");

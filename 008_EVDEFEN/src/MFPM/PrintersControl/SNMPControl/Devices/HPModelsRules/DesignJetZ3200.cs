@@ -192,7 +192,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                 {
                     // A decimal comma becomes a point for the culture-independent
                     // Convert.ToDecimal.
-                    string n = node.SelectSingleNode("./Usage").InnerText.ToString();
+                    string n = node.SelectSingleNode("./Usage").InnerText;
                     n = n.Replace(",", ".");
                     decimal teste = Convert.ToDecimal(n, System.Globalization.CultureInfo.InvariantCulture);
                     // Area is stored rounded to whole units here, not in hundredths as for the
@@ -219,7 +219,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     // elements with their own Total_Ink_Consumed.
                     foreach (XmlNode node2 in node.SelectNodes("./Type"))
                     {
-                        string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
+                        string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText;
                         n = n.Replace(",", ".");
                         decimal teste = Convert.ToDecimal(n, System.Globalization.CultureInfo.InvariantCulture);
                         // Each value is rounded to a whole number before summing, so fractions are

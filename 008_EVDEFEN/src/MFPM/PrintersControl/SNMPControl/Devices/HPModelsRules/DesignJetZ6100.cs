@@ -193,7 +193,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                 {
                     // A decimal comma becomes a point for the culture-independent
                     // Convert.ToDecimal.
-                    string n = node.SelectSingleNode("./Usage").InnerText.ToString();
+                    string n = node.SelectSingleNode("./Usage").InnerText;
                     n = n.Replace(",", ".");
                     decimal teste = Convert.ToDecimal(n, CultureInfo.InvariantCulture);
                     // Area is stored in hundredths, e.g. 12.5 becomes 1250.
@@ -217,7 +217,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     // before summing.
                     foreach (XmlNode node2 in node.SelectNodes("./Type"))
                     {
-                        string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText.ToString();
+                        string n = node2.SelectSingleNode("./Total_Ink_Consumed").InnerText;
                         n = n.Replace(",", ".");
                         decimal teste = Convert.ToDecimal(n, CultureInfo.InvariantCulture);
                         counterItem.Total += Convert.ToInt32(teste);
