@@ -1,11 +1,11 @@
 #!/usr/bin/env python3
 """Stand-in for the embedded web servers of the printers whose jobs the billing collectors read
-(002): the job logs of a Toshiba (admin pages on :8080), Brother, HP, Kyocera, Xerox, Samsung,
+(EVDEFEN.MFPM): the job logs of a Toshiba (admin pages on :8080), Brother, HP, Kyocera, Xerox, Samsung,
 Ricoh, Konica and an Epson (HTTPS on :443), each on the loopback address of the stand-in printer
 of that make (and an HP Officejet Pro X476dw and a Xerox WorkCentre 5335). The jobs are made up,
 in printer_web/jobs.json, read from its copy in RUN_FOLDER again whenever that copy changes. Also
-the counter pages that some model rules of 008 read (Toshiba, Lexmark; see COUNTER_PAGES) and the
-pages that the browser-read model rules of 008 open (their own block below). Replies are
+the counter pages that some model rules of EVDEFEN/src read (Toshiba, Lexmark; see COUNTER_PAGES) and the
+pages that the browser-read model rules of EVDEFEN/src open (their own block below). Replies are
 HTTP/1.0 and close the connection, never gzipped; Basic auth and logins where the collectors send
 them.
 Usage: printer_web.py [RUN_FOLDER]  (the Epson certificate is made there with openssl if missing)
@@ -313,7 +313,7 @@ class Handler(BaseHTTPRequestHandler):
     hpx476, xerox5335 = hp, xerox
 
 
-# --- Printers read in a headless browser (the PuppeteerSharp rules of 008) ---------------------
+# --- Printers read in a headless browser (the PuppeteerSharp rules of EVDEFEN/src) -------------
 # Their pages are files under printer_web/<make>/, served by their path: a Canon iPF780 plotter
 # (.30, the counter page) and a Honeywell PM43 (.25, system information and print statistics).
 PRINTERS.update({"canon2": ("127.0.0.30", 80, False), "honeywell": ("127.0.0.25", 80, False)})
@@ -332,7 +332,7 @@ Handler.canon2 = Handler.honeywell = page_file
 # --- end of the browser-read printers ----------------------------------------------------------
 
 
-# Counter pages read by the model rules of the SNMP stand-in printers (008): the Toshiba TopAccess
+# Counter pages read by the model rules of the SNMP stand-in printers (EVDEFEN/src): the Toshiba TopAccess
 # counters (e-STUDIO rules, :8080) and the Lexmark device statistics (X790 series rule, .16:80).
 # The counts are made up, in printer_web/counters.json.
 with open(os.path.join(HERE, "printer_web", "counters.json"), encoding="utf-8") as f:

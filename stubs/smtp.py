@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Stand-in for the mail server smtp.mailhost.example that MailManager (003) sends its alerts
+"""Stand-in for the mail server smtp.mailhost.example that MailManager (EVDEFEN.Commons.Core) sends its alerts
 through: plain SMTP on 127.0.0.1:25 with AUTH PLAIN/LOGIN (any credentials are taken). Keeps
 each message it receives in $EVDEFEN_STUBS_RUN/mail/<time>-<n>.eml."""
 import itertools

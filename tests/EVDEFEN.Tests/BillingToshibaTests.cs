@@ -8,7 +8,7 @@ using Xunit;
 namespace EVDEFEN.Tests
 {
     /// <summary>
-    /// Toshiba billing reads the printer's counters through Device.GetDevice (008), from the
+    /// Toshiba billing reads the printer's counters through Device.GetDevice (EVDEFEN/src), from the
     /// Toshiba stand-in printer on 127.0.0.20.
     /// The printer web stand-in clears its log on CLEAR=Print, so run it once per stubs/start.
     /// </summary>

@@ -25,7 +25,7 @@ using Xunit;
 namespace EVDEFEN.Tests
 {
     /// <summary>
-    /// The service's workers (004), each run as Process starts it, against the stand-in printers
+    /// The service's workers (EVDEFEN.MFPM.Service), each run as Process starts it, against the stand-in printers
     /// (stubs/printers, stubs/printer_web.py) and the central stand-in (stubs/central.py).
     /// </summary>
     public class ServiceTests
