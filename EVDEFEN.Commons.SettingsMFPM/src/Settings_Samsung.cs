@@ -133,17 +133,17 @@ namespace EVDEFEN.Commons.SettingsMFPM.Behavior
         {
             get
             {
-                // Read and written as stored text, with no encryption applied here.
+                // Stored encrypted, like the other makes' passwords; decrypted on each read.
                 var Ret = _registry.ReadRegistryString("CsvPassword", string.Empty);
                 if (string.IsNullOrEmpty(Ret))
                 {
                     Ret = "";
                 }
-                return Ret;
+                return Core.Core.Instance.Criptography.Decrypt(Ret, true);
             }
             set
             {
-                _registry.WriteRegValue("CsvPassword", value);
+                _registry.WriteRegValue("CsvPassword", Core.Core.Instance.Criptography.Encrypt(value));
             }
         }
         #endregion

@@ -43,9 +43,9 @@ namespace EVDEFEN.Tests
         }
 
         /// <summary>
-        /// Types into AddPrinter's fields and runs what its "Adicionar" button starts, on this
-        /// thread; each message box it shows is read ("caption: text") and answered with its
-        /// first button.
+        /// Types into AddPrinter's fields, shows it as a dialog and clicks "Adicionar", which adds
+        /// on a worker thread; each message box it shows is read ("caption: text") and answered
+        /// with its first button, and a form left open when the worker ends is closed.
         /// </summary>
         private static List<string> Add(string address, bool usb = false)
         {
@@ -53,6 +53,7 @@ namespace EVDEFEN.Tests
             using (AddPrinter form = new AddPrinter())
             using (System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 })
             {
+                FieldInfo worker = typeof(AddPrinter).GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance);
                 form.Controls["txtAddress"].Text = address;
                 ((CheckBox)form.Controls["checkBoxUsb"]).Checked = usb;
                 answer.Tick += delegate
@@ -62,9 +63,15 @@ namespace EVDEFEN.Tests
                         messages.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                         box.Controls.OfType<Button>().First().PerformClick();
                     }
+                    if (!((Thread)worker.GetValue(form)).IsAlive) form.Close();
                 };
-                answer.Start();
-                typeof(AddPrinter).GetMethod("ThreadAddPrinter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                form.Shown += delegate
+                {
+                    typeof(AddPrinter).GetMethod("button2_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+                    answer.Start();
+                };
+                form.ShowDialog();
+                ((Thread)worker.GetValue(form)).Join();
             }
             PrintersManager.Instance.Load(true);
             return messages;

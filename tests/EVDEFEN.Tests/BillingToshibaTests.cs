@@ -21,6 +21,12 @@ namespace EVDEFEN.Tests
             Settings_MFPM.Instance.Printer_Toshiba.CollectCSVLogin = "admin";
             Settings_MFPM.Instance.Printer_Toshiba.CollectCSVPassword = "123456";
             Printer printer = Registered(Enum_Manufacturers.Toshiba, "127.0.0.20", "TSB5005AC01", "e-STUDIO5005AC");
+            // Stopped before it runs, it collects nothing.
+            Process_CollectToshibaJobs stopped = new Process_CollectToshibaJobs(NewTrace(), printer);
+            stopped.Dispose();
+            stopped.Process();
+            Assert.Empty(Jobs(printer.SerialNumber));
+
             new Process_CollectToshibaJobs(NewTrace(), printer).Process();
             Assert.Equal(new[] {
                 Job("gabriel", Enum_JobTypes.Print, 3, 0, "2026-12-09T10:05:00"),

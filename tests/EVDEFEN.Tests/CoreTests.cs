@@ -35,6 +35,11 @@ namespace EVDEFEN.Tests
             Assert.Equal(60, root.ReadRegistryInt("TimeSendToDCInfo", -1));
             Assert.EndsWith(Path.DirectorySeparatorChar.ToString(), settings.WorkFolder);
             Assert.True(Directory.Exists(settings.WorkFolder));
+
+            // A printer's password is kept encrypted.
+            settings.Printer_Samsung.CsvPassword = "segredo";
+            Assert.NotEqual("segredo", new Registry(@"SOFTWARE\EVDEFEN\MFPM\Brother").ReadRegistryString("CsvPassword", ""));
+            Assert.Equal("segredo", settings.Printer_Samsung.CsvPassword);
         }
 
         [Fact]

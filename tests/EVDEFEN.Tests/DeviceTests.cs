@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using EVDEFEN.Commons.Core.EnumsControl;
+using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN;
 using EVDEFEN.MFPM.PrintersControl.SNMPControl;
 using Xunit;
 
@@ -33,6 +36,12 @@ namespace EVDEFEN.Tests
             Assert.Equal(1234, device.CountersList.Find(c => c.Type == CounterType.Duplex).Total);
             Assert.Equal(60, device.Toner.LevelTonerBlack);
             Assert.Equal(50, device.MPLife);
+            // A supply without a capacity has no percent.
+            Assert.Equal(-1, new Supply { Level = 40 }.CalcStatusSupply());
+
+            // A bulk request gets the names that follow.
+            List<SnmpVariable> bulk = SnmpManager.GetBulkResponse(new[] { "1.3.6.1.2.1.1.3" }, 2, 0, "127.0.0.11", "public");
+            Assert.Equal(new[] { "8640000", "NPI1A2B3C" }, bulk.Select(v => v.Value.ToString()));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using EVDEFEN.Commons.Core.EnumsControl;
@@ -90,6 +91,10 @@ namespace EVDEFEN.Tests
         {
             Install();
             Find finder = new Find();
+            // The broadcast address of a range that does not end on an octet boundary.
+            MethodInfo broadcast = typeof(Find).GetMethod("CallBroadcast", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("192.168.1.191", broadcast.Invoke(finder, new object[] { "192.168.1.130", "255.255.255.192" }));
+            Assert.Equal("192.168.1.63", broadcast.Invoke(finder, new object[] { "192.168.1.10", "255.255.255.192" }));
             finder.IsRunning = true;
             finder.SearchRange(new List<string> { "127.0.0.11" });
             Assert.True(WaitFor(() => !finder.IsRunning, 120));

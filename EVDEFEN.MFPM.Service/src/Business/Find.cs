@@ -295,11 +295,11 @@ namespace EVDEFEN.MFPM.Service.Business
                                 {
                                     try
                                     {
-                                        if (bNET[j].ToString() == "1")
+                                        if (mask[i][j].ToString() == "0")
                                         {
-                                            // Replaces the octet with ones from its first set bit
-                                            // through its lowest bit.
-                                            bNET = "1".PadLeft(8 - j, '1');
+                                            // Keeps the network bits and sets the host bits, from
+                                            // the mask's first zero bit through its lowest bit.
+                                            bNET = bNET.Substring(0, j).PadRight(8, '1');
                                             break;
                                         }
                                     }
@@ -311,7 +311,8 @@ namespace EVDEFEN.MFPM.Service.Business
                             else
                             {
                                 binNID = binNID + "0.";
-                                binBC = binBC + "255.";
+                                // Only the host bits are set, e.g. 63 for a mask octet of 192.
+                                binBC = binBC + (255 - int.Parse(ipTemp[i])).ToString() + ".";
                             }
                         }
                         catch (Exception) { }
@@ -362,7 +363,7 @@ namespace EVDEFEN.MFPM.Service.Business
                 this._socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 this._socket.EnableBroadcast = true;
                 this._socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 5);
-                this._socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 5);
+                this._socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveTimeout, 1000);
                 this._endPoint = ep;
                 IPEndPoint end = new IPEndPoint(IPAddress.Parse(_ipAddress), 0);
                 // Port 0 lets the system pick a free port. Binding before both threads start means

@@ -28,7 +28,16 @@ namespace EVDEFEN.MFPM.Admin
 
         private void CloseForm()
         {
-            this.Close();
+            OnFormThread(() => { this.Close(); return true; });
+        }
+
+        /// <summary>
+        /// Runs a step that changes the form, its controls or shows a message on the thread that
+        /// owns the form, since ThreadAddPrinter runs on a worker thread, and returns its result.
+        /// </summary>
+        private T OnFormThread<T>(Func<T> step)
+        {
+            return InvokeRequired ? (T)Invoke(step) : step();
         }
 
         /// <summary>
@@ -40,10 +49,10 @@ namespace EVDEFEN.MFPM.Admin
             string[] ipParts = txtAddress.Text.Split('.');
             if(ipParts.Length != 4)
             {
-                MessageBox.Show("O IP: " + txtAddress.Text + " não corresponde a um ip válido",
+                OnFormThread(() => MessageBox.Show("O IP: " + txtAddress.Text + " não corresponde a um ip válido",
                     "Endereço de ip inválido",
                     MessageBoxButtons.OK,
-                    MessageBoxIcon.Error);
+                    MessageBoxIcon.Error));
 
                 return false;
             }
@@ -57,20 +66,20 @@ namespace EVDEFEN.MFPM.Admin
             }
             catch
             {
-                MessageBox.Show("O IP: " + txtAddress.Text + " não corresponde a um ip válido",
+                OnFormThread(() => MessageBox.Show("O IP: " + txtAddress.Text + " não corresponde a um ip válido",
                     "Endereço de ip inválido",
                     MessageBoxButtons.OK,
-                    MessageBoxIcon.Error);
+                    MessageBoxIcon.Error));
 
                 return false;
             }
 
             if (currentIpValue >= 255 || currentIpValue <= 1)
             {
-                MessageBox.Show("Não pode adicionar impressora com o ip final " + currentIpValue,
+                OnFormThread(() => MessageBox.Show("Não pode adicionar impressora com o ip final " + currentIpValue,
                     "Endereço de ip inválido",
                     MessageBoxButtons.OK,
-                    MessageBoxIcon.Error);
+                    MessageBoxIcon.Error));
 
                 return false;
             }
@@ -87,16 +96,16 @@ namespace EVDEFEN.MFPM.Admin
         {
             // Both buttons stay disabled while this runs so a second click cannot start another
             // worker. Every exit path enables them again.
-            this.button2.Enabled = false;
-            this.button1.Enabled = false;
+            OnFormThread(() => this.button2.Enabled = false);
+            OnFormThread(() => this.button1.Enabled = false);
 
             // Only network entries need an address up front. USB and manual entries check the
             // address later, and only when one was typed.
             if (!this.checkBoxUsb.Checked && !this.ckIsManual.Checked && !CheckIpAddress(txtAddress.Text))
             {
-                this.button2.Enabled = true;
-                this.button1.Enabled = true;
-                pictureBox3.Visible = false;
+                OnFormThread(() => this.button2.Enabled = true);
+                OnFormThread(() => this.button1.Enabled = true);
+                OnFormThread(() => pictureBox3.Visible = false);
                 return;
             }
 
@@ -116,7 +125,7 @@ namespace EVDEFEN.MFPM.Admin
             {
                 if (this.checkBoxUsb.Checked || this.ckIsManual.Checked)
                 {
-                    textSerie.Focus();
+                    OnFormThread(() => textSerie.Focus());
                     if (textSerie.Text != "")
                     {
 
@@ -185,7 +194,7 @@ namespace EVDEFEN.MFPM.Admin
                         CloseForm();
                     }
                     else
-                        MessageBox.Show("Impressoras USB obrigatório informar Nº de Série ", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        OnFormThread(() => MessageBox.Show("Impressoras USB obrigatório informar Nº de Série ", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error));
                     // The busy indicator is hidden whether or not a serial was given.
                     pictureBox3.Visible = false; 
                 }
@@ -203,16 +212,16 @@ namespace EVDEFEN.MFPM.Admin
                     {
                         // Using the MAC as the serial sets SerialEqualsMac, which lets SavePrinter
                         // match later duplicates by MAC. Answering No leaves the form open.
-                        if (MessageBox.Show("Não foi idenficiado o número de série do equipamento, deseja utilizar o número do MAC como nº de série ?", "Impressora não possui nº de série",
-                                                     MessageBoxButtons.YesNo, MessageBoxIcon.Error) == DialogResult.Yes)
+                        if (OnFormThread(() => MessageBox.Show("Não foi idenficiado o número de série do equipamento, deseja utilizar o número do MAC como nº de série ?", "Impressora não possui nº de série",
+                                                     MessageBoxButtons.YesNo, MessageBoxIcon.Error)) == DialogResult.Yes)
                         {
                             printer.SerialNumber = device.MACAddress;
                             printer.SerialEqualsMac = true;
                         }
                         else
                         {
-                            this.button2.Enabled = true;
-                            this.button1.Enabled = true;
+                            OnFormThread(() => this.button2.Enabled = true);
+                            OnFormThread(() => this.button1.Enabled = true);
                             return;
                         }
                        
@@ -252,16 +261,17 @@ namespace EVDEFEN.MFPM.Admin
                 else
                 {
                     _trace.Write("Erro: sem resposta da impressora ao ping");
-                    MessageBox.Show("Conexão mal sucedida com a impressora " + txtAddress.Text, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    OnFormThread(() => MessageBox.Show("Conexão mal sucedida com a impressora " + txtAddress.Text, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error));
                 }
             }
             catch (Exception)
             {
-                MessageBox.Show("Não foi possível adicionar a impressora, favor verifar se o equipamento está online na rede.",
+                OnFormThread(() => MessageBox.Show("Não foi possível adicionar a impressora, favor verifar se o equipamento está online na rede.",
                                 "Erro ao tentar adicionar o equipamento",
                                 MessageBoxButtons.OK,
-                                MessageBoxIcon.Error);
+                                MessageBoxIcon.Error));
             }
+            // These also run after CloseForm, when the form may be gone, so they are set directly.
             this.button1.Enabled = true;
             this.button2.Enabled = true;
         }
@@ -279,7 +289,7 @@ namespace EVDEFEN.MFPM.Admin
                     (printerAux.MACAddress == printer.MACAddress && printerAux.SerialEqualsMac) )
                 {
                     trace.Write("Erro: impressora ja existe... " + printerAux.SerialNumber);
-                    MessageBox.Show("Ja existe uma impressora cadastrada com o serial " + printerAux.SerialNumber, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    OnFormThread(() => MessageBox.Show("Ja existe uma impressora cadastrada com o serial " + printerAux.SerialNumber, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Warning));
                     return false;
                 }
             }
@@ -344,9 +354,10 @@ namespace EVDEFEN.MFPM.Admin
 
         private void AddPrinter_Load(object sender, EventArgs e)
         {
-            // ThreadAddPrinter runs on a worker thread and reads and writes controls directly.
-            // This setting turns off the check that would otherwise throw
-            // InvalidOperationException on those cross-thread accesses.
+            // ThreadAddPrinter runs on a worker thread and reads the typed fields directly; its
+            // messages, closing and changes while the form is open go through OnFormThread. This
+            // setting turns off the check that would otherwise throw InvalidOperationException on
+            // the other cross-thread accesses.
             Control.CheckForIllegalCrossThreadCalls = false;
             // The manufacturer list starts hidden. The checkbox handlers show it again.
             this.ddlManufacturer.Visible = false;

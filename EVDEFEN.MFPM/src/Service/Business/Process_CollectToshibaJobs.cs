@@ -127,6 +127,8 @@ namespace EVDEFEN.MFPM.Service.Business
     public void Dispose()
     {
       this._isRunning = false;
+      // The manager keeps its own copy of the flag, so it is told to stop as well.
+      _collect.StopCollect();
     }
   }
 }

@@ -106,7 +106,7 @@ namespace EVDEFEN.MFPM.Service.Business.Toshiba
         /// Configura os desejos de CSVs a serem coletados
         /// Define se terá retorno de porcentagem para a UI
         /// </summary>
-        /// <param name="isListening">Referencia a variavela ser altera para parar a execução</param>
+        /// <param name="isListening">Valor inicial; StopCollect para a execução</param>
         /// <param name="pathToSave">Caminho onde será salvo os arquivos coletados</param>
         public CSVsManager(ref Boolean isListening, String pathToSave, Trace trace)
         {

@@ -115,18 +115,18 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     Trace.Write("general.Total = " + general.Total);
 
                     // Keeps only the digits, so "12,345" becomes "12345"; a cell with no digits
-                    // yields an empty string.
+                    // yields an empty string, and then no counter is returned.
                     String number = GetNumbers(totalMonoLine[0]);
                     Trace.Write("number = " + number);
-                    if (number != null)
+                    if (number != "")
                     {
                         general.Mono = (Convert.ToInt32(number));
-                    }
 
-                    // Total always takes the same value as Mono, because this page exposes a
-                    // single counter.
-                    general.Total = Convert.ToInt32(number);
-                    listCounter.Add(general);
+                        // Total always takes the same value as Mono, because this page exposes a
+                        // single counter.
+                        general.Total = Convert.ToInt32(number);
+                        listCounter.Add(general);
+                    }
 
                     await nextPage.DisposeAsync();
                     await nextPage.CloseAsync();

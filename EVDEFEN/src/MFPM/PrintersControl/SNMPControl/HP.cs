@@ -1050,9 +1050,8 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 
             //Contador do scanner, se disponível
             counter = new Counter(CounterType.Scan);
-            // The scan counter reads the same OID as the general counter, so when both succeed
-            // they hold the same value.
-            resConvert = Int32.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.2.1.43.10.2.1.4.1.1"), out countMono);
+            // The scan counter is the one the MFP rules read (LaserJet M3035, 9040).
+            resConvert = Int32.TryParse(Snmp.ReadOID(IPAddress, Community, ".1.3.6.1.4.1.11.2.3.9.4.2.1.2.2.1.21.0"), out countMono);
             if (resConvert)
             {
                 counter.Mono = countMono;

@@ -118,6 +118,7 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                 catch
                 {
                     trace.Write("Nº do contador mono não encontrado...");
+                    return l;
                 }
 
             }

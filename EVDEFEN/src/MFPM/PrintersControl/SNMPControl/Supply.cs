@@ -140,8 +140,13 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
 				return maxCapacity;
 			}
 
-			// Integer division truncates: level 37 of 120 gives 3700/120 = 30. A capacity of zero
-			// with a positive level throws DivideByZeroException.
+			// A capacity of zero gives no ratio; it is reported as -1, like an unknown one.
+			if(maxCapacity == 0) {
+				_percent = -1;
+				return -1;
+			}
+
+			// Integer division truncates: level 37 of 120 gives 3700/120 = 30.
 			_percent = Convert.ToInt32((level * 100) / maxCapacity);
 			
 			// This inverts the reading, so 30 becomes 70.

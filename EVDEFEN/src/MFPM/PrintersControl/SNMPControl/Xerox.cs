@@ -532,14 +532,14 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl
                     arr[1] = item.Key.ToString();
                 }
                 else
-                if (item.Value.ToLower().IndexOf("fax") > -1)
-                {
-                    arr[4] = item.Key.ToString();
-                }
-                else
                 if (item.Value.ToLower().IndexOf("fax") > -1 && item.Value.ToLower().IndexOf("internet") > -1)
                 {
                     arr[2] = item.Key.ToString();
+                }
+                else
+                if (item.Value.ToLower().IndexOf("fax") > -1)
+                {
+                    arr[4] = item.Key.ToString();
                 }
             }
 

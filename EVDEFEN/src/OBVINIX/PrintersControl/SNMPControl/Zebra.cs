@@ -508,7 +508,7 @@ namespace EVDEFEN.OBVINIX.PrintersControl.SNMPControl
                 }
             }
             // Each description fills at most one slot, checked in order: copy, scanner, fax
-            // without "internet", then any other fax. Later matches overwrite earlier ones, so the
+            // without "internet", internet fax, then any other fax. Later matches overwrite earlier ones, so the
             // last matching device index wins. Slots with no match stay null, and null yields the
             // literal OID text ".20.x" in the counter reads.
             foreach (var item in _unitList)
@@ -525,13 +525,13 @@ namespace EVDEFEN.OBVINIX.PrintersControl.SNMPControl
                 {
                     arrUnitSubUnit[1] = item.Key.ToString();
                 }
-                else if (item.Value.ToLower().IndexOf("fax") > -1)
-                {
-                    arrUnitSubUnit[4] = item.Key.ToString();
-                }
                 else if ((item.Value.ToLower().IndexOf("fax") > -1) && (item.Value.ToLower().IndexOf("internet") > -1))
                 {
                     arrUnitSubUnit[2] = item.Key.ToString();
+                }
+                else if (item.Value.ToLower().IndexOf("fax") > -1)
+                {
+                    arrUnitSubUnit[4] = item.Key.ToString();
                 }
             }
             return arrUnitSubUnit;

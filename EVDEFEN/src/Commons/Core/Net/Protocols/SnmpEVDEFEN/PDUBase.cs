@@ -119,6 +119,16 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 gp.AsnObjects.Add(pdu.Variables.Encode());
                 return gp;
             }
+            else if (type == typeof(InformPdu))
+            {
+                InformPdu pdu = (InformPdu)this;
+                SnmpAsnInformPDU ip = new SnmpAsnInformPDU();
+                ip.AsnObjects.Add(new AsnInteger(pdu.RequestID));
+                ip.AsnObjects.Add(new AsnInteger((int)pdu.ErrorStatus));
+                ip.AsnObjects.Add(new AsnInteger(pdu.ErrorIndex));
+                ip.AsnObjects.Add(pdu.Variables.Encode());
+                return ip;
+            }
             else if (type == typeof(ReportPdu))
             {
                 ReportPdu pdu = (ReportPdu)this;
@@ -169,8 +179,8 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
                 trp.AsnObjects.Add(new AsnInteger((int)pdu.ErrorStatus));
                 trp.AsnObjects.Add(new AsnInteger(pdu.ErrorIndex));
                 trp.AsnObjects.Add(pdu.Variables.Encode());
-                // Unlike the other branches this one falls through to the shared return; InformPdu
-                // and unknown types return null.
+                // Unlike the other branches this one falls through to the shared return; unknown
+                // types return null.
                 so = trp;
             }
             return so;

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 
 using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Encoding;
 using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Encoding.Asn;
+using EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN.Snmp.Asn;
 
 namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
 {
@@ -301,9 +302,9 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
         /// <returns>Lista New List de SNMPVariables com a resposta.</returns>
         public static List<SnmpVariable> GetBulkResponse(string[] oidsArray, int maxRepetitions, int nonRepeaters, Agent agent)
         {
-            // The version field is zero, so the bulk PDU travels inside a version 1 message.
+            // The version field is one (version 2c), the first version with a bulk operation.
             AsnSequence m = new AsnSequence();
-            m.AsnObjects.Add(new AsnInteger(0));
+            m.AsnObjects.Add(new AsnInteger(1));
             m.AsnObjects.Add(new AsnOctetString(agent.Community));
 
             // The repetition settings are set on the bulk PDU before encoding, so they become part
@@ -342,15 +343,17 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
             }
 
             ByteBuffer buffer = new ByteBuffer(resp, true);
-            SnmpVersion1 response = new SnmpVersion1();
-            // The reply is decoded through SnmpVersion1, whose PDU setter does not accept a
-            // GetBulkPdu.
-            response.Decode(buffer);
+            // The reply is a version 2c message, which SnmpVersion1 refuses, so its response PDU
+            // (version, community, PDU) is decoded here.
+            SnmpAsnApplication asn = new SnmpAsnApplication();
+            asn.Decode(buffer);
+            PDUBase response = new ResponsePdu();
+            response.Decode(((AsnSequence)asn.AsnObjects[0]).AsnObjects[2]);
 
             // The bindings are copied into a new List, so the caller gets a typed list that is
             // separate from the decoded message.
             List<SnmpVariable> variables = new List<SnmpVariable>();
-            foreach (SnmpVariable variable in response.PDU.Variables)
+            foreach (SnmpVariable variable in response.Variables)
                 variables.Add(variable);
 
             return variables;

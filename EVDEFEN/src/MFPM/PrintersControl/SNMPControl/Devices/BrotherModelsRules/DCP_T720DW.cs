@@ -70,11 +70,12 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.BrotherModelsRules
             {
                 counter2.Mono = val2;
             }
-            valReadingOK3 = int.TryParse(Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5.54.2.2.1.3.3"), out val3);
+            valReadingOK3 = int.TryParse(Snmp.ReadOID(_IpAddress, _Community, ".1.3.6.1.4.1.2435.2.3.9.4.2.1.5.5.54.2.2.1.3.1"), out val3);
             if (valReadingOK3)
             {
-                counter2.Total = val3;
+                counter2.Mono += val3;
             }
+            counter2.Total = counter2.Mono;
 
             lstCounters.Add(counter2);
 

@@ -96,6 +96,16 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.HPModelsRules
                     // Zero marks "no colorant", and the next loop maps it to None.
                     s.ColorantIndex = 0;
                 }
+                // Capacity and level are read at the same index, and give the percent used below.
+                try
+                {
+                    s.MaxCapacity = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.8.1." + Convert.ToString(c + 1)));
+                    s.Level = Convert.ToInt32(Snmp.ReadOID(_ip, _community, ".1.3.6.1.2.1.43.11.1.1.9.1." + Convert.ToString(c + 1)));
+                }
+                catch
+                {
+                }
+                s.CalcStatusSupply();
             }
 
             string OID = ".1.3.6.1.2.1.43.12.1.1.4.1.";

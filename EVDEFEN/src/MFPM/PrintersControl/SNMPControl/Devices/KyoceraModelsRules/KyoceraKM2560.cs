@@ -45,11 +45,10 @@ namespace EVDEFEN.MFPM.PrintersControl.SNMPControl.Devices.KyoceraModelsRules
             if (faxReceiveCounter.Total > 0) countersList.Add(faxReceiveCounter);
             //Scan
             Counter scanCounter = new Counter(CounterType.Scan);
-            // Scan adds .3.1.1.1.2 and .3.1.1.1.1. These are parent nodes of the copy and print
-            // OIDs, not the same leaves.
-            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.1.1.2"), out oid_value);
+            // The scan total adds one .3 subtree read and one .4 subtree read.
+            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.3.1.1.2"), out oid_value);
             if (result) scanCounter.Total = oid_value;
-            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.1.1.1"), out oid_value);
+            result = int.TryParse(Snmp.ReadOID(_ip, _community, ".1.3.6.1.4.1.1347.42.3.1.4.1.1.1"), out oid_value);
             if (result) scanCounter.Total += oid_value;
             if (scanCounter.Total > 0) countersList.Add(scanCounter);
             //A3
