@@ -34,10 +34,11 @@ namespace EVDEFEN.MFPM.Admin
         /// <summary>
         /// Runs a step that changes the form, its controls or shows a message on the thread that
         /// owns the form, since ThreadAddPrinter runs on a worker thread, and returns its result.
+        /// Once the form is disposed (closed by the user meanwhile) the step runs here, as before.
         /// </summary>
         private T OnFormThread<T>(Func<T> step)
         {
-            return InvokeRequired ? (T)Invoke(step) : step();
+            return InvokeRequired && !IsDisposed ? (T)Invoke(step) : step();
         }
 
         /// <summary>
@@ -195,7 +196,8 @@ namespace EVDEFEN.MFPM.Admin
                     }
                     else
                         OnFormThread(() => MessageBox.Show("Impressoras USB obrigatório informar Nº de Série ", "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error));
-                    // The busy indicator is hidden whether or not a serial was given.
+                    // The busy indicator is hidden whether or not a serial was given; set directly,
+                    // since the form may be gone after CloseForm.
                     pictureBox3.Visible = false; 
                 }
                 else if (Commons.Core.Core.Instance.Network.DoPing(txtAddress.Text))
@@ -355,9 +357,9 @@ namespace EVDEFEN.MFPM.Admin
         private void AddPrinter_Load(object sender, EventArgs e)
         {
             // ThreadAddPrinter runs on a worker thread and reads the typed fields directly; its
-            // messages, closing and changes while the form is open go through OnFormThread. This
-            // setting turns off the check that would otherwise throw InvalidOperationException on
-            // the other cross-thread accesses.
+            // messages, closing and the changes made before it can close go through OnFormThread.
+            // This setting turns off the check that would otherwise throw
+            // InvalidOperationException on the other cross-thread accesses.
             Control.CheckForIllegalCrossThreadCalls = false;
             // The manufacturer list starts hidden. The checkbox handlers show it again.
             this.ddlManufacturer.Visible = false;

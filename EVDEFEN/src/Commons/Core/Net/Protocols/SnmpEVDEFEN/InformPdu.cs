@@ -1,7 +1,7 @@
 namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
 {
     /// <summary>
-    /// Inform unit using the common layout; Encode has no branch for it and returns null.
+    /// Inform unit using the common layout.
     /// </summary>
     public class InformPdu : CommonPDUBase
     {

@@ -11,7 +11,7 @@ namespace EVDEFEN.Commons.Core.Net.Protocols.SnmpEVDEFEN
 {
     /// <summary>
     /// Gerenciador para operações SNMP de baixo nível, tem operações principais SET e GET com os agents.
-    /// Usa o protocolo versão 1. Exceções provenientes com SNMP devem ser interceptados 
+    /// Usa o protocolo versão 1 (versão 2c no GetBulk). Exceções provenientes com SNMP devem ser interceptados 
     /// através de blocos try/catch.
     /// </summary>
     public class SnmpManager
