@@ -508,9 +508,9 @@ namespace EVDEFEN.OBVINIX.PrintersControl.SNMPControl
                 }
             }
             // Each description fills at most one slot, checked in order: copy, scanner, fax
-            // without "internet", internet fax, then any other fax. Later matches overwrite earlier ones, so the
-            // last matching device index wins. Slots with no match stay null, and null yields the
-            // literal OID text ".20.x" in the counter reads.
+            // without "internet", internet fax, then any other fax. Later matches overwrite earlier
+            // ones, so the last matching device index wins. Slots with no match stay null, and null
+            // yields the literal OID text ".20.x" in the counter reads.
             foreach (var item in _unitList)
             {
                 if (item.Value.ToLower().IndexOf("copy") > -1)
